@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum AIState
+{
+    AggressiveTail,
+    AggressiveDrive,
+    FastDrive,
+    Flee
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class AmmoGUI : MonoBehaviour
+{
+    SinglePlayerRaceControl sprc;
+    CarUseOne weaponGroup;
+    // Use this for initialization
+    void Start()
+    {
+        sprc = SinglePlayerRaceControl.instance;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        SpriteText text = gameObject.GetComponent<SpriteText>();
+
+        WeaponFire wf = null;
+        // When there are no cars the text is left as it is, rather than set to "-".
+        if ( sprc.cars != null && sprc.cars.Length > 0 )
+        {
+            if ( weaponGroup == null )
+            {
+                // Cached after the first lookup; assumes car 0 has a child named "Weapon".
+                weaponGroup = sprc.cars[0].transform.FindChild( "Weapon" ).GetComponent<CarUseOne>();
+            }
+
+            if ( weaponGroup != null )
+            {
+                Transform wt = weaponGroup.GetSelected();
+                if ( wt != null )
+                {
+                    wf = wt.GetComponent<WeaponFire>();
+                }
+            }
+        }
+        else
+        {
+            return;
+        }
+
+        if ( wf != null )
+        {
+            text.Text = wf.GetCurrentAmmo().ToString();
+        }
+        else
+        {
+            text.Text = "-";
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum CarType
+{
+    REGULAR,
+    BOSS,
+    LIKE
+}

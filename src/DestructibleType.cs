@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum DestructibleType
+{
+	Normal,
+	MoneyCarSmall,
+	MoneyCarAverage,
+	MoneyCarBig
+}

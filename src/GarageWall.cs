@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GarageWall : MonoBehaviour {
+	
+	void OnCollisionEnter (Collision collision)
+	{
+		// Freezes whatever rigidbody hits the wall.
+		collision.rigidbody.isKinematic = true;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+enum Gender
+{
+    MALE,
+    FEMALE,
+    UNKNOWN
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum InappType
+{
+    COINS = 0,
+    TEMPORARY_BONUS
+}

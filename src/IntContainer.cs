@@ -1,0 +1,6 @@
+public class IntContainer{
+	public int v;
+	public IntContainer() {
+		this.v=0;
+	}
+}

@@ -1,0 +1,89 @@
+using UnityEngine;
+using System.Collections.Generic;
+public class Missile2 : Bullet
+{
+    public GameObject explosionPrefab;	
+    public ParticleEmitter particles;
+	public float explosionRadius = 4.0f;
+	
+    protected override void OnHit ( Destructible target )
+    {
+        Explode();
+    }
+	
+    protected void Explode()
+    {
+        // Collects each Destructible once, so a car with several colliders inside the radius takes
+        // damage and counts a kill only once.
+        Collider[] cols = Physics.OverlapSphere(transform.position, explosionRadius, hittableLayerMask);
+		HashSet<Destructible> hit = new HashSet<Destructible>();
+		foreach(Collider col in cols)
+		{
+			if(col.attachedRigidbody != null)
+			{
+				if(col.attachedRigidbody.gameObject != source) // don't kill whatever shot the explosion either.
+				{
+					var target = col.attachedRigidbody.GetComponent<Destructible>();
+					if(target != null)
+						hit.Add(target);
+				}
+			}
+			else
+			{
+				var target = col.GetComponent<Destructible>();
+				if(target != null)
+					hit.Add(target);
+			}		
+		}
+		
+		// Unless the target is the player, damage applies only when the shooter is the player;
+		// shooter-to-target pairs that are both non-player are skipped.
+		foreach(var target in hit)
+		{
+            //Follow weapon rules
+            if (target.type != CarControl.CarType.Player)
+            {
+                var sourceType = source.GetComponent<Destructible>();
+                if (sourceType.type != CarControl.CarType.Player)
+                    continue;
+            }
+			// ChangeLife reports whether the target was alive before this hit, so a kill is
+			// counted only on the hit that finishes it.
+			bool wasAlive = target.ChangeLife(-damage);
+			var takeDamageControl = target.GetComponent<CarControlNoTorque>();
+			if(takeDamageControl != null)
+			{
+                if (collider != null && !collider.attachedRigidbody.isKinematic)
+                {
+                    collider.attachedRigidbody.velocity *= velocityReductionFactor;
+                }
+
+                // report kill!
+                if (wasAlive && source != null)
+                {
+                    CarStatsInRace sourceStats = source.GetComponent<CarStatsInRace>();
+                    if (sourceStats != null)
+                    {
+                        sourceStats.AddKill(target.type);
+                        sourceStats.SendMessage("OnKill", SendMessageOptions.DontRequireReceiver);
+                    }
+                }
+			}
+		}
+		if (particles != null)
+		{
+			// The emitter is detached and stopped rather than destroyed, so its trail outlives the
+			// missile.
+			particles.transform.parent = null;
+			particles.emit = false;
+		}
+		Destroy(gameObject);
+		if (explosionPrefab != null)
+		{
+			Vector3 pos = transform.position;
+			// The explosion is placed at a fixed depth, not at the missile's own z.
+			pos.z = -30.0f;
+			ObjectPool.Create(explosionPrefab, pos);
+        }
+    }	
+}

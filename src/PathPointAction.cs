@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum PathPointAction
+{
+    AirBoost,
+    Boost,
+    Brake,
+    Shoot
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum PathPointType
+{
+    ShootOnSight,
+    Shortcut,
+    GoodDriving,
+    Sabotage
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+
+/// <summary>
+/// Race progress bar: one marker per car placed between StartBar and EndBar, plus the player's
+/// current place.
+/// </summary>
+public class PlayersBarPosition : MonoBehaviour {
+    public GameObject BolaAmarela;
+	public GameObject BolaVermelha;
+    public Transform EndBar;
+    public Transform StartBar;
+	
+	SinglePlayerRaceControl sprc;
+	
+
+    GameObject[] PositionCars;
+
+    SpriteText spriteText;
+    static string[] positionsStrings = new string[]{
+        "0", "1", "2", "3", "4", "5", "6", "7", "8"
+    };
+
+    void Awake()
+    {
+		sprc = SinglePlayerRaceControl.instance;
+        PositionCars = new GameObject[sprc.cars.Length];
+        
+        spriteText = GetComponentInChildren<SpriteText>();
+    }
+
+    void Update()
+    {
+        
+		// Markers are rebuilt whenever the car count changes, including on the first frame, since
+		// Awake's array holds only nulls.
+		if ( sprc.cars.Length != PositionCars.Length ) {
+            PositionCars = new GameObject[sprc.cars.Length];
+            GetComponentInChildren<SpriteText>().Text = sprc.cars.Length.ToString();
+			for ( int i = 0; i < sprc.cars.Length; i++ ) {
+				// Index 0 is always the player; in a boss race index 1 gets the red marker.
+				if ( i == 0 ) // player
+					PositionCars[i] = transform.FindChild("BolaAzul").gameObject;
+                else if (i == 1 && sprc.raceSettings != null && sprc.raceSettings.raceDefinition.specialRule == SpecialRule.BossRace)
+                {
+                    PositionCars[i] = (GameObject)Object.Instantiate(BolaVermelha);
+                    PositionCars[i].transform.parent = transform;
+                }
+				else {
+					PositionCars[i] = (GameObject)Object.Instantiate(BolaAmarela);
+					PositionCars[i].transform.parent = transform;
+				}
+			}
+		}
+		// The race-control object's x offset from the start is the full race length each car's
+		// progress is measured against.
+		float tDist = sprc.transform.position.x - sprc.startPosition.x;
+        float fDist = EndBar.position.x - StartBar.position.x;
+		for ( int i = 0; i < sprc.cars.Length; i++ ) 
+        {
+			if ( sprc.cars[i] == null )
+            {
+				if ( PositionCars[i] != null ) {
+                    // A car that is gone leaves its marker lowered by 0.2 and no longer moved.
+                    PositionCars[i].transform.position -= new Vector3(0, 0.2f, 0);
+                    PositionCars[i] = null;
+                }
+                continue;
+            }
+			float cDist = sprc.cars[i].transform.position.x-sprc.startPosition.x;
+            // Progress is clamped to 0..1, so a car behind the start or past the finish stays at
+            // an end of the bar; for example cDist 50 over tDist 200 puts it a quarter of the way
+            // along.
+            float part = cDist / tDist; 
+            if (part < 0)
+                part = 0;
+            if (part > 1)
+                part = 1;
+
+            float val = part * fDist;
+			if ( i == 0 ) // player
+				PositionCars[i].transform.position = StartBar.position + new Vector3(val, 0, 0);
+			else 
+				PositionCars[i].transform.position = StartBar.position + new Vector3(val, 0, -1+0.1f*i);
+		}
+		if ( !sprc.IsRunning() )
+			return;
+		// The player's place is 1 plus the opponents further along in x; with 8 opponents ahead it
+		// reaches 9, past the end of positionsStrings.
+		int playerPos = 1;
+		for ( int i = 1; i < PositionCars.Length; i++ ) {
+			if ( sprc.cars[i] == null )
+				continue;
+			if ( sprc.cars[i].transform.position.x > sprc.cars[0].transform.position.x )
+				playerPos++;
+		}
+        spriteText.Text = positionsStrings[playerPos];
+    }
+}

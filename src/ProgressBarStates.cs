@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ProgressBarStates
+{
+    Invisible,
+    Inactive,
+    Active
+}

@@ -1,0 +1,112 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Picks one thing the player can still buy after a race and shows only the matching suggestion
+/// button.
+/// </summary>
+public class ResultSugestionManager : MonoBehaviour
+{
+	List<string> buyableElements = new List<string>();
+	
+	SinglePlayerRaceControl sprc;
+	CarOwnedData [] ownedParts;
+	CarData actualCarData;
+	public CarInstantiator carInstantiator;
+	public List<GameObject> buttonCars;
+	public List<GameObject> buttonUpgradeCars;
+	public List<GameObject> buttonWeapon;
+	
+		// Use this for initialization
+	void Start ()
+	{
+		// Nothing is set up in the scene named "Result"; the buttons keep whatever state the scene
+		// gave them.
+		if (Application.loadedLevelName == "Result") return;
+		
+		foreach(GameObject g in buttonCars)
+			g.SetActiveRecursively(false);
+		foreach(GameObject g in buttonUpgradeCars)
+			g.SetActiveRecursively(false);
+		foreach(GameObject g in buttonWeapon)
+			g.SetActiveRecursively(false);
+		
+		sprc = SinglePlayerRaceControl.instance;
+		actualCarData = sprc.raceSettings.playerCar.carData;
+		
+		ownedParts = Serialization.LoadCarOwnedData();
+		//Check owned weapons!
+		CarInstantiatorData instanceData = carInstantiator.cars[actualCarData.carIndex];
+		// Weapon level is compared to the upgrade count itself, while the tables below are
+		// compared to their length minus one.
+		if (actualCarData.weaponLevel!=carInstantiator.weaponUpgradesCount)
+		{
+			buyableElements.Add ("Weapon");
+		}
+		
+		if (actualCarData.speedUpgradeLevel+1 != instanceData.speedUpgradeTable.Length)
+		{
+			buyableElements.Add ("Speed");
+		}
+		
+		if (actualCarData.boostUpgradeLevel+1 != instanceData.boostUpgradeTable.Length)
+		{
+			buyableElements.Add ("Boost");
+		}
+		
+		if (actualCarData.armorUpgradeLevel+1 != instanceData.armorUpgradeTable.Length)
+		{
+			buyableElements.Add ("Armor");
+		}
+		
+		// Default 1 sets only bit 0, so on a fresh save weapons 1 to 3 all count as unowned.
+		int tmp = ValteRixPlayerPrefs.GetInt("OwnedWeapons",1);
+		
+		if(!CarOwnedData.getMaskIndex(tmp,1))
+			buyableElements.Add ("Weapon 1");
+		if(!CarOwnedData.getMaskIndex(tmp,2))
+			buyableElements.Add ("Weapon 2");
+		if(!CarOwnedData.getMaskIndex(tmp,3))
+			buyableElements.Add ("Weapon 3");
+		
+		if (ownedParts != null && ownedParts.Length >= 0)
+		{
+			// The last three owned-car entries are never suggested; "Car i" then picks
+			// buttonCars[i-1], so car 0 maps to index -1.
+			for (int i = 0; i < ownedParts.Length-3; i++)
+			{
+				if (!ownedParts[i].isCarOwned) buyableElements.Add("Car " + i);
+			}
+		}
+		if (buyableElements.Count!=0)
+		{
+			// Random.Range(int,int) excludes its upper bound, and the -1 excludes it again, so the
+			// last entry is never picked; with one entry this still returns index 0.
+			GlobalVars.suggestion = buyableElements[Mathf.FloorToInt(Random.Range(0,buyableElements.Count-1))];
+			
+			string[] splittedString = GlobalVars.suggestion.Split(' ');
+			
+			// Single-word entries are upgrades and match a button whose name ends with that word,
+			// e.g. "Speed".
+			if (splittedString.Length == 1)
+			{
+				foreach(GameObject g in buttonUpgradeCars)
+				{
+					if (g.name.EndsWith(splittedString[0]))
+					{
+						g.SetActiveRecursively(true);
+						break;
+					}
+				}
+			} 
+			else if (splittedString[0] == "Car")
+			{
+				buttonCars[int.Parse(splittedString[1])-1].SetActiveRecursively(true);
+			} 
+			else if (splittedString[0] == "Weapon")
+			{
+				buttonWeapon[int.Parse(splittedString[1])-1].SetActiveRecursively(true);
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum TexturingMode
+{
+    AbsolutePosition,
+    TopAligned,
+    BottomAligned
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class UpgradeLevel:MonoBehaviour {
+	public int x,y;
+}
