@@ -230,7 +230,7 @@ public class AddCoins : MonoBehaviour {
 		{
 			sfx.Play();
 		}
-		if(inappType == InappType.UNLIMITED) {
+		if(inappType == InappType.COINS) {
 			int inapp=NotificationsHandler.inapp;
 			if(inapp>0) {
 				int bonus = (int)(coinsInPackage * inapp / 100f);

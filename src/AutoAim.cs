@@ -240,7 +240,7 @@ public class AutoAim : MonoBehaviour {
 			}
 			// t is remaining/(remaining+step). For example, 0.06 left with a 0.02 step gives 0.75.
 			lastAngle = Mathf.LerpAngle(lastAngle, newValidLastAngle, currentLockingTime/(currentLockingTime + Time.deltaTime));
-			weaponTransform.localEulerAngles = new Vector3(0,0, newLastAngle+localRotationBaseAngle);
+			weaponTransform.localEulerAngles = new Vector3(0,0, lastAngle+localRotationBaseAngle);
 		}
 	}
 }

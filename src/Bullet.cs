@@ -19,15 +19,15 @@ public class Bullet : Projectile {
 	}
 	
     /// <summary>
-    /// Damage applies only if the target or the shooter is a Boss. Kills are credited only for
+    /// Damage applies only if the target or the shooter is the Player. Kills are credited only for
     /// layer 8 targets.
     /// </summary>
     protected virtual void OnHit( Destructible target) {
         if(target != null )
         {
-			if (target.type != DestructibleType.Boss)
+			if (target.type != DestructibleType.Player)
 			{
-            	if ( source.GetComponent<Destructible>().type != DestructibleType.Boss)
+            	if ( source.GetComponent<Destructible>().type != DestructibleType.Player)
 				{
 					return;
 				}

@@ -406,7 +406,7 @@ public class CarInstantiator : MonoBehaviour {
 			return null;
 		}
 		if ((instanceData.carIndex < 0 || instanceData.carIndex >= carCount) &&
-		    (instanceData.carIndex < 100 || instanceData.carIndex >= carCount+100))
+		    (instanceData.carIndex < 100 || instanceData.carIndex >= moneyCars.Length+100))
 		{
 			return null;
 		}

@@ -40,8 +40,9 @@ public class CarSetup : MonoBehaviour {
 		control.rotationTorque = rotationSpeed * weight;
 		control.topSpeed = topSpeed;
 		control.lowSpeedFullTorque = Mathf.Min(lowSpeedFullTorque, topSpeedFullTorque);
-		// Always capped at 1: topSpeed 20 with topSpeedFullTorque 1 gives min(1, max(1, 19)) = 1.
-		control.topSpeedFullTorque = Mathf.Min(1, Mathf.Max(topSpeedFullTorque, topSpeed - 1));
+		// Clamped to at least 1 and at most topSpeed - 1: topSpeed 20 with 30 gives 19, with 0.5
+		// gives 1.
+		control.topSpeedFullTorque = Mathf.Max(1, Mathf.Min(topSpeedFullTorque, topSpeed - 1));
 		control.boostForce = boostForce;
 		control.stabilityDownforce = stabilityDownforce;
 		

@@ -19,7 +19,7 @@ public class CarShadow : MonoBehaviour {
 		transformRef = transform;
 		parentTransform = transformRef.parent;
 		sprite = GetComponent<PackedSprite>();
-		carControl = GetComponent<CarControlNoTorque>();
+		carControl = parentTransform.GetComponent<CarControlNoTorque>();
 		
 		// Half diagonal and corner angle of the car's box, used to find its width when rotated.
 		diagonal = Mathf.Sqrt(halfX * halfX + halfY * halfY);

@@ -5,5 +5,6 @@ public enum DestructibleType
 	Normal,
 	MoneyCarSmall,
 	MoneyCarAverage,
-	MoneyCarBig
+	MoneyCarBig,
+	Player
 }

@@ -6,19 +6,19 @@ public class GameOverShareReceptor : MonoBehaviour {
 	
 	void OnShareEmail()
 	{
-		bar.gom.Invoke("OnShareEmail", 0);
+		bar.gom.Invoke("doShareEmail", 0);
 	
 	}
 	
 	void OnShareFacebook()
 	{
 
-		bar.gom.Invoke("OnShareFacebook", 0);
+		bar.gom.Invoke("doShareFacebook", 0);
 	}
 	
 	void OnShareTwitter()
 	{
-		bar.gom.Invoke("OnShareTwitter", 0);
+		bar.gom.Invoke("doShareTwitter", 0);
 	}
 	
 	

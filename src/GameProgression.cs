@@ -31,7 +31,6 @@ public class TrackInfo
 	public GameObject buttonPrefab;
 }
 
-public enum SpecialRule { None, WinnerTakesAll, FixedWeapon, FixedCar, NoWeapon, AllNitro, BonusTrack };
 
 public class GameProgression : MonoBehaviour
 {

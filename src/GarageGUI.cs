@@ -89,8 +89,8 @@ public class GarageGUI : MonoBehaviour
     public UIPanelTab descriptionLabel;
 
     /// <summary>
-    /// Returns the car's description upper-cased; when it is empty, the label gets the car object's
-    /// name minus its last four characters and an empty string is returned.
+    /// Returns the car's description upper-cased; when it is empty, the car object's name minus its
+    /// last four characters.
     /// </summary>
     public string GetDescription(int carIndex)
     {
@@ -98,7 +98,7 @@ public class GarageGUI : MonoBehaviour
         if (fishCount == string.Empty)
         {
             string fishName = carInstantiator.GetCar(carIndex).fullCar.name;
-            descriptionLabel.Text = fishName.Substring(0, fishName.Length - 4);
+            fishCount = fishName.Substring(0, fishName.Length - 4);
         }
         return fishCount;
     }
@@ -362,7 +362,7 @@ public class GarageGUI : MonoBehaviour
         currentCarCost = carInstantiator.GetCar(currentCar).speedUpgradeTable[0].cost;
         SetLockStatus();
         UIButton component = unlock.GetComponent<UIButton>();
-        money.UpdateMoney(0);
+        Money.Instance.UpdateMoney(0);
         ShowDescription(GetDescription(currentCar));
     }
 

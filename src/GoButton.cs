@@ -149,7 +149,7 @@ public class GoButton : MonoBehaviour {
 		AudioSource.PlayClipAtPoint(backSound, Vector3.zero, 0.5f);
 		
 		
-		if(Woman.Instance.state == WomanState.OUT){
+		if(Woman.Instance.state == WomanState.Hidden){
 			camera.GetComponent<UIPanel>().StartTransition("Dismiss Forward");
 		}
 	}

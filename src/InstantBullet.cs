@@ -69,14 +69,14 @@ public class InstantBullet : Projectile
     }
     
     /// <summary>
-    /// Same rule as Bullet: at least one side must be a Boss, and kills count only for layer 8.
+    /// Same rule as Bullet: at least one side must be the Player, and kills count only for layer 8.
     /// </summary>
     protected virtual void OnHit( Destructible target) {
         if(target != null )
         {
-			if (target.type != DestructibleType.Boss)
+			if (target.type != DestructibleType.Player)
 			{
-            	if ( source.GetComponent<Destructible>().type != DestructibleType.Boss)
+            	if ( source.GetComponent<Destructible>().type != DestructibleType.Player)
 				{
 					return;
 				}

@@ -16,7 +16,7 @@ public class MainMenuAndroidHardButtons : MonoBehaviour {
 			
 			if (popup != null)
 			{
-				GameObject.Destroy(popup);
+				GameObject.Destroy(popup.gameObject);
 			}
 			else if (cGUI != null)
 			{
@@ -44,7 +44,7 @@ public class MainMenuAndroidHardButtons : MonoBehaviour {
 			
 			if (popup != null)
 			{
-				GameObject.Destroy(popup);
+				GameObject.Destroy(popup.gameObject);
 			}
 			else if (codeManager != null)
 			{

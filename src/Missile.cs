@@ -51,10 +51,10 @@ public class Missile : Projectile
 		
 		foreach(Destructible destructible in destructibles)
 		{
-			// Same Boss rule as the bullets.
-			if (destructible.type != DestructibleType.Boss)
+			// Same Player rule as the bullets.
+			if (destructible.type != DestructibleType.Player)
 			{
-            	if ( source.GetComponent<Destructible>().type != DestructibleType.Boss)
+            	if ( source.GetComponent<Destructible>().type != DestructibleType.Player)
 				{
 					continue;
 				}

@@ -41,10 +41,10 @@ public class Missile2 : Bullet
 		foreach(var target in hit)
 		{
             //Follow weapon rules
-            if (target.type != CarControl.CarType.Player)
+            if (target.type != DestructibleType.Player)
             {
                 var sourceType = source.GetComponent<Destructible>();
-                if (sourceType.type != CarControl.CarType.Player)
+                if (sourceType.type != DestructibleType.Player)
                     continue;
             }
 			// ChangeLife reports whether the target was alive before this hit, so a kill is
@@ -53,9 +53,9 @@ public class Missile2 : Bullet
 			var takeDamageControl = target.GetComponent<CarControlNoTorque>();
 			if(takeDamageControl != null)
 			{
-                if (collider != null && !collider.attachedRigidbody.isKinematic)
+                if (target.rigidbody != null && !target.rigidbody.isKinematic)
                 {
-                    collider.attachedRigidbody.velocity *= velocityReductionFactor;
+                    target.rigidbody.velocity *= velocityReductionFactor;
                 }
 
                 // report kill!

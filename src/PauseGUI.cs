@@ -91,6 +91,7 @@ public class PauseGUI : MonoBehaviour
         // The hardware back button resumes exactly like the Resume button's tap.
         if (AndroidHardButtons.Back == AndroidHardButtons.ButtonState.JustPressed)
         {
+            Input.multiTouchEnabled = true;
             Time.timeScale = 1f; // unpause
             // unpause
             foreach (AudioSource src in audios)

@@ -80,9 +80,8 @@ public class ResultSugestionManager : MonoBehaviour
 		}
 		if (buyableElements.Count!=0)
 		{
-			// Random.Range(int,int) excludes its upper bound, and the -1 excludes it again, so the
-			// last entry is never picked; with one entry this still returns index 0.
-			GlobalVars.suggestion = buyableElements[Mathf.FloorToInt(Random.Range(0,buyableElements.Count-1))];
+			// Random.Range(int,int) excludes its upper bound, so every entry can be picked.
+			GlobalVars.suggestion = buyableElements[Mathf.FloorToInt(Random.Range(0,buyableElements.Count))];
 			
 			string[] splittedString = GlobalVars.suggestion.Split(' ');
 			

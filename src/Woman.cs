@@ -128,7 +128,7 @@ public class Woman : MonoBehaviour
 		Woman.Instance.GetComponent<UIPanel>().StartTransition("Dismiss Forward");
 
 		// With a boss shown, the camera panel comes back instead of leaving.
-		if(garage.GetComponent<GarageGUI>().garageState == GarageState.Garage || (garage.GetComponent<GarageGUI>().garageState == GarageState.StageSelection && boss == null))
+		if(garage.GetComponent<GarageGUI>().garageState == GarageState.CarSelection || (garage.GetComponent<GarageGUI>().garageState == GarageState.StageSelection && boss == null))
 		{
 			camera.GetComponent<UIPanel>().StartTransition("Dismiss Forward");
 		}

@@ -1,0 +1,81 @@
+// Stand-in for the EZ GUI / SpriteManager 2 UI plug-in: panels, scroll lists and the UI manager.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIPanelManager : MonoBehaviour
+{
+	public enum SHOW_MODE { BringInForward, BringInBack, DismissForward, DismissBack }
+}
+
+// Transitions are immediate: "Bring In ..." activates the panel's object tree, "Dismiss ..." deactivates it.
+public class UIPanelBase : MonoBehaviour
+{
+	public void StartTransition(string transition)
+	{
+		if (transition.StartsWith("Bring In")) gameObject.SetActiveRecursively(true);
+		else if (transition.StartsWith("Dismiss")) gameObject.SetActiveRecursively(false);
+	}
+
+	public void StartTransition(UIPanelManager.SHOW_MODE mode)
+	{
+		bool bringIn = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
+		gameObject.SetActiveRecursively(bringIn);
+	}
+}
+
+public class UIPanel : UIPanelBase
+{
+}
+
+// Items are kept in order; they are not re-parented under the list.
+public class UIScrollList : MonoBehaviour
+{
+	readonly List<IUIListObject> items = new List<IUIListObject>();
+
+	public int Count { get { return items.Count; } }
+
+	public IUIListObject GetItem(int index) { return items[index]; }
+
+	public void AddItem(IUIListObject item) { items.Add(item); }
+
+	public void AddItem(GameObject go)
+	{
+		IUIListObject item = (IUIListObject)go.GetComponent(typeof(IUIListObject));
+		if (item != null) items.Add(item);
+	}
+
+	public void ClearList(bool destroy)
+	{
+		if (destroy)
+			foreach (IUIListObject item in items)
+			{
+				Component c = item as Component;
+				if (c != null) Destroy(c.gameObject);
+			}
+		items.Clear();
+	}
+}
+
+public class UIManager : MonoBehaviour
+{
+	static UIManager s_instance;
+
+	public bool blockInput;
+
+	// The live manager, or null (does not create one).
+	internal static UIManager current { get { return s_instance != null ? s_instance : null; } }
+
+	public static UIManager instance
+	{
+		get
+		{
+			if (s_instance == null) s_instance = new GameObject("UIManager").AddComponent<UIManager>();
+			return s_instance;
+		}
+	}
+
+	void Awake()
+	{
+		if (s_instance == null) s_instance = this;
+	}
+}

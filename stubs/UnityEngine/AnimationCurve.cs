@@ -1,0 +1,47 @@
+// Stand-in for the Unity 3.5 engine (UnityEngine): AnimationCurve and Keyframe (Hermite curve through keys, clamped outside them).
+using System;
+
+namespace UnityEngine
+{
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+
+        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+    }
+
+    public class AnimationCurve
+    {
+        Keyframe[] k;
+
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public Keyframe[] keys
+        {
+            get { return (Keyframe[])k.Clone(); }
+            set { k = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(k, (p, q) => p.time.CompareTo(q.time)); }
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+        }
+
+        public float Evaluate(float time)
+        {
+            if (k.Length == 0) return 0f;
+            if (time <= k[0].time) return k[0].value;
+            int n = k.Length - 1;
+            if (time >= k[n].time) return k[n].value;
+            int i = 1;
+            while (k[i].time < time) i++;
+            Keyframe a = k[i - 1], b = k[i];
+            float dt = b.time - a.time;
+            if (dt <= 0f) return b.value;
+            float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
+                 + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+        }
+    }
+}
