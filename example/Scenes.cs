@@ -63,7 +63,7 @@ public static class Scenes
 		GameObject particles = Child(car, "Particles", -1.6f, 0f);
 		GameObject centerOfMass = Child(car, "CenterOfMass", 0f, -0.3f);
 
-		Rigidbody body3d = car.AddComponent<Rigidbody>();
+		car.AddComponent<Rigidbody>();
 		BoxCollider box = car.AddComponent<BoxCollider>();
 		box.size = new Vector3(3.2f, 0.8f, 1f);
 
@@ -121,8 +121,6 @@ public static class Scenes
 		WeaponFire gun = PrefabWith<WeaponFire>(name);
 		gun.specialWeapon = special;
 		gun.cooldown = special ? 1f : 0.25f;
-		gun.shootingClip = AudioClip.Create(name + "Shot", 0.2f);
-		gun.noAmmoClip = AudioClip.Create(name + "Empty", 0.2f);
 		FireSpread spread = gun.gameObject.AddComponent<FireSpread>();
 		spread.weaponTip = Child(gun.gameObject, "Tip", -1f, 0f).transform;
 		spread.prefab = projectile;
@@ -276,19 +274,34 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The player's car as the garage reads the save: the saved used parts (a new save gives car i with its
-	/// initial colour, no decal/strip/weapon, upgrades 0), the current car, and the current weapon and level.
+	/// Car i's used parts as the garage reads them from the save (GarageGUI.LoadUsedParts): a new save gives car i
+	/// its initial colour, upgrade levels 0, wheel 0 and no decal, strip or weapon.
 	/// </summary>
-	public static CarData SavedPlayerCar(CarInstantiator ci)
+	public static CarData SavedCar(CarInstantiator ci, int i)
 	{
 		CarData[] used = Serialization.LoadCarData();
-		int car = ci.MapGarageIndex(ValteRixPlayerPrefs.GetInt("CurrentCar", 0));
-		CarData data;
-		if (car < used.Length) data = used[car].Clone();
-		else data = new CarData { carIndex = car, speedUpgradeLevel = 0, boostUpgradeLevel = 0, armorUpgradeLevel = 0, colorIndex = ci.GetCar(car).initialColor };
-		data.weaponIndex = ValteRixPlayerPrefs.GetInt("CurrentWeapon", 0);
-		data.weaponLevel = ValteRixPlayerPrefs.GetInt("WeaponLevel" + data.weaponIndex);
-		return data;
+		if (i < used.Length) return used[i].Clone();
+		return new CarData { carIndex = i, speedUpgradeLevel = 0, boostUpgradeLevel = 0, armorUpgradeLevel = 0, colorIndex = ci.GetCar(i).initialColor };
+	}
+
+	/// <summary>
+	/// The car a stage button starts a race with (StageButton.onClick): the current car with the current weapon
+	/// and its level; FixedCar takes the rule's car instead, FixedWeapon the rule's weapon at its saved level,
+	/// NoWeapon no weapon (-2).
+	/// </summary>
+	public static CarData StageCar(CarInstantiator ci, RaceDefinition race)
+	{
+		int current = ci.MapGarageIndex(ValteRixPlayerPrefs.GetInt("CurrentCar", 0));
+		CarData car = SavedCar(ci, race.specialRule == SpecialRule.FixedCar ? race.specialRuleIndex : current);
+		car.weaponIndex = ValteRixPlayerPrefs.GetInt("CurrentWeapon", 0);
+		if (race.specialRule == SpecialRule.FixedWeapon) car.weaponIndex = race.specialRuleIndex;
+		car.weaponLevel = ValteRixPlayerPrefs.GetInt("WeaponLevel" + car.weaponIndex);
+		if (race.specialRule == SpecialRule.NoWeapon)
+		{
+			car.weaponIndex = -2;
+			car.weaponLevel = 0;
+		}
+		return car;
 	}
 
 	/// <summary>The garage's car-owned bit mask as GoButton builds it (a new save owns car 0 only).</summary>
@@ -299,5 +312,87 @@ public static class Scenes
 		for (int i = 0; i < ci.carCount; i++)
 			if (i < owned.Length ? owned[i].isCarOwned : i == 0) mask |= 1 << (i & 0x1f);
 		return mask;
+	}
+
+	// ---- Race scene ----
+
+	static GameObject Message(string name) { return Host.Prefab(name); }
+
+	static GameObject[] Messages(string prefix, int count)
+	{
+		GameObject[] m = new GameObject[count];
+		for (int i = 0; i < count; i++) m[i] = Message(prefix + (i + 1));
+		return m;
+	}
+
+	// A button scheme's object: BottomOffset with the named buttons, TopOffset with the pause button.
+	static GameObject InputScheme(string name, params string[] buttons)
+	{
+		GameObject scheme = new GameObject(name);
+		GameObject bottom = Child(scheme, "BottomOffset");
+		foreach (string b in buttons) Child(bottom, b).AddComponent<UIButton>();
+		Child(Child(scheme, "TopOffset"), "PauseButton").AddComponent<UIButton>();
+		return scheme;
+	}
+
+	/// <summary>
+	/// The race scene (any track): a flat ground on the Floor layer from before the start to past the finish,
+	/// the finish line carrying SinglePlayerRaceControl (its x is the finish, startPosition the start) and
+	/// Finish, the main camera with CameraControl, MessageDisplay, RaceTime, Director with recorded TrackData,
+	/// both input schemes (InputConfig1 buttons, InputConfig2 tilt) and BGMControl.
+	/// </summary>
+	public static SinglePlayerRaceControl RaceScene()
+	{
+		GameObject ground = new GameObject("Ground");
+		ground.layer = Layers.Floor;
+		ground.transform.position = new Vector3((StartX + FinishX) / 2f, -5f, 0f);
+		ground.AddComponent<BoxCollider>().size = new Vector3(FinishX - StartX + 400f, 10f, 20f);
+
+		GameObject finish = new GameObject("FinishLine");
+		finish.transform.position = new Vector3(FinishX, 0f, 0f);
+		finish.AddComponent<ParticleEmitter>().emit = false;
+		finish.AddComponent<Finish>();
+		SinglePlayerRaceControl race = finish.AddComponent<SinglePlayerRaceControl>();
+		race.startPosition = new Vector3(StartX, 1.2f, 0f);
+		GameObject marker = Host.Prefab("PredictionMarker");
+		marker.AddComponent<MeshRenderer>();
+		race.predictionMarker = marker.transform;
+
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<CameraControl>().finish = finish.transform;
+
+		MessageDisplay messages = new GameObject("MessageDisplay").AddComponent<MessageDisplay>();
+		messages.countdown = Message("Countdown");
+		messages.placePrefabs = Messages("Place", 8);
+		messages.flipPrefabs = Messages("Flip", 3);
+		messages.deathPrefabs = Messages("Death", 1);
+		messages.badLandPrefabs = Messages("BadLand", 1);
+		messages.killPrefabs = Messages("Kill", 2);
+		messages.multikillPrefab = Message("Multikill");
+		messages.finishWin = AudioClip.Create("FinishWin", 2f);
+		messages.finishNormal = AudioClip.Create("FinishNormal", 2f);
+
+		new GameObject("RaceTime").AddComponent<RaceTime>();
+
+		// Rivals out of the player's range replay this recording: one sample a second at 20 m/s.
+		GameObject director = new GameObject("Director");
+		Director d = director.AddComponent<Director>();
+		d.inverseDefaultSpeed = d.inverseDefaultSpeedNitro = d.inverseDefaultNoWeapon = 0.05f;
+		d.trackData = director.AddComponent<TrackData>();
+		TrackSlice slice = Child(director, "Slice").AddComponent<TrackSlice>();
+		slice.points = new TrackPoint[(int)((FinishX - StartX) / 20f) + 20];
+		for (int i = 0; i < slice.points.Length; i++)
+			slice.points[i] = new TrackPoint { position = new Vector2(StartX + 20f * i, 1.2f), velocity = new Vector2(20f, 0f) };
+		d.trackData.slices = new[] { slice };
+
+		InputScheme("InputConfig1", "BreakButton", "ShootButton", "CWArrow", "CCWArrow").AddComponent<InputConfig1>();
+		InputScheme("InputConfig2", "ShootButton", "BreakButton").AddComponent<InputConfig2>();
+
+		BGMControl bgm = new GameObject("BGM Control").AddComponent<BGMControl>();
+		bgm.music = AudioClip.Create("Music", 60f);
+		bgm.racingEnd = AudioClip.Create("RacingEnd", 10f);
+		return race;
 	}
 }

@@ -46,7 +46,7 @@ public class IntegrationNotifications
         }
         else
         {
-            message = "Warrior, get 100%% more cash within the next 24 hours!";
+            message = "Warrior, get 100% more cash within the next 24 hours!";
         }
 
         ScheduleSingleLocalNotification(message);

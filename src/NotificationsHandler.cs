@@ -97,6 +97,7 @@ public class NotificationsHandler : MonoBehaviour {
 
 	void Start () {
         IntegrationFlurry.Init();
+        IntegrationNotifications.InitPush();
         StartCoroutine(KeepChecking());
 	}
 

@@ -6,7 +6,7 @@ public class PortingHelper : MonoBehaviour {
 		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			return iPhoneSettings.generation == iPhoneGeneration.iPad1Gen || iPhoneSettings.generation == iPhoneGeneration.iPad2Gen;
 		} else {
-			return Camera.main.aspect > 0.7f;
+			return 1 / Camera.main.aspect > 0.7f;
 		}
 	}
 	

@@ -27,7 +27,8 @@ public class UIPanel : UIPanelBase
 {
 }
 
-// Items are kept in order; they are not re-parented under the list.
+// Items are kept in order; an item added as a GameObject is put under the list, as the plug-in does (an item added
+// as a list object keeps its parent).
 public class UIScrollList : MonoBehaviour
 {
 	readonly List<IUIListObject> items = new List<IUIListObject>();
@@ -41,7 +42,9 @@ public class UIScrollList : MonoBehaviour
 	public void AddItem(GameObject go)
 	{
 		IUIListObject item = (IUIListObject)go.GetComponent(typeof(IUIListObject));
-		if (item != null) items.Add(item);
+		if (item == null) return;
+		go.transform.parent = transform;
+		items.Add(item);
 	}
 
 	public void ClearList(bool destroy)

@@ -26,6 +26,7 @@ public static class TwitterAndroid
     public static bool LoginFailsForTest;
     public static string UserNameForTest = "player";
     public static readonly List<string> Posts = new List<string>();
+    public static int LoginDialogsShown;
 
     public static void init(string consumerKey, string consumerSecret)
     {
@@ -36,6 +37,7 @@ public static class TwitterAndroid
 
     public static void showLoginDialog()
     {
+        LoginDialogsShown++;
         PluginStandIns.Later(() =>
         {
             if (LoginFailsForTest) { TwitterAndroidManager.LoginFailed("login refused"); return; }
@@ -61,6 +63,7 @@ public static class TwitterAndroid
     internal static void Reset()
     {
         loggedIn = false;
+        LoginDialogsShown = 0;
         LoginFailsForTest = false;
         UserNameForTest = "player";
         Posts.Clear();
