@@ -36,7 +36,7 @@ public class Money : MonoBehaviour {
 	}
 	IEnumerator KeepChecking() {
 		while (true) {
-			if (!LoadScreen.duringLoad) {
+			if (SinglePlayerRaceControl.instance==null && !LoadScreen.duringLoad) {
 				//check if apurchase has been made
 				List<StoreKitTransaction> purchaseList = IABAndroid.getAllSavedTransactions();
 				int purchaseListCount = purchaseList.Count;

@@ -74,6 +74,8 @@ public class SinglePlayerRaceControl : MonoBehaviour
 		input2 = FindAny<InputConfig2>();
 		
 		SpawnCars();
+		// The player's car passes its flips, kills, deaths and bad landings to the message display.
+		cars[0].AddComponent<PlayerGUI>().messages = messageDisplay;
 		ApplyInputConfig();
 		if (ValteRixPlayerPrefs.HasKey("InputOffset"))
 		{

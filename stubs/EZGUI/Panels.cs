@@ -27,8 +27,7 @@ public class UIPanel : UIPanelBase
 {
 }
 
-// Items are kept in order; an item added as a GameObject is put under the list, as the plug-in does (an item added
-// as a list object keeps its parent).
+// Items are kept in order; an added item is put under the list, as the plug-in does.
 public class UIScrollList : MonoBehaviour
 {
 	readonly List<IUIListObject> items = new List<IUIListObject>();
@@ -37,7 +36,12 @@ public class UIScrollList : MonoBehaviour
 
 	public IUIListObject GetItem(int index) { return items[index]; }
 
-	public void AddItem(IUIListObject item) { items.Add(item); }
+	public void AddItem(IUIListObject item)
+	{
+		Component c = item as Component;
+		if (c != null) c.transform.parent = transform;
+		items.Add(item);
+	}
 
 	public void AddItem(GameObject go)
 	{
