@@ -44,47 +44,29 @@ public static class Program
 
 		// The player's input scheme is the buttons one (InputConfig1, the game's default): once it has the car it
 		// holds the accelerator (accelerate = 1) until the brake button is pressed, which it never is here.
-		SinglePlayerRaceControl control = null;
-		float startTime = -1f;
-		var finishTimes = new Dictionary<GameObject, float>();
-		var finishOrder = new List<GameObject>();
-		for (int frame = 0; frame < FrameCap; frame++)
+		ResultInfo info = null;
+		for (int frame = 0; frame < FrameCap && info == null; frame++)
 		{
 			Host.Frame();
-			control = SinglePlayerRaceControl.instance;
-			if (control == null) continue;
-			if (startTime < 0f && control.IsRunning()) startTime = Time.time;
-			foreach (GameObject car in control.cars)
-			{
-				if (car == null || finishTimes.ContainsKey(car) || !car.GetComponent<CarControlNoTorque>().finished) continue;
-				finishTimes[car] = Time.time - startTime;
-				finishOrder.Add(car);
-			}
-			GameObject player = control.GetPlayerCar();
-			if (player != null && finishTimes.ContainsKey(player)) break;
+			info = (ResultInfo)UnityEngine.Object.FindObjectOfType(typeof(ResultInfo));
 		}
-
-		ResultInfo info = (ResultInfo)UnityEngine.Object.FindObjectOfType(typeof(ResultInfo));
-		if (control == null || info == null)
+		SinglePlayerRaceControl control = SinglePlayerRaceControl.instance;
+		if (info == null)
 		{
 			Console.WriteLine("The race did not finish within " + FrameCap + " frames.");
 			return 1;
 		}
 
-		// Places: the finish order, then the cars still racing, leading first.
-		var standing = new List<GameObject>(finishOrder);
-		var racing = new List<GameObject>();
-		foreach (GameObject car in control.cars) if (car != null && !finishTimes.ContainsKey(car)) racing.Add(car);
-		racing.Sort((a, b) => b.transform.position.x.CompareTo(a.transform.position.x));
-		standing.AddRange(racing);
+		// Places: the finished cars by their race time, then the cars still racing, leading first.
+		var standing = new List<GameObject>(control.GetAllCars());
+		Func<GameObject, bool> done = car => car.GetComponent<CarControlNoTorque>().finished;
+		Func<GameObject, float> time = car => car.GetComponent<CarStatsInRace>().time;
+		standing.Sort((a, b) => done(a) != done(b) ? done(b).CompareTo(done(a))
+			: done(a) ? time(a).CompareTo(time(b)) : b.transform.position.x.CompareTo(a.transform.position.x));
 
 		Console.WriteLine("Race: " + race.name + " (" + scene + "), special rule " + race.specialRule + ", " + control.cars.Length + " cars");
 		for (int i = 0; i < standing.Count; i++)
-		{
-			float t;
-			string time = finishTimes.TryGetValue(standing[i], out t) ? t.ToString("0.00") + " s" : "still racing";
-			Console.WriteLine((i + 1) + ". " + standing[i].name + "  " + time);
-		}
+			Console.WriteLine((i + 1) + ". " + standing[i].name + "  " + (done(standing[i]) ? time(standing[i]).ToString("0.00") + " s" : "still racing"));
 		int cash = info.moneyPosition + info.moneyCarDestroyed + info.moneyFlipsDone + info.moneyCollected;
 		Console.WriteLine("Cash: " + cash + " (place " + info.moneyPosition + ", cars destroyed " + info.moneyCarDestroyed
 			+ ", flips " + info.moneyFlipsDone + ", collected " + info.moneyCollected + ")");

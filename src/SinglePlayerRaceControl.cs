@@ -28,6 +28,7 @@ public class SinglePlayerRaceControl : MonoBehaviour
 	private bool released;
 	private bool[] finished;
 	private int finishedCount;
+	private float startTime;
 	private InputDirectorDriverAI[] controllers;
 	private List<EnemyCarConfig> enemyConfigs = new List<EnemyCarConfig>();
 	
@@ -97,6 +98,7 @@ public class SinglePlayerRaceControl : MonoBehaviour
 		
 		// Go: the clock starts and every car gets its driver.
 		raceTime.StartTimer();
+		startTime = Time.time;
 		cars[0].GetComponent<CarControlNoTorque>().playerSound.OnEngineStart();
 		for (int i = 0; i < controllers.Length; i++)
 		{
@@ -241,9 +243,9 @@ public class SinglePlayerRaceControl : MonoBehaviour
 	/// </summary>
 	void HandInput()
 	{
-		if (input1 != null && input2 != null)
+		Component scheme = (inputConfig == 2) ? (Component)input2 : input1;
+		if (scheme != null)
 		{
-			GameObject scheme = (inputConfig == 2) ? input2.gameObject : input1.gameObject;
 			scheme.SendMessage("SetInput", cars[0].GetComponent<CarInput>());
 		}
 	}
@@ -312,6 +314,7 @@ public class SinglePlayerRaceControl : MonoBehaviour
 			finished[i] = true;
 			finishedCount++;
 			cars[i].GetComponent<CarControlNoTorque>().SetFinished();
+			cars[i].GetComponent<CarStatsInRace>().time = Time.time - startTime;
 			if (i == 0)
 			{
 				PlayerFinished(finishedCount);

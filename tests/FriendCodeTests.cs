@@ -73,7 +73,7 @@ public class FriendCodeTests : GameTest
 		manager.popupPrefab = prefab;
 		manager.RedeemCodeScreen = screen;
 		manager.MainMenu = new GameObject("MainMenu");
-		manager.ValteRixBarMenu = new GameObject("ValteRixBar");
+		manager.ValteRixBarMenu = new GameObject("Bar");
 		manager.ValteRixBarMenu.AddComponent<UIPanel>();
 		CodePanel panel = Child("CodePanel", screen).AddComponent<CodePanel>();
 		panel.cm = manager;

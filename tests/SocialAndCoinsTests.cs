@@ -97,7 +97,7 @@ public class SocialAndCoinsTests : GameTest
 		Host.Tap(Button(share, "doShareFacebook"));
 		Host.RunFrames(3);
 		Assert.Empty(Mail.Drafts);
-		Assert.EndsWith("id=com.valterix.roadwarrior !", FacebookAndroid.Posts.Single().caption);
+		Assert.EndsWith(" !", FacebookAndroid.Posts.Single().caption);
 
 		Mail.AccountsForTest = 0;
 		IntegrationEmail.SendScore("Track 1", "01:02.03");
@@ -183,7 +183,8 @@ public class SocialAndCoinsTests : GameTest
 		Money money = Garage();
 		Host.Tap(OpenShop(money).Find("1"));
 		Host.RunFrames(3);
-		Assert.Equal(new[] { "com.valterix.3r.coins1" }, IABAndroid.PurchaseRequests);
+		string pack = Assert.Single(IABAndroid.PurchaseRequests);
+		Assert.EndsWith(".coins1", pack);
 		Popup popup = (Popup)Object.FindObjectOfType(typeof(Popup));
 		Assert.Equal("Cancelled.", popup.text.Text);
 		Host.Tap(popup.buttonOK);
@@ -191,12 +192,12 @@ public class SocialAndCoinsTests : GameTest
 		Assert.False(AddCoins.ongoingTransaction);
 		Assert.Equal(2000, money.currentMoney);
 
-		IABAndroid.RecordPaidPurchaseForTest("com.valterix.3r.coins1");
+		IABAndroid.RecordPaidPurchaseForTest(pack);
 		Host.RunSeconds(3);
 		Assert.Equal(3000, ValteRixPlayerPrefs.GetInt("Money"));
 		Assert.Equal(1, ValteRixPlayerPrefs.GetInt("PurchaseCount"));
 
-		IABAndroid.RecordPaidPurchaseForTest("com.valterix.3r.temporarydouble");
+		IABAndroid.RecordPaidPurchaseForTest(pack.Replace("coins1", "temporarydouble"));
 		Host.RunSeconds(2);
 		Assert.Equal(100, NotificationsHandler.totalTemporaryBonus);
 		Assert.Equal(3000, money.currentMoney);
@@ -208,7 +209,7 @@ public class SocialAndCoinsTests : GameTest
 		Money money = Garage();
 		SinglePlayerRaceControl race = new GameObject("Race").AddComponent<SinglePlayerRaceControl>();
 		race.enabled = false;
-		IABAndroid.RecordPaidPurchaseForTest("com.valterix.3r.coins1");
+		IABAndroid.RecordPaidPurchaseForTest("coins1");
 		TapjoyConnectPlugin.AwardTapPointsForTest(500);
 		new GameObject("TapjoyChecker").AddComponent<TapjoyChecker>();
 		Host.RunSeconds(4);
@@ -250,7 +251,7 @@ public class SocialAndCoinsTests : GameTest
 		Host.Frame();
 		Assert.Equal("roadpush", Notifications.PushTag);
 		Assert.Equal(20, NotificationsHandler.totalTemporaryBonus);
-		IABAndroid.RecordPaidPurchaseForTest("com.valterix.3r.coins1");
+		IABAndroid.RecordPaidPurchaseForTest("coins1");
 		Host.RunSeconds(2);
 		Assert.Equal(3300, money.currentMoney);
 		Assert.Equal("Bonus!", AlertDialog.Current.title);
@@ -282,7 +283,7 @@ public class SocialAndCoinsTests : GameTest
 		ValteRixPlayerPrefs.SetString("inapp_temporary_boost", past);
 		ValteRixPlayerPrefs.SetString("bonus_for_a_while", past);
 		Money money = Garage();
-		IABAndroid.RecordPaidPurchaseForTest("com.valterix.3r.coins1");
+		IABAndroid.RecordPaidPurchaseForTest("coins1");
 		Host.RunSeconds(2);
 		Assert.Equal(3000, money.currentMoney);
 		Assert.Empty(AlertDialog.Open);

@@ -42,7 +42,7 @@ namespace UnityEngine
         // and its children too. Add its components after creating it; Instantiate gives live scene copies.
         public static GameObject Prefab(string name) { return new GameObject(name) { prefab = true }; }
 
-        // Destroys every object (kept ones and prefabs too), drops pending work, puts time back to zero.
+        // Destroys every object (kept ones and prefabs too), drops pending work and the scene loader, puts time back to zero.
         public static void Reset()
         {
             foreach (Object o in objects.ToArray())
@@ -60,6 +60,8 @@ namespace UnityEngine
             Errors.Clear();
             OpenedUrls.Clear();
             QuitCalled = false;
+            SceneLoader = null;
+            Levels = null;
             Platform = RuntimePlatform.Android;
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             ResetMath(); ResetMisc(); ResetPhysics(); ResetPlugins();
