@@ -32,10 +32,6 @@ public class SpriteRoot : MonoBehaviour
 public class SpriteBase : SpriteRoot
 {
 	protected bool animating;
-	protected int animIndex = -1;
-
-	// Index of the last animation started by PlayAnim (-1 if none).
-	public int AnimIndex { get { return animIndex; } }
 
 	public bool IsAnimating() { return animating; }
 
@@ -44,7 +40,7 @@ public class SpriteBase : SpriteRoot
 
 public class AutoSpriteBase : SpriteBase
 {
-	public void PlayAnim(int index) { animIndex = index; animating = true; }
+	public void PlayAnim(int index) { animating = true; }
 
 	public void StopAnim() { animating = false; }
 }
@@ -138,7 +134,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 
 public class UIButton : AutoSpriteControlBase
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, DISABLED }
 
 	public MonoBehaviour scriptWithMethodToInvoke;
 	public string methodToInvoke = "";

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIPanelManager : MonoBehaviour
 {
-	public enum SHOW_MODE { BringInForward, BringInBack, DismissForward, DismissBack }
+	public enum SHOW_MODE { BringInForward, DismissForward }
 }
 
 // Transitions are immediate: "Bring In ..." activates the panel's object tree, "Dismiss ..." deactivates it.
@@ -18,8 +18,7 @@ public class UIPanelBase : MonoBehaviour
 
 	public void StartTransition(UIPanelManager.SHOW_MODE mode)
 	{
-		bool bringIn = mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
-		gameObject.SetActiveRecursively(bringIn);
+		gameObject.SetActiveRecursively(mode == UIPanelManager.SHOW_MODE.BringInForward);
 	}
 }
 

@@ -14,19 +14,17 @@ public static class AdMobAndroidManager
 public static class AdMobAndroid
 {
     // Test-readable banner state.
-    public static string PublisherId;
     public static bool BannerShown;
     public static AdMobAndroidAd BannerType;
-    public static int BannerX, BannerY;
+    public static int BannerX;
 
-    public static void init(string publisherId) { PublisherId = publisherId; }
+    public static void init(string publisherId) { }
 
     public static void createBanner(AdMobAndroidAd type, int x, int y)
     {
         BannerShown = true;
         BannerType = type;
         BannerX = x;
-        BannerY = y;
         PluginStandIns.Later(() => { if (BannerShown) AdMobAndroidManager.Received(); });
     }
 
@@ -34,8 +32,7 @@ public static class AdMobAndroid
 
     internal static void Reset()
     {
-        PublisherId = null;
         BannerShown = false;
-        BannerX = BannerY = 0;
+        BannerX = 0;
     }
 }

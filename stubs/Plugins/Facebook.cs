@@ -23,7 +23,7 @@ public static class FacebookAndroidManager
 
 public static class FacebookAndroid
 {
-    public class Post { public string link, name, picture, caption; }
+    public class Post { public string link, caption; }
 
     static bool session;
 
@@ -53,7 +53,7 @@ public static class FacebookAndroid
         PluginStandIns.Later(() =>
         {
             if (!session) { FacebookAndroidManager.DialogFailed("no session"); return; }
-            Posts.Add(new Post { link = link, name = name, picture = picture, caption = caption });
+            Posts.Add(new Post { link = link, caption = caption });
             FacebookAndroidManager.DialogSucceeded("post_id=" + Posts.Count);
         });
     }

@@ -7,7 +7,6 @@ public static class FlurryPlugin
     {
         public string name;
         public Dictionary<string, string> parameters; // a copy; null when logged without
-        public bool timed;
     }
 
     public static readonly List<LoggedEvent> Events = new List<LoggedEvent>();
@@ -16,7 +15,7 @@ public static class FlurryPlugin
 
     public static void LogEvent(string eventName, bool timed)
     {
-        Events.Add(new LoggedEvent { name = eventName, timed = timed });
+        Events.Add(new LoggedEvent { name = eventName });
     }
 
     public static void LogEventWithParameters(string eventName, Dictionary<string, string> parameters)
@@ -26,7 +25,7 @@ public static class FlurryPlugin
 
     public static void LogEventWithParameters(string eventName, Dictionary<string, string> parameters, bool timed)
     {
-        Events.Add(new LoggedEvent { name = eventName, parameters = new Dictionary<string, string>(parameters), timed = timed });
+        Events.Add(new LoggedEvent { name = eventName, parameters = new Dictionary<string, string>(parameters) });
     }
 
     public static bool IsVideoAdAvailable() { return false; }

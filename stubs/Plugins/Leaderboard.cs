@@ -38,15 +38,14 @@ public static class LeaderboardManager
     static readonly List<Post> posts = new List<Post>();
     static bool loggedIn;
 
+    const string LocalPlayerName = "Player";
+
     // Test settings and records.
-    public static bool AvailableForTest = true;
     public static bool LoginRefusedForTest;
-    public static string LocalPlayerName = "Player";
     public static LeaderboardInitSettings InitSettings;
     public static readonly HashSet<string> Friends = new HashSet<string>();
-    public static readonly List<string> Shown = new List<string>(); // "boardId/scope" per ShowLeaderboard
 
-    public static bool IsLeaderboardAvailable() { return AvailableForTest; }
+    public static bool IsLeaderboardAvailable() { return true; }
 
     public static void Init(LeaderboardInitSettings settings) { InitSettings = settings; }
 
@@ -91,7 +90,7 @@ public static class LeaderboardManager
 
     public static string GetLocalPlayerName() { return LocalPlayerName; }
 
-    public static void ShowLeaderboard(string boardId, LeaderboardTimeScope scope) { Shown.Add(boardId + "/" + scope); }
+    public static void ShowLeaderboard(string boardId, LeaderboardTimeScope scope) { }
 
     // Test-only: another player's (or the local player's) score, posted daysAgo days ago.
     public static void AddScoreForTest(string boardId, string alias, long score, string formattedValue, double daysAgo = 0)
@@ -103,11 +102,8 @@ public static class LeaderboardManager
     {
         posts.Clear();
         loggedIn = false;
-        AvailableForTest = true;
         LoginRefusedForTest = false;
-        LocalPlayerName = "Player";
         InitSettings = null;
         Friends.Clear();
-        Shown.Clear();
     }
 }

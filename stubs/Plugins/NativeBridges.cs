@@ -69,7 +69,7 @@ public static class AlertDialog
 
 public static class Mail
 {
-    public class Draft { public string subject, html, to; }
+    public class Draft { public string html; }
 
     // Test settings and records: 0 = no mail account on the device.
     public static int AccountsForTest = 1;
@@ -79,7 +79,7 @@ public static class Mail
 
     public static void OpenMailHTML(string subject, string html, string to)
     {
-        Drafts.Add(new Draft { subject = subject, html = html, to = to });
+        Drafts.Add(new Draft { html = html });
     }
 
     internal static void Reset()
@@ -115,30 +115,26 @@ public static class Notifications
 {
     public class Scheduled
     {
-        public string title, text, extra, prefix;
+        public string text, prefix;
         public float dueAt; // on the Notifications clock (Now)
     }
 
-    // Test-readable state: the push registration (never contacted) and the scheduled local notifications.
-    public static string PushUrl, PushTag;
+    // Test-readable state: the push registration's tag (never contacted) and the scheduled local notifications.
+    public static string PushTag;
     public static readonly List<Scheduled> ScheduledList = new List<Scheduled>();
     static readonly List<Notification> delivered = new List<Notification>();
     static float clockOffset;
 
     // Seconds: Time.realtimeSinceStartup plus what tests added with AdvanceClockForTest.
-    public static float Now { get { return Time.realtimeSinceStartup + clockOffset; } }
+    static float Now { get { return Time.realtimeSinceStartup + clockOffset; } }
 
-    public static void InitPushNotifications(string url, string tag)
-    {
-        PushUrl = url;
-        PushTag = tag;
-    }
+    public static void InitPushNotifications(string url, string tag) { PushTag = tag; }
 
     public static void UnregisterLocalNotifications() { ScheduledList.Clear(); }
 
     public static void ScheduleLocalNotification(string title, string text, string extra, int delaySeconds, string prefix)
     {
-        ScheduledList.Add(new Scheduled { title = title, text = text, extra = extra, prefix = prefix, dueAt = Now + delaySeconds });
+        ScheduledList.Add(new Scheduled { text = text, prefix = prefix, dueAt = Now + delaySeconds });
     }
 
     // Each notification once, oldest first: those delivered by a test, then scheduled ones that are due
@@ -170,7 +166,7 @@ public static class Notifications
 
     internal static void Reset()
     {
-        PushUrl = PushTag = null;
+        PushTag = null;
         ScheduledList.Clear();
         delivered.Clear();
         clockOffset = 0;

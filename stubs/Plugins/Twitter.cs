@@ -24,7 +24,6 @@ public static class TwitterAndroid
 
     // Test settings and records.
     public static bool LoginFailsForTest;
-    public static string UserNameForTest = "player";
     public static readonly List<string> Posts = new List<string>();
     public static int LoginDialogsShown;
 
@@ -42,7 +41,7 @@ public static class TwitterAndroid
         {
             if (LoginFailsForTest) { TwitterAndroidManager.LoginFailed("login refused"); return; }
             loggedIn = true;
-            TwitterAndroidManager.LoginSucceeded(UserNameForTest);
+            TwitterAndroidManager.LoginSucceeded("player");
         });
     }
 
@@ -65,7 +64,6 @@ public static class TwitterAndroid
         loggedIn = false;
         LoginDialogsShown = 0;
         LoginFailsForTest = false;
-        UserNameForTest = "player";
         Posts.Clear();
     }
 }

@@ -3,12 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AnimationClip : Object
-    {
-        public float length { get; private set; }
-
-        public static AnimationClip Create(string name, float length) => new AnimationClip { name = name, length = length };
-    }
+    public class AnimationClip : Object { }
 
     public class AnimationState
     {
@@ -21,10 +16,9 @@ namespace UnityEngine
         public AnimationClip clip;
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         bool playing;
-        float startTime;
 
-        // Plays until Stop, or until the clip's length has passed in game time when it has a clip.
-        public bool isPlaying => playing && (clip == null || Time.time - startTime < clip.length);
+        // Plays until Stop.
+        public bool isPlaying => playing;
 
         // A state is made on first use of its name.
         public AnimationState this[string name]
@@ -36,12 +30,11 @@ namespace UnityEngine
             }
         }
 
-        public void Play() { playing = true; startTime = Time.time; }
+        public void Play() { playing = true; }
         public void Stop() { playing = false; }
 
         public void Rewind()
         {
-            startTime = Time.time;
             foreach (AnimationState s in states.Values) s.time = 0f;
         }
 

@@ -1,14 +1,13 @@
-// Stand-in for the Unity 3.5 engine (UnityEngine): AnimationCurve and Keyframe (Hermite curve through keys, clamped outside them).
+// Stand-in for the Unity 3.5 engine (UnityEngine): AnimationCurve and Keyframe (Hermite curve through keys with flat tangents, clamped outside them).
 using System;
 
 namespace UnityEngine
 {
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
+        public float time, value;
 
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     public class AnimationCurve
@@ -40,8 +39,7 @@ namespace UnityEngine
             float dt = b.time - a.time;
             if (dt <= 0f) return b.value;
             float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
-            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
-                 + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+            return (2f * s3 - 3f * s2 + 1f) * a.value + (-2f * s3 + 3f * s2) * b.value;
         }
     }
 }

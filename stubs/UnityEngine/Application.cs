@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor, IPhonePlayer, Android }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -14,7 +14,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return Host.Platform; } }
         public static bool isPlaying { get { return true; } }
-        public static NetworkReachability internetReachability { get { return Host.InternetReachability; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; } = "";
 

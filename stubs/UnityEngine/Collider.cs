@@ -67,7 +67,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public Collider collider;
     }
 
     public class WheelCollider : Collider
@@ -115,7 +114,6 @@ namespace UnityEngine
                 return false;
             hit.point = rh.point;
             hit.normal = rh.normal;
-            hit.collider = rh.collider;
             distance = rh.distance;
             return true;
         }

@@ -1,18 +1,17 @@
-// Stand-in for the Unity 3.5 engine (UnityEngine): immediate-mode GUI driven by the host (Host.ClickGUI, Host.GuiLabels).
+// Stand-in for the Unity 3.5 engine (UnityEngine): immediate-mode GUI driven by the host (Host.ClickGUI, Host.SetGUISlider).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class GUI
     {
-        internal static readonly List<string> labels = new List<string>();
         internal static readonly List<string> clicks = new List<string>();
         internal static readonly Dictionary<int, float> sliderValues = new Dictionary<int, float>();
         static int sliderIndex;
 
         static GUI()
         {
-            Host.FrameStarted += () => { labels.Clear(); sliderIndex = 0; changed = false; };
+            Host.FrameStarted += () => { sliderIndex = 0; changed = false; };
         }
 
         public static bool changed { get; set; }
@@ -25,7 +24,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static void Label(Rect position, string text) => labels.Add(text);
+        public static void Label(Rect position, string text) { }
 
         // Sliders are told apart by their order in the frame; a value the host set is used once.
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)

@@ -31,8 +31,6 @@ namespace UnityEngine
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
         // A prefab (Host.Prefab) and everything under it is an asset: outside the scene, no messages.
         internal bool IsAsset { get { return tr.root.gameObject.prefab; } }

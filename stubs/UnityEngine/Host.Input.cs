@@ -1,13 +1,9 @@
 // Stand-in for the Unity 3.5 engine (UnityEngine): what the host sets for the device (input, screen, GUI, keyboard).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public static partial class Host
     {
         public static void SetKey(KeyCode key, bool down) { if (down) Input.keys.Add(key); else Input.keys.Remove(key); }
-        public static void SetAxis(string name, float value) => Input.axes[name] = value;
-        public static void SetButton(string name, bool down) { if (down) Input.buttons.Add(name); else Input.buttons.Remove(name); }
 
         // A click (screen pixels, origin bottom-left) reads as GetMouseButtonDown in the next frame only.
         public static void ClickMouse(int button, Vector3 position)
@@ -21,7 +17,7 @@ namespace UnityEngine
         public static void SetTouchCount(int count) => Input.touchCount = count;
 
         // Clears all input above, plus pending GUI clicks and slider values.
-        public static void ClearInput()
+        static void ClearInput()
         {
             Input.Clear();
             GUI.clicks.Clear();
@@ -34,8 +30,6 @@ namespace UnityEngine
         public static void ClickGUI(string label) => GUI.clicks.Add(label);
         // The index-th GUI.HorizontalSlider of a frame returns this value once.
         public static void SetGUISlider(int index, float value) => GUI.sliderValues[index] = value;
-        // The texts drawn by GUI.Label since this frame started.
-        public static IReadOnlyList<string> GuiLabels => GUI.labels;
 
         // The keyboard last opened by iPhoneKeyboard.Open (null if none); TypeOnKeyboard fills it and closes it.
         public static iPhoneKeyboard Keyboard => iPhoneKeyboard.last;

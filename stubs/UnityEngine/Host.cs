@@ -12,14 +12,13 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
 
         // Unscaled length of one frame, in seconds.
-        public static float FrameTime = 1f / 30f;
-        public static int FrameCount { get; internal set; }
-        public static event Action FrameStarted;
+        internal const float FrameTime = 1f / 30f;
+        internal static int FrameCount { get; set; }
+        internal static event Action FrameStarted;
         // Scene names by build index (Application.LoadLevel(int)); SceneLoader builds the named scene's objects.
         public static string[] Levels;
         public static Action<string> SceneLoader;
         public static RuntimePlatform Platform = RuntimePlatform.Android;
-        public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         // Exceptions thrown by game scripts in messages, coroutines and invokes (also logged).
         public static readonly List<Exception> Errors = new List<Exception>();
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -63,7 +62,6 @@ namespace UnityEngine
             SceneLoader = null;
             Levels = null;
             Platform = RuntimePlatform.Android;
-            InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             ResetMath(); ResetMisc(); ResetPhysics(); ResetPlugins();
         }
 

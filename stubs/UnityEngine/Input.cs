@@ -3,15 +3,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27, Home = 278, Menu = 319 }
+    public enum KeyCode { Escape = 27, Home = 278, Menu = 319 }
 
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum DeviceOrientation { Unknown, LandscapeLeft, LandscapeRight }
 
     public static class Input
     {
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        internal static readonly HashSet<string> buttons = new HashSet<string>();
         // Mouse buttons clicked by the host wait for the next frame start, then read as down for that frame only.
         internal static readonly bool[] mousePending = new bool[3];
         static readonly bool[] mouseDown = new bool[3];
@@ -31,13 +29,14 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; } = true;
 
         public static bool GetKey(KeyCode key) => keys.Contains(key);
-        public static bool GetButton(string name) => buttons.Contains(name);
-        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
+        // No host sets axes or buttons: they read as at rest.
+        public static bool GetButton(string name) => false;
+        public static float GetAxis(string name) => 0f;
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < mouseDown.Length && mouseDown[button];
 
         internal static void Clear()
         {
-            keys.Clear(); axes.Clear(); buttons.Clear();
+            keys.Clear();
             for (int i = 0; i < mouseDown.Length; i++) { mouseDown[i] = false; mousePending[i] = false; }
             mousePosition = Vector3.zero; acceleration = Vector3.zero;
             deviceOrientation = DeviceOrientation.Unknown; touchCount = 0; multiTouchEnabled = true;

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
         public static float timeSinceLevelLoad { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get { return Host.FrameCount; } }
         internal static float fixedAccumulator;
 
         internal static void Reset()

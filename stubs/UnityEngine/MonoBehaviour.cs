@@ -15,7 +15,6 @@ namespace UnityEngine
             return c;
         }
         public void StopCoroutine(string methodName) { Loop.StopCoroutines(this, methodName); }
-        public void StopAllCoroutines() { Loop.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Host.invokes.Add(new Loop.Timer { owner = this, method = methodName, due = Time.time + time }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -24,7 +23,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { Host.invokes.RemoveAll(t => t.owner == (object)this); }
         public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(t => t.owner == (object)this && t.method == methodName); }
-        public bool IsInvoking(string methodName) { return Host.invokes.Exists(t => t.owner == (object)this && t.method == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

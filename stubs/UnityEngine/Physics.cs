@@ -132,7 +132,7 @@ namespace UnityEngine
             {
                 Rigidbody b = (Rigidbody)o;
                 if (!b.isKinematic) Simulate(b, cols, dt);
-                b.force = b.accel = b.deltaV = b.torque = Vector3.zero;
+                b.force = b.accel = b.torque = Vector3.zero;
             }
             SendContacts(cols);
         }
@@ -169,7 +169,7 @@ namespace UnityEngine
                 if (drive != 0) b.AddForceAtPosition(fw * drive, hit.point);
             }
 
-            Vector3 v = b.velocity + ((b.useGravity ? gravity : Vector3.zero) + b.force / m + b.accel) * dt + b.deltaV;
+            Vector3 v = b.velocity + ((b.useGravity ? gravity : Vector3.zero) + b.force / m + b.accel) * dt;
             Vector3 av = b.angularVelocity + b.torque * (dt / inertia);
             v = v * Clamp(1f - b.drag * dt, 0f, 1f);
             av = av * Clamp(1f - b.angularDrag * dt, 0f, 1f);

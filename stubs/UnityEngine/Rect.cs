@@ -1,10 +1,8 @@
-// Stand-in for the Unity 3.5 engine (UnityEngine): Rect (screen rectangle).
+// Stand-in for the Unity 3.5 engine (UnityEngine): Rect (screen rectangle); the GUI stand-in places nothing, so it keeps no values.
 namespace UnityEngine
 {
     public struct Rect
     {
-        public float x, y, width, height;
-
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(float x, float y, float width, float height) { }
     }
 }

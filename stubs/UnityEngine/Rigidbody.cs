@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     [Flags]
     public enum RigidbodyConstraints { FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32 }
@@ -20,8 +20,8 @@ namespace UnityEngine
         public Vector3 centerOfMass; // local to the transform
         public RigidbodyConstraints constraints;
 
-        // What was applied since the last step: forces (N), accelerations, velocity changes, torques (N m).
-        internal Vector3 force, accel, deltaV, torque;
+        // What was applied since the last step: forces (N), accelerations, torques (N m).
+        internal Vector3 force, accel, torque;
 
         public Vector3 worldCenterOfMass { get { return transform.position + transform.rotation * centerOfMass; } }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -33,8 +33,6 @@ namespace UnityEngine
             {
                 case ForceMode.Force: force += f; break;
                 case ForceMode.Acceleration: accel += f; break;
-                case ForceMode.Impulse: deltaV += f / mass; break;
-                default: deltaV += f; break;
             }
         }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }

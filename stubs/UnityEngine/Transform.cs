@@ -39,7 +39,6 @@ namespace UnityEngine
         }
         public Vector3 up { get { return rotation * new Vector3(0, 1, 0); } }
         public Vector3 right { get { return rotation * new Vector3(1, 0, 0); } }
-        public Vector3 forward { get { return rotation * new Vector3(0, 0, 1); } }
 
         // Setting the parent keeps the world position, rotation and scale.
         public Transform parent

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public string text { get; private set; } = "";
         public string error { get; private set; }
-        public bool isDone => true;
 
         public WWW(string url)
         {
