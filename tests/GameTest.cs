@@ -26,6 +26,17 @@ public abstract class GameTest : IDisposable
 		Host.Seed(1);
 		ValteRixPlayerPrefs.DeleteAll();
 		ValteRixPlayerPrefs.Save();
+		// The game's own statics outlive a scene, so they go back to a fresh start too.
+		LoadScreen.duringLoad = false;
+		GlobalVars.watchedTutorialInThisRun = GlobalVars.showTutorial = false;
+		GlobalVars.sceneToLoad = "";
+	}
+
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
 	}
 
 	public virtual void Dispose()

@@ -5,13 +5,6 @@ using Xunit;
 
 public class LoadScreenTests : GameTest
 {
-	public LoadScreenTests()
-	{
-		GlobalVars.watchedTutorialInThisRun = GlobalVars.showTutorial = false;
-		GlobalVars.sceneToLoad = "";
-		LoadScreen.duringLoad = false;
-	}
-
 	[Fact]
 	public void PlayLogsAndLoadsTheGarageKeepingTheClickSound()
 	{

@@ -5,13 +5,6 @@ using Xunit;
 
 public class MenuHudTests : GameTest
 {
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static UIButton Button(GameObject parent, string name, MonoBehaviour script = null, string method = "")
 	{
 		UIButton b = Child(parent, name).AddComponent<UIButton>();

@@ -4,13 +4,6 @@ using Xunit;
 
 public class SocialAndCoinsTests : GameTest
 {
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static UIButton Button(GameObject go, MonoBehaviour target, string method)
 	{
 		UIButton b = go.AddComponent<UIButton>();

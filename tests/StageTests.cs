@@ -121,13 +121,6 @@ class StageScene
 
 public class StageTests : GameTest
 {
-	public StageTests()
-	{
-		GlobalVars.watchedTutorialInThisRun = GlobalVars.showTutorial = false;
-		GlobalVars.sceneToLoad = "";
-		LoadScreen.duringLoad = false;
-	}
-
 	[Fact]
 	public void GoStepsBackToAnOwnedCarAndListsFiveLabelledStagesAndBackReturns()
 	{
