@@ -44,40 +44,25 @@ public class FriendCodeTests : GameTest
 		Assert.True(done());
 	}
 
-	static GameObject Child(string name, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static UIButton Button(string name, GameObject parent, MonoBehaviour script, string method)
-	{
-		UIButton b = Child(name, parent).AddComponent<UIButton>();
-		b.scriptWithMethodToInvoke = script;
-		b.methodToInvoke = method;
-		return b;
-	}
-
 	// The redeem screen as the menu holds it: its button calls CodePanel.OnRedeemCode, CodeManager opens the popup prefab.
 	static UIButton RedeemScreen()
 	{
 		GameObject prefab = Host.Prefab("Popup");
 		Popup popup = prefab.AddComponent<Popup>();
-		popup.buttonOK = Button("OK", prefab, popup, "OnOK");
-		popup.buttonCancel = Button("Cancel", prefab, popup, "OnCancel");
-		popup.text = Child("Text", prefab).AddComponent<SpriteText>();
+		popup.buttonOK = Button(prefab, "OK", popup, "OnOK");
+		popup.buttonCancel = Button(prefab, "Cancel", popup, "OnCancel");
+		popup.text = Child(prefab, "Text").AddComponent<SpriteText>();
 
 		GameObject screen = new GameObject("RedeemCode");
-		CodeManager manager = Child("CodeManager", screen).AddComponent<CodeManager>();
+		CodeManager manager = Child(screen, "CodeManager").AddComponent<CodeManager>();
 		manager.popupPrefab = prefab;
 		manager.RedeemCodeScreen = screen;
 		manager.MainMenu = new GameObject("MainMenu");
 		manager.ValteRixBarMenu = new GameObject("Bar");
 		manager.ValteRixBarMenu.AddComponent<UIPanel>();
-		CodePanel panel = Child("CodePanel", screen).AddComponent<CodePanel>();
+		CodePanel panel = Child(screen, "CodePanel").AddComponent<CodePanel>();
 		panel.cm = manager;
-		UIButton redeem = Button("RedeemButton", panel.gameObject, panel, "OnRedeemCode");
+		UIButton redeem = Button(panel.gameObject, "RedeemButton", panel, "OnRedeemCode");
 		Host.Frame();
 		return redeem;
 	}

@@ -32,11 +32,19 @@ public abstract class GameTest : IDisposable
 		GlobalVars.sceneToLoad = "";
 	}
 
-	protected static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go;
+	}
+
+	internal static UIButton Button(GameObject parent, string name, MonoBehaviour script, string method)
+	{
+		UIButton b = Child(parent, name).AddComponent<UIButton>();
+		b.scriptWithMethodToInvoke = script;
+		b.methodToInvoke = method;
+		return b;
 	}
 
 	public virtual void Dispose()
@@ -48,5 +56,12 @@ public abstract class GameTest : IDisposable
 	protected static void DropSaveFromMemory()
 	{
 		typeof(ValteRixPlayerPrefs).GetField("integers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+	}
+
+	/// <summary>The value the save file holds for the key (-1 when it has none).</summary>
+	protected static int Saved(string key)
+	{
+		DropSaveFromMemory();
+		return ValteRixPlayerPrefs.GetInt(key, -1);
 	}
 }

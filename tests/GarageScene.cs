@@ -1,4 +1,5 @@
 using UnityEngine;
+using static GameTest;
 
 /// <summary>The garage scene's objects the garage jobs touch, wired as GarageGUI's inspector would. Run a frame to start it.</summary>
 public class GarageScene
@@ -7,19 +8,9 @@ public class GarageScene
 	public Money money;
 	public UIButton left, right, unlock, yes, no;
 
-	static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		GameObject go = new GameObject(name);
-		go.active = active;
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static UIButton Button(GameObject parent, string name, MonoBehaviour script, string method)
 	{
-		UIButton b = Child(parent, name).AddComponent<UIButton>();
-		b.scriptWithMethodToInvoke = script;
-		b.methodToInvoke = method;
+		UIButton b = GameTest.Button(parent, name, script, method);
 		b.Text = "";
 		return b;
 	}
@@ -87,7 +78,8 @@ public class GarageScene
 		gui.upgradeBars = new GameObject[bars.Length];
 		for (int b = 0; b < bars.Length; b++)
 		{
-			GameObject bar = gui.upgradeBars[b] = Child(ui, bars[b], false);
+			GameObject bar = gui.upgradeBars[b] = Child(ui, bars[b]);
+			bar.active = false;
 			bar.AddComponent<UIButton>().Text = "";
 			Progress progress = Child(bar, "UpgradeProgress").AddComponent<Progress>();
 			progress.units = new ProgressBarUnit[10];
@@ -106,14 +98,16 @@ public class GarageScene
 		}
 		foreach (ConsumableType type in new[] { ConsumableType.Shield, ConsumableType.Missiles, ConsumableType.Boost })
 		{
-			GameObject c = Child(ui, "Consumable" + type, false);
+			GameObject c = Child(ui, "Consumable" + type);
+			c.active = false;
 			c.AddComponent<UIButton>().Text = "";
 			c.AddComponent<Consumable>().type = type;
 			c.active = true;
 		}
 
 		// The wallet sits three levels under the root, whence Money.UpdateMoney reaches the price buttons.
-		GameObject moneyObject = Child(Child(lists, "TopBar"), "Money", false);
+		GameObject moneyObject = Child(Child(lists, "TopBar"), "Money");
+		moneyObject.active = false;
 		Child(moneyObject, "Value").AddComponent<SpriteText>();
 		s.money = moneyObject.AddComponent<Money>();
 		s.money.topList = gui.topList.transform;

@@ -9,8 +9,6 @@ public class GarageTests : GameTest
 
 	static CarData Used(int car) { return new CarData { carIndex = car, speedUpgradeLevel = 0, boostUpgradeLevel = 0, armorUpgradeLevel = 0 }; }
 
-	static int Saved(string key) { DropSaveFromMemory(); return ValteRixPlayerPrefs.GetInt(key, -1); }
-
 	void Tap(Component c) { Assert.True(Host.Tap(c), c.name + " takes no tap"); Host.Frame(); }
 
 	string Offered { get { return Woman.Instance.state == WomanState.Selling ? Woman.Instance.question.transform.Find("item").GetComponent<SpriteText>().Text : null; } }

@@ -14,7 +14,7 @@ public class LoadScreenTests : GameTest
 		bar.AddComponent<UIPanel>();
 		GameObject menu = new GameObject("MainMenu");
 		foreach (string name in new[] { "CodeButton", "PlayButton" })
-			StageScene.Child(StageScene.Child(menu, name), "BotFundo").transform.parent.gameObject.AddComponent<UIButton>();
+			Child(Child(menu, name), "BotFundo").transform.parent.gameObject.AddComponent<UIButton>();
 		MenuButtons buttons = menu.AddComponent<MenuButtons>();
 		buttons.ValteRixBar = bar;
 		buttons.selectSound = AudioClip.Create("Select", 2f);

@@ -5,11 +5,10 @@ using Xunit;
 
 public class MenuHudTests : GameTest
 {
-	static UIButton Button(GameObject parent, string name, MonoBehaviour script = null, string method = "")
+	static new UIButton Button(GameObject parent, string name, MonoBehaviour script = null, string method = "")
 	{
-		UIButton b = Child(parent, name).AddComponent<UIButton>();
+		UIButton b = GameTest.Button(parent, name, script, method);
 		Child(b.gameObject, "BotFundo");
-		b.scriptWithMethodToInvoke = script; b.methodToInvoke = method;
 		return b;
 	}
 
@@ -138,8 +137,7 @@ public class MenuHudTests : GameTest
 		ValteRixPlayerPrefs.SetInt("Unsaved", 7);
 		Key(KeyCode.Escape);
 		Assert.True(Host.QuitCalled);
-		DropSaveFromMemory();
-		Assert.Equal(7, ValteRixPlayerPrefs.GetInt("Unsaved", 0));
+		Assert.Equal(7, Saved("Unsaved"));
 
 		Host.QuitCalled = false;
 		Key(KeyCode.Home);
@@ -229,8 +227,7 @@ public class MenuHudTests : GameTest
 		Assert.True(BGMControl.sharedAudioSource.volume > 0.9f);
 		Assert.True(Input.multiTouchEnabled);
 		Assert.True(Find<InputConfig1>() == null && Find<InputConfig2>() != null);
-		DropSaveFromMemory();
-		Assert.Equal(2, ValteRixPlayerPrefs.GetInt("InputConfig", 1));
+		Assert.Equal(2, Saved("InputConfig"));
 
 		Key(KeyCode.Escape);
 		Assert.Equal(0f, Time.timeScale);

@@ -53,12 +53,6 @@ public class RaceTests : GameTest
 		return scheme.transform.FindChild("BottomOffset").FindChild(name).GetComponent<UIButton>();
 	}
 
-	static int Saved(string key)
-	{
-		DropSaveFromMemory();
-		return ValteRixPlayerPrefs.GetInt(key, -1);
-	}
-
 	[Fact]
 	public void ARaceRunsFromTheSettingsToThePlayersWin()
 	{

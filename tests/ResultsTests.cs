@@ -10,16 +10,14 @@ public class ResultsTests : GameTest
 {
 	static GameObject Child(GameObject parent, string name, float y = 0f)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
+		GameObject go = GameTest.Child(parent, name);
 		go.transform.localPosition = new Vector3(0f, y, 0f);
 		return go;
 	}
 	static GameObject Label(GameObject p, string name) { GameObject go = Child(p, name); go.AddComponent<SpriteText>(); return go; }
 	static UIButton Button(GameObject p, string name, string method = "")
 	{
-		UIButton b = Child(p, name).AddComponent<UIButton>();
-		b.methodToInvoke = method;
+		UIButton b = GameTest.Button(p, name, null, method);
 		Child(b.gameObject, "BotFundo");
 		return b;
 	}
@@ -106,7 +104,7 @@ public class ResultsTests : GameTest
 
 	static string[] Panel(ResultGUI gui) { return gui.Deletaveis.Select(g => g.GetComponent<SpriteText>().Text).ToArray(); }
 
-	static int Saved(string key) { ValteRixPlayerPrefs.Save(); DropSaveFromMemory(); return ValteRixPlayerPrefs.GetInt(key, -1); }
+	static new int Saved(string key) { ValteRixPlayerPrefs.Save(); return GameTest.Saved(key); }
 
 	// A race of the garage's first stage, driven to the end; the race control wakes the result screen.
 	static ResultGUI RaceToResults()

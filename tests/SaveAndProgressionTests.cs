@@ -31,7 +31,7 @@ public class SaveAndProgressionTests : GameTest
 		Assert.True(CarOwnedData.getMaskIndex(owners[0].decalsMask, 4));
 	}
 
-	static GameProgression Progression()
+	internal static GameProgression Progression()
 	{
 		GameProgression progression = new GameObject("GameProgression").AddComponent<GameProgression>();
 		progression.tracks = Enumerable.Range(0, 9).Select(i => new TrackInfo { name = "Track " + i, sceneName = "Scene" + i }).ToArray();

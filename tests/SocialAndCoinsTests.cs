@@ -29,8 +29,8 @@ public class SocialAndCoinsTests : GameTest
 		AddCoins shop = label.AddComponent<AddCoins>();
 		Popup popup = Host.Prefab("Popup").AddComponent<Popup>();
 		popup.text = Child(popup.gameObject, "Text").AddComponent<SpriteText>();
-		popup.buttonOK = Button(Child(popup.gameObject, "OK"), popup, "OnOK");
-		popup.buttonCancel = Button(Child(popup.gameObject, "Cancel"), popup, "OnCancel");
+		popup.buttonOK = Button(popup.gameObject, "OK", popup, "OnOK");
+		popup.buttonCancel = Button(popup.gameObject, "Cancel", popup, "OnCancel");
 		GameObject pack = Child(money.coinShop, "1");
 		Child(pack, "bonus").AddComponent<SpriteText>();
 		Child(pack, "cost").AddComponent<SpriteText>();
@@ -38,7 +38,7 @@ public class SocialAndCoinsTests : GameTest
 		coins.coinsInPackage = 1000;
 		coins.popupPrefab = popup;
 		Button(pack, coins, "BuyInapp");
-		Button(Child(money.coinShop, "Free"), shop, "AddFree");
+		Button(money.coinShop, "Free", shop, "AddFree");
 		GameObject like = Child(money.coinShop, "FacebookLikeButton");
 		like.AddComponent<GetLikeButton>();
 		Button(like, shop, "AddLike");
@@ -221,10 +221,7 @@ public class SocialAndCoinsTests : GameTest
 
 	static GameProgression Progression()
 	{
-		GameProgression gp = new GameObject("GameProgression").AddComponent<GameProgression>();
-		gp.tracks = Enumerable.Range(0, 9).Select(i => new TrackInfo { name = "Track " + i, sceneName = "Scene" + i }).ToArray();
-		gp.storyRaces = Enumerable.Range(0, 3).Select(i => Host.Prefab("Boss " + i).AddComponent<RaceDefinition>()).ToArray();
-		gp.randomRaces = Enumerable.Range(0, 4).Select(i => Host.Prefab("Race " + i).AddComponent<RaceDefinition>()).ToArray();
+		GameProgression gp = SaveAndProgressionTests.Progression();
 		foreach (RaceDefinition r in gp.storyRaces) r.racesWonRequired = 5;
 		return gp;
 	}

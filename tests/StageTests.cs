@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameTest;
 
 /// <summary>
 /// The garage objects the stage side reaches: Scenes' car instantiator, game progression and race settings, the
@@ -16,13 +17,6 @@ class StageScene
 	public GarageGUI gui;
 	public UIButton go, back;
 	public UIScrollList list;
-
-	public static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
 
 	static GameObject Panel(GameObject parent, string name) { GameObject p = Child(parent, name); p.AddComponent<UIPanel>(); return p; }
 
@@ -177,26 +171,26 @@ public class StageTests : GameTest
 
 	static BossUIManager BossPanel(StageScene s, GameObject countdown)
 	{
-		GameObject parent = StageScene.Child(s.gui.gameObject, "BossUIOffset");
+		GameObject parent = Child(s.gui.gameObject, "BossUIOffset");
 		parent.AddComponent<UIPanel>();
-		GameObject panel = StageScene.Child(parent, "Boss");
+		GameObject panel = Child(parent, "Boss");
 		BossUIManager boss = panel.AddComponent<BossUIManager>();
 		boss.gameProgression = s.gp;
 		boss.raceDefinition = s.gp.randomRaces[0];
 		boss.images = new List<PackedSprite>();
-		boss.allBoss = StageScene.Child(panel, "All");
-		boss.butcher = StageScene.Child(boss.allBoss, "Butcher");
-		boss.wraith = StageScene.Child(boss.allBoss, "Wraith");
-		boss.vindicator = StageScene.Child(boss.allBoss, "Vindicator");
+		boss.allBoss = Child(panel, "All");
+		boss.butcher = Child(boss.allBoss, "Butcher");
+		boss.wraith = Child(boss.allBoss, "Wraith");
+		boss.vindicator = Child(boss.allBoss, "Vindicator");
 		foreach (GameObject b in new[] { boss.butcher, boss.wraith, boss.vindicator }) b.AddComponent<Animation>().Play();
-		boss.botao = StageScene.Child(panel, "RaceNow");
-		StageScene.Child(boss.botao, "Face");
+		boss.botao = Child(panel, "RaceNow");
+		Child(boss.botao, "Face");
 		boss.botao.AddComponent<UIButton>();
 		countdown.transform.parent = panel.transform;
 		BossCountDownTextGUI text = countdown.AddComponent<BossCountDownTextGUI>();
 		text.gp = s.gp;
 		text.raceNowBtn = boss.botao;
-		text.ruido = StageScene.Child(panel, "Noise");
+		text.ruido = Child(panel, "Noise");
 		return boss;
 	}
 
@@ -264,8 +258,7 @@ public class StageTests : GameTest
 		BossPopupGUI[] shown = (BossPopupGUI[])Object.FindObjectsOfType(typeof(BossPopupGUI));
 		Assert.Single(shown);
 		Assert.Contains("WIN 6 RACES", shown[0].MainText);
-		DropSaveFromMemory();
-		Assert.Equal(-1, ValteRixPlayerPrefs.GetInt("BossToShow", -1));
+		Assert.Equal(-1, Saved("BossToShow"));
 		Host.SceneLoader = name => StageScene.BossManager();
 		Host.LoadLevelNow("Garage");
 		Host.Frame();
@@ -283,7 +276,7 @@ public class StageTests : GameTest
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		TutorialGUI tutorial = new GameObject("Tutorial").AddComponent<TutorialGUI>();
-		tutorial.tutorialAnimations = new[] { StageScene.Child(cam, "Step1").AddComponent<Animation>(), StageScene.Child(cam, "Step2").AddComponent<Animation>() };
+		tutorial.tutorialAnimations = new[] { Child(cam, "Step1").AddComponent<Animation>(), Child(cam, "Step2").AddComponent<Animation>() };
 
 		Host.RunFrames(30);
 		Assert.True(tutorial.tutorialAnimations[0].isPlaying);
@@ -299,13 +292,12 @@ public class StageTests : GameTest
 
 		Assert.Equal(new[] { "Track4" }, loads);
 		Assert.True(GlobalVars.watchedTutorialInThisRun);
-		DropSaveFromMemory();
-		Assert.Equal(2, ValteRixPlayerPrefs.GetInt("WatchedTutorial", 0));
+		Assert.Equal(2, Saved("WatchedTutorial"));
 	}
 
 	static Take Take(GameObject root, string name, float duration, AudioClip clip)
 	{
-		GameObject go = StageScene.Child(root, name);
+		GameObject go = Child(root, name);
 		go.active = false;
 		Take take = go.AddComponent<Take>();
 		take.Duration = duration;
@@ -334,7 +326,7 @@ public class StageTests : GameTest
 		Host.RunSeconds(0.6f);
 		Assert.True(take1.active);
 		Assert.False(take2.active);
-		Assert.Single(((AudioSource[])Object.FindObjectsOfType(typeof(AudioSource))).Where(a => a.clip.name == "Line1" && a.isPlaying));
+		Assert.Single((AudioSource[])Object.FindObjectsOfType(typeof(AudioSource)), a => a.clip.name == "Line1" && a.isPlaying);
 		Host.RunSeconds(0.6f);
 		Assert.False(take1.active);
 		Assert.True(take2.active);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity 3.5 engine (UnityEngine): Collider, BoxCollider, WheelCollider (a downward ray with a spring), WheelHit, JointSpring.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -24,22 +25,15 @@ namespace UnityEngine
         internal virtual Vector3 BoxCenter { get { return Vector3.zero; } }
         internal virtual Vector3 BoxSize { get { return Vector3.one; } }
 
-        internal Vector3 LossyScale()
-        {
-            Vector3 s = Vector3.one;
-            for (Transform t = transform; t != null; t = t.parent) s = Physics.Mul(s, t.localScale);
-            return s;
-        }
-
         // Half extents in the collider's own axes (for the body's inertia).
-        internal Vector3 LocalHalfExtents() { return Physics.Abs(Physics.Mul(BoxSize, LossyScale())) * 0.5f; }
+        internal Vector3 LocalHalfExtents() { return Physics.Abs(Transform.Mul(BoxSize, transform.lossyScale)) * 0.5f; }
 
         // World axis-aligned bounds of the box through the transform.
         internal virtual void GetBounds(out Vector3 min, out Vector3 max)
         {
             Transform t = transform;
             Quaternion r = t.rotation;
-            Vector3 c = t.position + r * Physics.Mul(BoxCenter, LossyScale());
+            Vector3 c = t.position + r * Transform.Mul(BoxCenter, t.lossyScale);
             Vector3 e = LocalHalfExtents();
             Vector3 h = Physics.Abs(r * new Vector3(e.x, 0, 0)) + Physics.Abs(r * new Vector3(0, e.y, 0)) + Physics.Abs(r * new Vector3(0, 0, e.z));
             min = c - h;
@@ -95,14 +89,14 @@ namespace UnityEngine
                 float d;
                 Rigidbody b = attachedRigidbody;
                 if (b != null && Cast(out h, out d))
-                    lastRpm = Physics.Dot(Physics.PointVelocity(b, transform.position), transform.rotation * Vector3.forward) / (2f * (float)Math.PI * radius) * 60f;
+                    lastRpm = Vector3.Dot(Physics.PointVelocity(b, transform.position), transform.rotation * Vector3.forward) / (2f * (float)Math.PI * radius) * 60f;
                 return lastRpm;
             }
         }
 
         // The suspension ray: straight down the wheel's -up from its position, suspensionDistance + radius long,
         // against non-trigger colliders of other bodies (a start inside a collider counts as a hit at 0).
-        internal bool Cast(out WheelHit hit, out float distance)
+        internal bool Cast(out WheelHit hit, out float distance, List<Collider> cols = null)
         {
             hit = new WheelHit();
             distance = 0;
@@ -110,7 +104,7 @@ namespace UnityEngine
             Rigidbody own = attachedRigidbody;
             RaycastHit rh;
             if (!Physics.Cast(transform.position, -transform.up, suspensionDistance + radius, true, out rh,
-                c => !c.isTrigger && !(c is WheelCollider) && (own == null || c.attachedRigidbody != own)))
+                c => !c.isTrigger && !(c is WheelCollider) && (own == null || c.attachedRigidbody != own), cols))
                 return false;
             hit.point = rh.point;
             hit.normal = rh.normal;

@@ -43,7 +43,7 @@ namespace UnityEngine
                 if (((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 Vector3 min, max;
                 c.GetBounds(out min, out max);
-                Vector3 q = new Vector3(Clamp(position.x, min.x, max.x), Clamp(position.y, min.y, max.y), Clamp(position.z, min.z, max.z));
+                Vector3 q = new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
                 if ((q - position).sqrMagnitude <= radius * radius) list.Add(c);
             }
             return list.ToArray();
@@ -58,8 +58,9 @@ namespace UnityEngine
             return list;
         }
 
-        // Nearest hit of the ray against the bounds of the colliders the filter lets through.
-        internal static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, bool insideHits, out RaycastHit hit, Func<Collider, bool> filter)
+        // Nearest hit of the ray against the bounds of the colliders the filter lets through (of cols, when the caller has them).
+        internal static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, bool insideHits, out RaycastHit hit, Func<Collider, bool> filter,
+            List<Collider> cols = null)
         {
             hit = new RaycastHit();
             float len = direction.magnitude;
@@ -67,7 +68,7 @@ namespace UnityEngine
             Vector3 d = direction / len;
             bool found = false;
             float best = maxDistance;
-            foreach (Collider c in Colliders())
+            foreach (Collider c in cols ?? Colliders())
             {
                 if (!filter(c)) continue;
                 Vector3 min, max, n;
@@ -154,16 +155,16 @@ namespace UnityEngine
             {
                 WheelHit hit;
                 float d;
-                if (!w.Cast(out hit, out d)) continue;
+                if (!w.Cast(out hit, out d, cols)) continue;
                 Vector3 p = w.transform.position, up = w.transform.up, vp = PointVelocity(b, p);
                 float travel = w.suspensionDistance, comp = travel + w.radius - d;
                 JointSpring s = w.suspensionSpring;
-                float f = s.spring * (Math.Min(comp, travel) - s.targetPosition * travel) - s.damper * Dot(vp, up);
+                float f = s.spring * (Math.Min(comp, travel) - s.targetPosition * travel) - s.damper * Vector3.Dot(vp, up);
                 if (f > 0) b.AddForceAtPosition(up * f, p);
                 if (comp > travel) stops.Add(new[] { p - com, hit.normal, new Vector3(comp - travel, 0, 0) });
                 Vector3 fw = w.transform.rotation * Vector3.forward;
-                fw = (fw - hit.normal * Dot(fw, hit.normal)).normalized;
-                float vf = Dot(vp, fw), drive = w.motorTorque / w.radius;
+                fw = (fw - hit.normal * Vector3.Dot(fw, hit.normal)).normalized;
+                float vf = Vector3.Dot(vp, fw), drive = w.motorTorque / w.radius;
                 // A braked wheel locks: the tyre slides with friction up to the wheel's share of the weight.
                 if (w.brakeTorque > 0) drive -= Math.Sign(vf) * Math.Min(m * gravity.magnitude / wheels.Count, Math.Abs(vf) * m / dt / wheels.Count);
                 if (drive != 0) b.AddForceAtPosition(fw * drive, hit.point);
@@ -171,17 +172,17 @@ namespace UnityEngine
 
             Vector3 v = b.velocity + ((b.useGravity ? gravity : Vector3.zero) + b.force / m + b.accel) * dt;
             Vector3 av = b.angularVelocity + b.torque * (dt / inertia);
-            v = v * Clamp(1f - b.drag * dt, 0f, 1f);
-            av = av * Clamp(1f - b.angularDrag * dt, 0f, 1f);
+            v = v * Mathf.Clamp(1f - b.drag * dt, 0f, 1f);
+            av = av * Mathf.Clamp(1f - b.angularDrag * dt, 0f, 1f);
             b.Freeze(ref v, ref av);
 
             for (int it = 0; it < 4; it++)
                 foreach (Vector3[] s in stops)
                 {
-                    Vector3 r = s[0], n = s[1], rn = Cross(r, n);
-                    float vn = Dot(v + Cross(av, r), n), target = Math.Min(0.2f * s[2].x / dt, 1f);
+                    Vector3 r = s[0], n = s[1], rn = Vector3.Cross(r, n);
+                    float vn = Vector3.Dot(v + Vector3.Cross(av, r), n), target = Math.Min(0.2f * s[2].x / dt, 1f);
                     if (vn >= target) continue;
-                    float j = (target - vn) / (1f / m + Dot(rn, rn) / inertia);
+                    float j = (target - vn) / (1f / m + Vector3.Dot(rn, rn) / inertia);
                     v += n * (j / m);
                     av += rn * (j / inertia);
                     b.Freeze(ref v, ref av);
@@ -243,7 +244,7 @@ namespace UnityEngine
                     if (axis < 0) continue;
                     Vector3 n = Axis(axis, sign);
                     b.transform.position = b.transform.position + n * best;
-                    float vn = Dot(b.velocity, n);
+                    float vn = Vector3.Dot(b.velocity, n);
                     if (vn < 0) b.velocity = b.velocity - n * vn;
                 }
             }
@@ -265,7 +266,7 @@ namespace UnityEngine
         static void SendContacts(List<Collider> all)
         {
             var cols = new List<Collider>();
-            foreach (Collider c in all) if (!(c is WheelCollider) && c != null && c.enabled) cols.Add(c);
+            foreach (Collider c in all) if (!(c is WheelCollider)) cols.Add(c);
             int n = cols.Count;
             var mins = new Vector3[n];
             var maxs = new Vector3[n];
@@ -332,12 +333,8 @@ namespace UnityEngine
             target.SendMessage(msg, collision, SendMessageOptions.DontRequireReceiver);
         }
 
-        internal static Vector3 PointVelocity(Rigidbody b, Vector3 p) { return b.velocity + Cross(b.angularVelocity, p - b.worldCenterOfMass); }
-        internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-        internal static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-        internal static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        internal static Vector3 PointVelocity(Rigidbody b, Vector3 p) { return b.velocity + Vector3.Cross(b.angularVelocity, p - b.worldCenterOfMass); }
         internal static Vector3 Abs(Vector3 a) { return new Vector3(Math.Abs(a.x), Math.Abs(a.y), Math.Abs(a.z)); }
-        static float Clamp(float v, float lo, float hi) { return v < lo ? lo : v > hi ? hi : v; }
         static float Get(Vector3 v, int i) { return i == 0 ? v.x : i == 1 ? v.y : v.z; }
         static Vector3 Axis(int i, float s) { return i == 0 ? new Vector3(s, 0, 0) : i == 1 ? new Vector3(0, s, 0) : new Vector3(0, 0, s); }
     }

@@ -42,7 +42,7 @@ namespace UnityEngine
         public void AddForceAtPosition(Vector3 f, Vector3 at)
         {
             force += f;
-            torque += Physics.Cross(at - worldCenterOfMass, f);
+            torque += Vector3.Cross(at - worldCenterOfMass, f);
         }
 
         internal void Freeze(ref Vector3 v, ref Vector3 w)
