@@ -813,7 +813,8 @@ public class CarControlNoTorque : MonoBehaviour
 			}
 		}
 		
-		if (boostConsumableTime > 0)
+		// The tank's ten seconds run only while the race does, so they begin at go.
+		if (boostConsumableTime > 0 && SinglePlayerRaceControl.instance.IsRunning())
 		{
 			boostConsumableTime = Mathf.Max(boostConsumableTime-Time.deltaTime, 0);
 			

@@ -131,7 +131,8 @@ public class SinglePlayerRaceControl : MonoBehaviour
 		player.GetComponent<Destructible>().type = DestructibleType.Player;
 		CarControlNoTorque control = player.GetComponent<CarControlNoTorque>();
 		control.useShieldConsumable = TakeConsumable("ConsumableShield");
-		control.useMissilesConsumable = TakeConsumable("ConsumableMissiles");
+		// Cars carry no weapon on a NoWeapon stage: the missiles wait for the next armed race.
+		control.useMissilesConsumable = raceDefinition.specialRule != SpecialRule.NoWeapon && TakeConsumable("ConsumableMissiles");
 		control.useBoostConsumable = TakeConsumable("ConsumableBoost");
 		ValteRixPlayerPrefs.Save();
 		spawned.Add(player.gameObject);
@@ -330,6 +331,7 @@ public class SinglePlayerRaceControl : MonoBehaviour
 	{
 		running = false;
 		raceTime.StopTimer();
+		cars[0].GetComponent<CarControlNoTorque>().playerSound.OnEngineStop();
 		
 		Finish finish = FindObjectOfType(typeof(Finish)) as Finish;
 		if (finish != null)

@@ -12,9 +12,9 @@ public class RaceTests : GameTest
 	GameObject player;
 	bool buttonsOnly;
 
-	// The garage's objects, then the first stage (rule None) or the given boss, loaded as a stage button does;
-	// returns when the countdown has released the cars.
-	void StartRace(int boss = -1)
+	// The garage's objects, then the first stage (with the given rule) or the given boss, loaded as a stage
+	// button does; returns when the countdown has released the cars.
+	void StartRace(int boss = -1, SpecialRule rule = SpecialRule.None)
 	{
 		Host.SceneLoader = scene =>
 		{
@@ -27,7 +27,7 @@ public class RaceTests : GameTest
 		Scenes.RaceSettings();
 		Host.Frame();
 		definition = progression.GenerateLevels(0, 0, 1, Scenes.OwnedCarsMask(ci))[0];
-		definition.specialRule = SpecialRule.None;
+		definition.specialRule = rule;
 		if (boss >= 0) definition = progression.GetBossLevel(boss);
 		LoadScreen.LoadUsingLoadingScreen(progression.SetupRace(Scenes.StageCar(ci, definition), definition));
 		for (int i = 0; i < 300 && (SinglePlayerRaceControl.instance == null || !SinglePlayerRaceControl.instance.IsRunning()); i++)
@@ -84,7 +84,13 @@ public class RaceTests : GameTest
 	{
 		ValteRixPlayerPrefs.SetInt("RacesWon", 2);
 		ValteRixPlayerPrefs.SetInt("StartCountdown", 1);
-		StartRace();
+		// On a stage without weapons the garage's missiles wait for the next race; the shield serves this one.
+		ValteRixPlayerPrefs.SetInt("ConsumableMissiles", 1);
+		ValteRixPlayerPrefs.SetInt("ConsumableShield", 1);
+		StartRace(-1, SpecialRule.NoWeapon);
+		Destructible life = player.GetComponent<Destructible>();
+		Assert.Equal(life.maxLife * 4, life.currentLife);
+		Assert.Equal(1, Saved("ConsumableMissiles"));
 		Host.RunSeconds(1);
 		for (int i = 1; i < race.cars.Length; i++) Put(race.cars[i], Scenes.FinishX + 5f * i);
 		Host.Frame();
@@ -110,17 +116,27 @@ public class RaceTests : GameTest
 		StartRace(0);
 		Assert.Equal("Boss 0", race.cars[1].name);
 		CarControlNoTorque control = player.GetComponent<CarControlNoTorque>();
+		// The nitro tank waits for go.
+		Assert.InRange(player.transform.position.x, Scenes.StartX - 1f, Scenes.StartX + 1f);
+		Assert.InRange(player.rigidbody.velocity.x, -1f, 1f);
 		Assert.True(control.useShieldConsumable && control.useBoostConsumable && !control.useMissilesConsumable);
 		Assert.False(race.cars[1].GetComponent<CarControlNoTorque>().useShieldConsumable);
 		Assert.Equal(0, Saved("ConsumableShield"));
 		Assert.Equal(0, Saved("ConsumableBoost"));
 
+		// Past the engine's start clip, the player wins.
+		Host.RunSeconds(1.5f);
 		Put(player, Scenes.FinishX + 1f);
 		Host.Frame();
 		Assert.True(((ResultInfo)Object.FindObjectOfType(typeof(ResultInfo))).isRunningAgainstBoss);
 		Assert.Equal(1, Saved("DefeatedBossCount"));
 		Assert.Equal(1, Saved("BossToShow"));
 		Assert.Equal(0, Saved("RacesWon"));
+
+		// The finish stops the engine; the tank's ten seconds, begun at go, run only while the race does.
+		Host.RunSeconds(7);
+		Assert.False(control.playerSound.transform.FindChild("engine").audio.isPlaying);
+		Assert.Same(GlobalVars.specialNitroColorMain, control.boostParticleSystem.GetComponent<ParticleAnimator>().colorAnimation);
 	}
 
 	[Fact]
