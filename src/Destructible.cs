@@ -16,9 +16,10 @@ public class Destructible : MonoBehaviour {
     /// <summary>
 	/// Changes the current life by the given amount.
 	/// </summary>
-	/// <returns> - true if its dead</returns>
+	/// <returns> - true if this change killed it</returns>
     public bool ChangeLife(int deltaValue)
     {
+		bool wasAlive = currentLife > 0;
 		// Negative deltas are damage. They are ignored while invincible and clamped at 0.
 		if (deltaValue < 0)//try to hit the tank
 		{
@@ -38,11 +39,11 @@ public class Destructible : MonoBehaviour {
 		}
 		
 		// A zero or blocked heal that leaves life at 0 also lands here, so OnDeath can be sent
-		// more than once.
+		// more than once; only the change that took life to 0 returns true.
 		if(currentLife == 0)
 		{
 			SendMessage("OnDeath");
-			return true;
+			return wasAlive;
 		}
 		return false;
     }

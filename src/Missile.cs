@@ -59,7 +59,7 @@ public class Missile : Projectile
 					continue;
 				}
 			}
-			// true when this hit leaves life at 0. Credit goes only for objects with
+			// true when this hit takes life to 0. Credit goes only for objects with
 			// CarControlNoTorque.
 			bool alreadyDead = destructible.ChangeLife(-damage);
             CarControlNoTorque      car = destructible.GetComponent<CarControlNoTorque>();

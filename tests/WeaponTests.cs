@@ -164,6 +164,8 @@ public class WeaponTests : GameTest
 		shot.Fire(7, new Vector3(2, 0, 0), Quaternion.identity, player);
 		Assert.Equal(0, player.GetComponent<CarStatsInRace>().moneyCarBigCount);
 		shot.Fire(7, new Vector3(2, 0, 0), Quaternion.identity, player);
+		// A hit on the wreck credits nothing more.
+		shot.Fire(7, new Vector3(2, 0, 0), Quaternion.identity, player);
 		CarStatsInRace stats = player.GetComponent<CarStatsInRace>();
 		Assert.Equal(new[] { 0, 0, 0, 1 }, new[] { stats.killCount, stats.moneyCarSmallCount, stats.moneyCarAverageCount, stats.moneyCarBigCount });
 	}
