@@ -71,9 +71,9 @@ public class ResultSugestionManager : MonoBehaviour
 		
 		if (ownedParts != null && ownedParts.Length >= 0)
 		{
-			// The last three owned-car entries are never suggested; "Car i" then picks
-			// buttonCars[i-1], so car 0 maps to index -1.
-			for (int i = 0; i < ownedParts.Length-3; i++)
+			// The last four owned-car entries (the bosses and the social car) are never suggested;
+			// "Car i" then picks buttonCars[i-1], so car 0 maps to index -1.
+			for (int i = 0; i < ownedParts.Length-4; i++)
 			{
 				if (!ownedParts[i].isCarOwned) buyableElements.Add("Car " + i);
 			}
