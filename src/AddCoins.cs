@@ -13,7 +13,10 @@ public class AddCoins : MonoBehaviour {
 	
 	private static bool isClosing;
 	
-	private string productIdentifier;
+	// Known from the object's name as soon as the component exists, before Start runs.
+	private string productIdentifier {
+		get { return name == "TemporaryBonusInapp" ? "com.valterix.3r.temporarydouble" : "com.valterix.3r.coins" + name; }
+	}
 	
 	public InappType inappType;
 	
@@ -28,12 +31,7 @@ public class AddCoins : MonoBehaviour {
 			moneyLabel.Text = Money.Instance.FormattedMoney();
 			StartCoroutine(MoneyCheck()); 
 		}
-		else if(name == "TemporaryBonusInapp") {
-			productIdentifier = "com.valterix.3r.temporarydouble";
-		}
-		else{
-			productIdentifier = "com.valterix.3r.coins" + name;
-			
+		else if(name != "TemporaryBonusInapp") {
 			var tColor = GlobalVars.greenColor;
 			SpriteText t = transform.FindChild("bonus").GetComponent<SpriteText>(); 
 			t.SetColor(tColor);
@@ -162,7 +160,8 @@ public class AddCoins : MonoBehaviour {
 	
 	public void BuyInapp(){
 		FlurryPlugin.LogEvent("TryingToBuy_" + productIdentifier, false);
-		if(ongoingTransaction || isClosing){
+		// A closing shop blocks only its own coin packs.
+		if(ongoingTransaction || (isClosing && inappType == InappType.COINS)){
 			print("Transaction already active. We won't start a new one.");
 			return;
 		}

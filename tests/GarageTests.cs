@@ -143,7 +143,16 @@ public class GarageTests : GameTest
 	[Fact]
 	public void YesWithoutEnoughMoneyOpensTheCoinShopAndTakesThePreviewBack()
 	{
-		Open();
+		// A double-cash offer is waiting: the garage asks at its start.
+		new GameObject("Notifications").AddComponent<NotificationsHandler>();
+		Notifications.DeliverForTest("PAIDB");
+		Host.Frame();
+		g = GarageScene.Build();
+		g.gui.inappPopupPrefab = SocialAndCoinsTests.PopupPrefab();
+		GameObject label = Child(g.money.coinShop, "Money");
+		label.AddComponent<SpriteText>();
+		label.AddComponent<AddCoins>();
+		Host.RunFrames(2);
 		Tap(g.Part("Weapon 3"));
 		Assert.EndsWith("3", g.Car.Find("Weapon").GetChild(0).name);
 		Tap(g.yes);
@@ -151,6 +160,17 @@ public class GarageTests : GameTest
 		Assert.EndsWith("0", g.Car.Find("Weapon").GetChild(0).name);
 		Assert.Equal(1, g.gui.ownedWeapons);
 		Assert.Equal(2000, g.money.currentMoney);
+
+		// With the shop closed, "Get double cash" asks billing for the offer.
+		GameObject.Find("CoinShop(Clone)/Money").GetComponent<AddCoins>().Close();
+		AlertDialog.ChooseForTest("Get double cash");
+		Host.RunFrames(4);
+		Assert.EndsWith(".temporarydouble", Assert.Single(IABAndroid.PurchaseRequests));
+		Popup popup = (Popup)Object.FindObjectOfType(typeof(Popup));
+		Assert.Equal("Cancelled.", popup.text.Text);
+		Tap(popup.buttonOK);
+		Host.Frame();
+		Assert.False(AddCoins.ongoingTransaction);
 	}
 
 	[Fact]

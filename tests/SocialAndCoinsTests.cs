@@ -27,10 +27,7 @@ public class SocialAndCoinsTests : GameTest
 		GameObject label = Child(money.coinShop, "Money");
 		label.AddComponent<SpriteText>();
 		AddCoins shop = label.AddComponent<AddCoins>();
-		Popup popup = Host.Prefab("Popup").AddComponent<Popup>();
-		popup.text = Child(popup.gameObject, "Text").AddComponent<SpriteText>();
-		popup.buttonOK = Button(popup.gameObject, "OK", popup, "OnOK");
-		popup.buttonCancel = Button(popup.gameObject, "Cancel", popup, "OnCancel");
+		Popup popup = PopupPrefab();
 		GameObject pack = Child(money.coinShop, "1");
 		Child(pack, "bonus").AddComponent<SpriteText>();
 		Child(pack, "cost").AddComponent<SpriteText>();
@@ -43,6 +40,15 @@ public class SocialAndCoinsTests : GameTest
 		like.AddComponent<GetLikeButton>();
 		Button(like, shop, "AddLike");
 		return money;
+	}
+
+	internal static Popup PopupPrefab()
+	{
+		Popup popup = Host.Prefab("Popup").AddComponent<Popup>();
+		popup.text = Child(popup.gameObject, "Text").AddComponent<SpriteText>();
+		popup.buttonOK = Button(popup.gameObject, "OK", popup, "OnOK");
+		popup.buttonCancel = Button(popup.gameObject, "Cancel", popup, "OnCancel");
+		return popup;
 	}
 
 	static Transform OpenShop(Money money)
@@ -189,6 +195,7 @@ public class SocialAndCoinsTests : GameTest
 		Host.RunSeconds(3);
 		Assert.Equal(3000, ValteRixPlayerPrefs.GetInt("Money"));
 		Assert.Equal(1, ValteRixPlayerPrefs.GetInt("PurchaseCount"));
+		Assert.Contains(FlurryPlugin.Events, e => e.name == "Bought_" + pack + "1000");
 
 		IABAndroid.RecordPaidPurchaseForTest(pack.Replace("coins1", "temporarydouble"));
 		Host.RunSeconds(2);
