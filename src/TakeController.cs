@@ -26,8 +26,8 @@ public class TakeController : MonoBehaviour
 	{		
 		bool back = (AndroidHardButtons.Back == AndroidHardButtons.ButtonState.JustPressed);
 		
-		// A touch, a back press or Fire1 all count. Only the first count changes scene, so a held
-		// touch or button requests the load just once.
+		// A touch, a back press or Fire1 all count. The first count changes scene, and ChangeScene
+		// stops the controller, so the load is requested just once.
 		if( (Input.touchCount > 0) || (back == true) || (Input.GetButton("Fire1"))) tapCount++;
 
 		if(tapCount == 1)
@@ -58,6 +58,7 @@ public class TakeController : MonoBehaviour
 	
 	protected void ChangeScene()
 	{
+		enabled = false;
 		Time.timeScale = 1f;
 		LoadScreen.LoadUsingLoadingScreen(NextSceneToLoadWithLoadScreen);
 	}

@@ -306,11 +306,11 @@ public class StageTests : GameTest
 		return take;
 	}
 
-	static TakeController CutScene(List<string> loads)
+	static T CutScene<T>(List<string> loads) where T : TakeController
 	{
 		Host.SceneLoader = loads.Add;
 		GameObject root = new GameObject("CutScene");
-		TakeController cut = root.AddComponent<TakeController>();
+		T cut = root.AddComponent<T>();
 		cut.NextSceneToLoadWithLoadScreen = "MainMenu";
 		cut.takes = new List<Take> { Take(root, "Take1", 1f, AudioClip.Create("Line1", 3f)), Take(root, "Take2", 1f, AudioClip.Create("Line2", 3f)) };
 		return cut;
@@ -320,7 +320,7 @@ public class StageTests : GameTest
 	public void CutScenePlaysItsTakesInOrderThenLoadsTheNextScene()
 	{
 		var loads = new List<string>();
-		TakeController cut = CutScene(loads);
+		TakeController cut = CutScene<TakeController>(loads);
 		GameObject take1 = cut.takes[0].gameObject, take2 = cut.takes[1].gameObject;
 
 		Host.RunSeconds(0.6f);
@@ -338,15 +338,38 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void AHeldTouchInACutSceneLoadsTheNextSceneAtOnceAndOnce()
+	public void AHeldOrOneFrameTouchOrLeavingTheAppInACutSceneLoadsTheNextSceneOnceAtNormalSpeed()
 	{
 		var loads = new List<string>();
-		CutScene(loads);
+		CutScene<TakeController>(loads);
 		Host.Frame();
 		Host.SetTouchCount(1);
 
 		Host.RunFrames(5);
 
 		Assert.Equal(new[] { "MainMenu" }, loads);
+
+		// A one-frame tap loads it once too.
+		Host.SetTouchCount(0);
+		loads.Clear();
+		CutScene<TakeController>(loads);
+		Host.Frame();
+		Host.SetTouchCount(1);
+		Host.Frame();
+		Host.SetTouchCount(0);
+		Host.RunFrames(5);
+		Assert.Equal(new[] { "MainMenu" }, loads);
+
+		// Leaving the app in the first cut-scene's fast take (nine takes left): one load, at normal speed.
+		loads.Clear();
+		TakeControllerCutScene1 first = CutScene<TakeControllerCutScene1>(loads);
+		first.takes[0].Duration = 10f;
+		for (int i = 0; i < 7; i++) first.takes.Add(Take(first.gameObject, "Take" + (i + 3), 10f, AudioClip.Create("Line", 3f)));
+		Host.Frame();
+		Assert.Equal(4f, Time.timeScale);
+		first.SendMessage("OnApplicationPause", true);
+		Host.RunFrames(5);
+		Assert.Equal(new[] { "MainMenu" }, loads);
+		Assert.Equal(1f, Time.timeScale);
 	}
 }
