@@ -180,13 +180,15 @@ public class AutoAim : MonoBehaviour {
         float maxDist = maxDistance*maxDistance;
         
         // While the current target stays valid, maxDist shrinks to its distance. A rival must then
-        // be strictly closer, and each accepted car shrinks it again.
+        // be strictly closer, and each accepted car shrinks it again. A lost target gives the
+        // full range back.
         float newLastAngle = 0;
 		//check if current target is still available
         
         if (currentTarget != null && !IsTargetValid(currentTarget, weaponNeutralAngle, maxDist, out maxDist, out newLastAngle))
         {
             currentTarget = null;
+            maxDist = maxDistance*maxDistance;
         }
         Transform closestTarget = currentTarget;
         float     newValidLastAngle = newLastAngle;

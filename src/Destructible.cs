@@ -38,12 +38,12 @@ public class Destructible : MonoBehaviour {
 			currentLife = Mathf.Min(currentLife + deltaValue, maxLife);
 		}
 		
-		// A zero or blocked heal that leaves life at 0 also lands here, so OnDeath can be sent
-		// more than once; only the change that took life to 0 returns true.
-		if(currentLife == 0)
+		// Only the change that took life to 0 sends OnDeath and returns true; a later hit or a
+		// zero heal on the wreck sends nothing.
+		if(currentLife == 0 && wasAlive)
 		{
 			SendMessage("OnDeath");
-			return wasAlive;
+			return true;
 		}
 		return false;
     }

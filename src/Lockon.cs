@@ -45,7 +45,10 @@ public class Lockon : MonoBehaviour {
 		{
 			foreach(Renderer renderer in renderers)
 			{
-				renderer.enabled = true;
+				if (renderer != null)
+				{
+					renderer.enabled = true;
+				}
 			}
 
 			Color    color = UnityEngine.Color.green;
@@ -69,7 +72,10 @@ public class Lockon : MonoBehaviour {
 		{
 			foreach(Renderer renderer in renderers)
 			{
-				renderer.enabled = true;
+				if (renderer != null)
+				{
+					renderer.enabled = true;
+				}
 			}
 			Color    color = UnityEngine.Color.red;
 			

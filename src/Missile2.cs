@@ -43,11 +43,11 @@ public class Missile2 : Bullet
             //Follow weapon rules
             if (target.type != DestructibleType.Player)
             {
-                var sourceType = source.GetComponent<Destructible>();
-                if (sourceType.type != DestructibleType.Player)
+                var sourceType = source != null ? source.GetComponent<Destructible>() : null;
+                if (sourceType == null || sourceType.type != DestructibleType.Player)
                     continue;
             }
-			// ChangeLife reports whether the target was alive before this hit, so a kill is
+			// ChangeLife is true only for the hit that takes the target's life to 0, so a kill is
 			// counted only on the hit that finishes it.
 			bool wasAlive = target.ChangeLife(-damage);
 			var takeDamageControl = target.GetComponent<CarControlNoTorque>();

@@ -76,6 +76,34 @@ public class WeaponTests : GameTest
 		Assert.Contains(true, Enumerable.Range(0, 15).Select(_ => { Host.Frame(); return gun.audio.isPlaying && gun.audio.clip == empty; }).ToList());
 	}
 
+	static Projectile Shell(Type kind)
+	{
+		Projectile shell = (Projectile)Host.Prefab(kind.Name).AddComponent(kind);
+		shell.launchSpeed = new Vector3(20, 0, 0);
+		if (shell is Missile)
+		{
+			shell.gameObject.AddComponent<Rigidbody>().useGravity = false;
+			shell.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		}
+		return shell;
+	}
+
+	[Theory]
+	[InlineData(typeof(Bullet))]
+	[InlineData(typeof(Missile))]
+	[InlineData(typeof(Missile2))]
+	public void AShotWhoseShooterIsGoneByTheHitSparesARivalAndIsSpent(Type kind)
+	{
+		GameObject shooter = Target("Shooter", 0, 0, DestructibleType.Normal);
+		GameObject target = Target("Target", 15, 0, DestructibleType.Normal);
+		Shell(kind).Fire(7, new Vector3(2, 0, 0), Quaternion.identity, shooter);
+		Object.Destroy(shooter);
+		Host.RunSeconds(2f);
+
+		Assert.Equal(10, target.GetComponent<Destructible>().currentLife);
+		Assert.Empty(Object.FindObjectsOfType(kind));
+	}
+
 	[Theory]
 	[InlineData(typeof(Bullet))]
 	[InlineData(typeof(InstantBullet))]
@@ -88,13 +116,7 @@ public class WeaponTests : GameTest
 		SinglePlayerRaceControl race = new GameObject("Race").AddComponent<SinglePlayerRaceControl>();
 		race.enabled = false;
 		race.cars = new[] { shooter, target };
-		Projectile shell = (Projectile)Host.Prefab(kind.Name).AddComponent(kind);
-		shell.launchSpeed = new Vector3(20, 0, 0);
-		if (shell is Missile)
-		{
-			shell.gameObject.AddComponent<Rigidbody>().useGravity = false;
-			shell.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-		}
+		Projectile shell = Shell(kind);
 		HomingMissile homing = shell as HomingMissile;
 		if (homing != null)
 		{
@@ -158,6 +180,7 @@ public class WeaponTests : GameTest
 		InstantBullet shot = Host.Prefab("Shot").AddComponent<InstantBullet>();
 
 		shot.Fire(7, new Vector3(2, 5, 0), Quaternion.identity, rival);
+		shot.Fire(7, new Vector3(2, 5, 0), Quaternion.identity, new GameObject("Turret"));
 		Assert.Equal(10, other.GetComponent<Destructible>().currentLife);
 		shot.Fire(7, new Vector3(0, 3, 0), Quaternion.Euler(0, 0, -90), rival);
 		Assert.Equal(3, player.GetComponent<Destructible>().currentLife);
