@@ -229,6 +229,7 @@ public class CameraControl : MonoBehaviour
 		// Wait time comes first (shake), then lagging time (easing back).
 		currentLaggingTime = cameraWaitTime + cameraLaggingTime;
 		storedCameraPosition = transform.position - offset - shakeOffset;
-		storedCameraSize = camera.orthographicSize;
+		// Undoes the aspect scaling, as StartingCameraAnimation does, since FixedUpdate applies it again.
+		storedCameraSize = camera.orthographicSize/(baseRatio/camera.pixelWidth*camera.pixelHeight);
 	}
 }

@@ -393,7 +393,7 @@ public class CarInstantiator : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Returns null for a null setup or a car index outside 0..carCount-1 and 100..carCount+99.
+	/// Returns null for a null setup or a car index outside 0..carCount-1 and 100..moneyCars.Length+99.
 	/// When randomizeAppearance is set, colour, decal, strip, accessories and wheels are rolled
 	/// instead of read from instanceData.
 	/// </summary>

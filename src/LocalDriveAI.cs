@@ -69,9 +69,9 @@ public class LocalDriveAI : MonoBehaviour
 
         if (shootEnabled)
         {
-            // Fires whenever anything on the destructible layers is within 100 units straight
-            // ahead.
-            if (Physics.Raycast(transform.position, transform.right, 100.0f, destructibleLayerMask))
+            // Fires whenever anything on the destructible layers is within shootDistanceCheck
+            // units straight ahead.
+            if (Physics.Raycast(transform.position, transform.right, shootDistanceCheck, destructibleLayerMask))
             {
                 input.shoot = 1.0f;
             }

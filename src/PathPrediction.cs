@@ -284,7 +284,7 @@ public class PathPrediction : MonoBehaviour
 
         PredictionPoint calculation;
         float distance = 0.0f;
-        calculation.time = startTime;
+        calculation.time = Time.time;
         calculation.position = rigidbody.worldCenterOfMass;
         calculation.velocity = rigidbody.velocity;
 

@@ -49,10 +49,15 @@ public class PlayerSoundController : MonoBehaviour {
 	}
 	
 	public void OnEngineStart() {
-		StartCoroutine(EngineStart());
+		StopCoroutine("EngineStop");
+		StartCoroutine("EngineStart");
 	}
 	
 	private IEnumerator EngineStart() {
+		// A stop may have left the loop clip at volume 0, so the start clip is set up again.
+		engine.clip = engineStartSound;
+		engine.loop = false;
+		engine.volume = 1.0f;
 		engine.Play();
 		// Waits for the start clip to finish before switching to the quieter looping engine sound.
 		yield return new WaitForSeconds(engineStartSound.length);
@@ -73,7 +78,9 @@ public class PlayerSoundController : MonoBehaviour {
 	}
 
 	public void OnEngineStop() {
-		StartCoroutine(EngineStop());
+		// A start still waiting for its clip would otherwise bring the loop back after the stop.
+		StopCoroutine("EngineStart");
+		StartCoroutine("EngineStop");
 	}
 
 	private IEnumerator EngineStop() {
@@ -86,7 +93,9 @@ public class PlayerSoundController : MonoBehaviour {
 	}
 	
 	public void OnStartNitro() {
-		// Volumes are reset on each start because NitroStop leaves the loop at zero.
+		// A fade still running from the last nitro would cut this one off; volumes are reset on
+		// each start because NitroStop leaves the loop at zero.
+		StopCoroutine("NitroStop");
 		nitroInit.volume = 1.0f;
 		nitroInit.Play();
 		nitroLoop.volume = 0.5f;
@@ -94,7 +103,7 @@ public class PlayerSoundController : MonoBehaviour {
 	}
 	
 	public void OnEndNitro() {
-		StartCoroutine(NitroStop());
+		StartCoroutine("NitroStop");
 	}
 	
 	private IEnumerator NitroStop() {

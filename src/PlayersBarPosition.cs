@@ -23,7 +23,7 @@ public class PlayersBarPosition : MonoBehaviour {
     void Awake()
     {
 		sprc = SinglePlayerRaceControl.instance;
-        PositionCars = new GameObject[sprc.cars.Length];
+        PositionCars = new GameObject[0];
         
         spriteText = GetComponentInChildren<SpriteText>();
     }
@@ -31,8 +31,8 @@ public class PlayersBarPosition : MonoBehaviour {
     void Update()
     {
         
-		// Markers are rebuilt whenever the car count changes, including on the first frame, since
-		// Awake's array holds only nulls.
+		// Markers are rebuilt whenever the car count changes, including on the first frame with
+		// cars, since Awake's array is empty.
 		if ( sprc.cars.Length != PositionCars.Length ) {
             PositionCars = new GameObject[sprc.cars.Length];
             GetComponentInChildren<SpriteText>().Text = sprc.cars.Length.ToString();

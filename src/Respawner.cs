@@ -23,7 +23,7 @@ class Respawner : MonoBehaviour {
 			ccnt.smokeParticleSystem.emit = false;
 			
 			// In BonusTrack races only the player is healed.
-			if (RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.BonusTrack || target == SinglePlayerRaceControl.instance.GetPlayerCar()) {
+			if (!RaceSettings.Instance.raceDefinition || RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.BonusTrack || target == SinglePlayerRaceControl.instance.GetPlayerCar()) {
 				target.GetComponent<Destructible>().SetCurrentToMax();
 			}
 			if (target == SinglePlayerRaceControl.instance.GetPlayerCar()) {

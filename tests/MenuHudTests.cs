@@ -277,20 +277,27 @@ public class MenuHudTests : GameTest
 	public void HudShowsLifeAmmoPlacesAndBonusCash()
 	{
 		SpriteText life = null, ammo = null, cash = null;
-		Transform start = null, end = null;
+		Transform start = null;
+		System.Func<Transform> bar = () =>
+		{
+			GameObject b = new GameObject("Bar");
+			Child(b, "BolaAzul");
+			Child(b, "Place").AddComponent<SpriteText>();
+			PlayersBarPosition p = b.AddComponent<PlayersBarPosition>();
+			p.StartBar = Child(b, "Start").transform;
+			p.EndBar = Child(b, "End").transform;
+			p.EndBar.position = new Vector3(10f, 0f, 0f);
+			p.BolaAmarela = Host.Prefab("Yellow");
+			return p.StartBar;
+		};
 		Race(SpecialRule.BonusTrack, () =>
 		{
 			life = Text<LifeGUI>(); ammo = Text<AmmoGUI>(); cash = Text<MoneyTextGUI>();
-			GameObject bar = new GameObject("Bar");
-			Child(bar, "BolaAzul");
-			Child(bar, "Place").AddComponent<SpriteText>();
-			start = Child(bar, "Start").transform;
-			end = Child(bar, "End").transform;
-			end.position = new Vector3(10f, 0f, 0f);
-			PlayersBarPosition p = bar.AddComponent<PlayersBarPosition>();
-			p.StartBar = start; p.EndBar = end; p.BolaAmarela = Host.Prefab("Yellow");
+			start = bar();
 		});
 		Host.RunSeconds(5);
+		// A bar made once the cars are out places its markers too.
+		Transform late = bar();
 		SinglePlayerRaceControl race = SinglePlayerRaceControl.instance;
 		GameObject player = race.cars[0];
 		Destructible d = player.GetComponent<Destructible>();
@@ -308,7 +315,8 @@ public class MenuHudTests : GameTest
 		Assert.Equal("$2000", cash.Text);
 		Assert.Equal("1", Path(start.parent, "Place").GetComponent<SpriteText>().Text);
 		Assert.Equal(5f, Path(start.parent, "BolaAzul").position.x, 0);
-		Assert.Equal(race.cars.Length - 1, Object.FindObjectsOfType(typeof(GameObject)).Count(o => o.name == "Yellow(Clone)"));
+		Assert.Equal(5f, Path(late.parent, "BolaAzul").position.x, 0);
+		Assert.Equal(2 * (race.cars.Length - 1), Object.FindObjectsOfType(typeof(GameObject)).Count(o => o.name == "Yellow(Clone)"));
 	}
 
 	static string[] Shown()
@@ -406,8 +414,20 @@ public class MenuHudTests : GameTest
 		sound.OnStartNitro();
 		Assert.True(nitro.isPlaying);
 		sound.OnEndNitro();
+		Host.RunSeconds(0.2f);
+		sound.OnStartNitro();
+		Host.RunSeconds(0.6f);
+		Assert.True(nitro.isPlaying && nitro.volume == 0.5f);
+		sound.OnEndNitro();
 		Host.RunSeconds(0.6f);
 		Assert.False(nitro.isPlaying);
+		// Stopped again while the start clip still plays, the engine stays silent.
+		sound.OnEngineStop();
+		Host.RunSeconds(1f);
+		sound.OnEngineStart();
+		sound.OnEngineStop();
+		Host.RunSeconds(2f);
+		Assert.False(engine.isPlaying);
 
 		LoadScreen.LoadUsingLoadingScreen(Application.loadedLevelName);
 		Host.RunFrames(3);

@@ -339,6 +339,10 @@ public class WeaponTests : GameTest
 		Assert.True(door == null);
 		Assert.NotNull(GameObject.Find("DoorBlast(Clone)"));
 
+		// On a 4:3 screen the camera keeps its zoom while it shakes over the wreck.
+		Host.SetScreen(800, 600);
+		Host.RunFrames(2);
+		float zoom = Camera.main.orthographicSize;
 		GameObject roof = Box("Roof", 0, new Vector3(player.transform.position.x, 0, 0), false);
 		roof.transform.parent = player.transform;
 		roof.AddComponent<DestroyOnTouch>();
@@ -346,6 +350,8 @@ public class WeaponTests : GameTest
 		Host.Frame();
 		Assert.Equal(1, player.GetComponent<CarStatsInRace>().deathCount);
 		Assert.Equal(50, player.transform.position.x);
+		Host.Frame();
+		Assert.InRange(Camera.main.orthographicSize / zoom, 0.98f, 1.02f);
 	}
 
 	[Fact]

@@ -14,6 +14,10 @@ namespace UnityEngine
             c.Step();
             return c;
         }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine((IEnumerator)GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(this, null));
+        }
         public void StopCoroutine(string methodName) { Loop.StopCoroutines(this, methodName); }
 
         public void Invoke(string methodName, float time) { Host.invokes.Add(new Loop.Timer { owner = this, method = methodName, due = Time.time + time }); }
