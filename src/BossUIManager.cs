@@ -87,9 +87,9 @@ public class BossUIManager : StageButton
 			// The next boss is the number already defeated, 0 to 2.
 			raceDefinition = gameProgression.GetBossLevel(ValteRixPlayerPrefs.GetInt("DefeatedBossCount",0));
 			onClick();
-			// A zero quaternion is used as the unpressed rotation and (0,0,1,0) as the pressed
+			// The identity is used as the unpressed rotation and (0,0,1,0) as the pressed
 			// one, a 180 degree turn about z.
-			botao.transform.GetChild(0).rotation = new Quaternion(0,0,0,0);
+			botao.transform.GetChild(0).rotation = new Quaternion(0,0,0,1);
 		}
 		if(ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS)
 		{
@@ -97,7 +97,7 @@ public class BossUIManager : StageButton
 		}
 		if(ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE || ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE_OFF ||  ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
 		{
-			botao.transform.GetChild(0).rotation = new Quaternion(0,0,0,0);
+			botao.transform.GetChild(0).rotation = new Quaternion(0,0,0,1);
 		}
 	}
 }

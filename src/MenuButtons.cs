@@ -84,7 +84,7 @@ public class MenuButtons : MonoBehaviour
 			RedeemCode.transform.FindChild("CodeManager").gameObject.GetComponent<CodeManager>().Start();
 
 			ValteRixBar.GetComponent<UIPanel>().StartTransition("Dismiss Forward");
-			codeBtn.transform.rotation = new Quaternion(0,0,0,0);
+			codeBtn.transform.rotation = new Quaternion(0,0,0,1);
 		}
 		if(ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS)
 		{
@@ -92,7 +92,7 @@ public class MenuButtons : MonoBehaviour
 		}
 		if(ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE || ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE_OFF || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
 		{
-			codeBtn.transform.rotation = new Quaternion(0,0,0,0);
+			codeBtn.transform.rotation = new Quaternion(0,0,0,1);
 		}
 	}
 
@@ -117,7 +117,7 @@ public class MenuButtons : MonoBehaviour
 		}
 		if(ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE || ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE_OFF || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
 		{
-			playBtn.transform.rotation = new Quaternion(0,0,0,0);
+			playBtn.transform.rotation = new Quaternion(0,0,0,1);
 		}
 	}
 	

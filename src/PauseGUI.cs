@@ -145,7 +145,7 @@ public class PauseGUI : MonoBehaviour
             || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
         {
             transform.FindChild("Exit").FindChild("BotFundo")
-            .transform.rotation = new Quaternion(0, 0, 0, 0);
+            .transform.rotation = new Quaternion(0, 0, 0, 1);
         }	
 	}
 	
@@ -181,7 +181,7 @@ public class PauseGUI : MonoBehaviour
             || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
         {
             transform.FindChild("Resume").FindChild("BotFundo")
-            .transform.rotation = new Quaternion(0, 0, 0, 0);
+            .transform.rotation = new Quaternion(0, 0, 0, 1);
         }	
 	}
 	
@@ -259,7 +259,7 @@ public class PauseGUI : MonoBehaviour
             || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
         {
             transform.FindChild("Restart").FindChild("BotFundo")
-            .transform.rotation = new Quaternion(0, 0, 0, 0);
+            .transform.rotation = new Quaternion(0, 0, 0, 1);
         }	
     }
     
@@ -292,7 +292,7 @@ public class PauseGUI : MonoBehaviour
             || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
         {
             transform.FindChild("Welrolin").FindChild("BotFundo")
-            .transform.rotation = new Quaternion(0, 0, 0, 0);
+            .transform.rotation = new Quaternion(0, 0, 0, 1);
         }	
 	}
 }

@@ -67,6 +67,7 @@ public class Popup : MonoBehaviour
 	{
 		Display(newText);
 		SetOKButtonHidden(false, false);
+		waiting = true;
 		StartCoroutine(WaitForTime(time));
 		yield return null;
 		while(waiting)

@@ -156,11 +156,17 @@ public class RedeemCodePopup : MonoBehaviour
 			yield break;
 		}
 		int friends = 0;
+		bool parsed = true;
 		
 		try {
 		    friends = int.Parse(answer);
 		} catch (System.FormatException e) {
 		    print(e.StackTrace);
+			parsed = false;
+		}
+		if (!parsed)
+		{
+			yield return popup.StartCoroutine(popup.DisplayAndWait("Connection to server failed.".ToUpper(), 2.0f));
 			yield break;
 		}
 		

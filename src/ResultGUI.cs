@@ -762,7 +762,7 @@ public class ResultGUI : MonoBehaviour
         }
         if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE || ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE_OFF || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
         {
-            MainMenuBtn.transform.rotation = new Quaternion(0, 0, 0, 0);
+            MainMenuBtn.transform.rotation = new Quaternion(0, 0, 0, 1);
         }
     }
 
@@ -782,7 +782,7 @@ public class ResultGUI : MonoBehaviour
         }
         if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE || ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE_OFF || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF)
         {
-            GarageBtn.transform.rotation = new Quaternion(0, 0, 0, 0);
+            GarageBtn.transform.rotation = new Quaternion(0, 0, 0, 1);
         }
     }
 

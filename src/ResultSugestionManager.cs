@@ -71,9 +71,9 @@ public class ResultSugestionManager : MonoBehaviour
 		
 		if (ownedParts != null && ownedParts.Length >= 0)
 		{
-			// The last four owned-car entries (the bosses and the social car) are never suggested;
-			// "Car i" then picks buttonCars[i-1], so car 0 maps to index -1.
-			for (int i = 0; i < ownedParts.Length-4; i++)
+			// The last four owned-car entries (the bosses and the social car) are never suggested,
+			// nor car 0, the starter: "Car i" picks buttonCars[i-1], so cars 1 on have buttons.
+			for (int i = 1; i < ownedParts.Length-4; i++)
 			{
 				if (!ownedParts[i].isCarOwned) buyableElements.Add("Car " + i);
 			}

@@ -42,7 +42,7 @@ public class WelrolinScreen : MonoBehaviour {
     private void Show()
     {
         this.gameObject.transform.position = new Vector3(-42, 10, 5.6f);
-        this.gameObject.active = false;     
+        this.gameObject.active = true;     
     }
 
     private void Hide()

@@ -55,6 +55,9 @@ public class GarageScene
 		gui.carInstantiator = ci;
 		gui.engineSounds = new[] { AudioClip.Create("Engine", 1f) };
 		gui.welrolinScreen = Child(root, "WelrolinScreen");
+		WelrolinScreen signIn = gui.welrolinScreen.AddComponent<WelrolinScreen>();
+		signIn.acceptBtn = Button(gui.welrolinScreen, "Accept", null, "");
+		signIn.declineBtn = Button(gui.welrolinScreen, "Decline", null, "");
 		GameObject ui = Child(root, "UI");
 		GameObject lists = Child(ui, "Lists");
 		gui.topList = Child(lists, "TopList").AddComponent<UIScrollList>();

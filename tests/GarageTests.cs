@@ -38,7 +38,14 @@ public class GarageTests : GameTest
 		Assert.Equal("UNLOCK  CAR 1  FIRST", g.gui.prerequisite.GetComponent<UIPanelTab>().Text);
 		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, g.unlock.controlState);
 
-		for (int i = 0; i < 4; i++) Tap(g.left);
+		for (int i = 0; i < 3; i++) Tap(g.left);
+		Assert.Equal(11, g.gui.currentCar);
+		// The social car's button shows the sign-in screen; declining hides it.
+		Tap(g.unlock);
+		Assert.True(g.gui.welrolinScreen.active);
+		Tap(g.gui.welrolinScreen.GetComponent<WelrolinScreen>().declineBtn);
+		Assert.False(g.gui.welrolinScreen.active);
+		Tap(g.left);
 		Assert.Equal(10, g.gui.currentCar);
 		Assert.Equal("NOT FOR SALE", g.unlock.Text);
 		Assert.Equal("DEFEAT  CAR 10", g.gui.prerequisite.GetComponent<UIPanelTab>().Text);

@@ -379,6 +379,10 @@ public class MenuHudTests : GameTest
 		Assert.False(p == null);
 		Host.RunSeconds(0.3f);
 		Assert.True(p == null);
+		p = ((GameObject)Object.Instantiate(PopupPrefab())).GetComponent<Popup>();
+		p.StartCoroutine(p.DisplayAndWaitAndFade("FADE", 2f));
+		Host.RunSeconds(1.9f);
+		Assert.False(p == null);
 
 		Question q = new GameObject("Asker").AddComponent<Question>();
 		q.Set3Options("Title", "Text", "Yes", "Later", "No");

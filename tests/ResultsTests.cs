@@ -256,8 +256,8 @@ public class ResultsTests : GameTest
 	{
 		CarInstantiator ci = Scenes.CarInstantiator();
 		ValteRixPlayerPrefs.SetInt("OwnedWeapons", 15);
-		// Car 8, a boss car, is never suggested.
-		CarOwnedData[] owned = Enumerable.Range(0, ci.carCount).Select(i => new CarOwnedData { isCarOwned = i != 5 && i != 8 }).ToArray();
+		// Car 0, which has no button, and car 8, a boss car, are never suggested.
+		CarOwnedData[] owned = Enumerable.Range(0, ci.carCount).Select(i => new CarOwnedData { isCarOwned = i != 0 && i != 5 && i != 8 }).ToArray();
 		Serialization.SaveCarOwnedData(owned);
 		CarData car = new CarData { carIndex = 0, speedUpgradeLevel = 4, boostUpgradeLevel = 4, armorUpgradeLevel = 3, weaponLevel = ci.weaponUpgradesCount };
 		Func<int, string[]> round = seed =>
