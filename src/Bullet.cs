@@ -27,7 +27,7 @@ public class Bullet : Projectile {
         {
 			if (target.type != DestructibleType.Player)
 			{
-            	if ( source == null || source.GetComponent<Destructible>() == null || source.GetComponent<Destructible>().type != DestructibleType.Player)
+            	if ( !IsSourcePlayer())
 				{
 					return;
 				}

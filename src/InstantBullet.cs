@@ -76,7 +76,7 @@ public class InstantBullet : Projectile
         {
 			if (target.type != DestructibleType.Player)
 			{
-            	if ( source == null || source.GetComponent<Destructible>() == null || source.GetComponent<Destructible>().type != DestructibleType.Player)
+            	if ( !IsSourcePlayer())
 				{
 					return;
 				}

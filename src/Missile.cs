@@ -54,7 +54,7 @@ public class Missile : Projectile
 			// Same Player rule as the bullets.
 			if (destructible.type != DestructibleType.Player)
 			{
-            	if ( source == null || source.GetComponent<Destructible>() == null || source.GetComponent<Destructible>().type != DestructibleType.Player)
+            	if ( !IsSourcePlayer())
 				{
 					continue;
 				}

@@ -43,8 +43,7 @@ public class Missile2 : Bullet
             //Follow weapon rules
             if (target.type != DestructibleType.Player)
             {
-                var sourceType = source != null ? source.GetComponent<Destructible>() : null;
-                if (sourceType == null || sourceType.type != DestructibleType.Player)
+                if (!IsSourcePlayer())
                     continue;
             }
 			// ChangeLife is true only for the hit that takes the target's life to 0, so a kill is

@@ -15,6 +15,15 @@ public class Projectile : MonoBehaviour
     public float velocityReductionFactor = 0.95f;
 	
 	#region utils
+
+    /// <summary>
+    /// A shooter that is gone, or has no Destructible, is not the Player.
+    /// </summary>
+    protected bool IsSourcePlayer()
+    {
+        Destructible shooter = source != null ? source.GetComponent<Destructible>() : null;
+        return shooter != null && shooter.type == DestructibleType.Player;
+    }
 	
 	// Call this method to shoot a shell in a certain direction
 
