@@ -94,13 +94,13 @@ public class GarageGUI : MonoBehaviour
     /// </summary>
     public string GetDescription(int carIndex)
     {
-        string fishCount = carInstantiator.GetCar(carIndex).description.ToUpper();
-        if (fishCount == string.Empty)
+        string description = carInstantiator.GetCar(carIndex).description.ToUpper();
+        if (description == string.Empty)
         {
-            string fishName = carInstantiator.GetCar(carIndex).fullCar.name;
-            fishCount = fishName.Substring(0, fishName.Length - 4);
+            string carName = carInstantiator.GetCar(carIndex).fullCar.name;
+            description = carName.Substring(0, carName.Length - 4);
         }
-        return fishCount;
+        return description;
     }
 
     /// <summary>
@@ -126,12 +126,12 @@ public class GarageGUI : MonoBehaviour
         InstantiateAllCars();
         LoadOwnedParts();
         InstantiateTopList();
-        int fishCount = ValteRixPlayerPrefs.GetInt("DefeatedBossCount", 0);
+        int defeatedBossCount = ValteRixPlayerPrefs.GetInt("DefeatedBossCount", 0);
         // Counts down from the defeated boss count, so with a count of 2 cars 9 and 8 are marked
         // owned (index count + 7).
-        for (int num = fishCount; num > 0; num--)
+        for (int i = defeatedBossCount; i > 0; i--)
         {
-            ownedParts[num + 7].isCarOwned = true;
+            ownedParts[i + 7].isCarOwned = true;
         }
         currentCarPos = ValteRixPlayerPrefs.GetInt("CurrentCar", 0);
         // currentCarPos is the position in garage order; currentCar is the car index it maps to,
@@ -202,39 +202,39 @@ public class GarageGUI : MonoBehaviour
         ownedParts = Serialization.LoadCarOwnedData();
         if (ownedParts.Length < carInstantiator.carCount)
         {
-            CarOwnedData[] array = new CarOwnedData[carInstantiator.carCount];
-            int fishCount;
-            for (fishCount = 0; fishCount < ownedParts.Length; fishCount++)
+            CarOwnedData[] resized = new CarOwnedData[carInstantiator.carCount];
+            int i;
+            for (i = 0; i < ownedParts.Length; i++)
             {
-                array[fishCount] = ownedParts[fishCount].Clone();
+                resized[i] = ownedParts[i].Clone();
             }
-            for (; fishCount < array.Length; fishCount++)
+            for (; i < resized.Length; i++)
             {
                 CarOwnedData carOwnedData = new CarOwnedData();
-                carOwnedData.isCarOwned = fishCount == 0;
+                carOwnedData.isCarOwned = i == 0;
                 carOwnedData.decalsMask = 0;
                 carOwnedData.stripsMask = 0;
                 // Marks the initial colour as owned, so initialColor 2 gives a colorsMask of 4.
-                carOwnedData.colorsMask = 1 << carInstantiator.GetCar(fishCount).initialColor;
-                array[fishCount] = carOwnedData;
+                carOwnedData.colorsMask = 1 << carInstantiator.GetCar(i).initialColor;
+                resized[i] = carOwnedData;
             }
-            ownedParts = array;
+            ownedParts = resized;
         }
         else if (ownedParts.Length > carInstantiator.carCount)
         {
-            CarOwnedData[] array = new CarOwnedData[carInstantiator.carCount];
-            for (int fishCount = 0; fishCount < carInstantiator.carCount; fishCount++)
+            CarOwnedData[] resized = new CarOwnedData[carInstantiator.carCount];
+            for (int i = 0; i < carInstantiator.carCount; i++)
             {
-                array[fishCount] = ownedParts[fishCount].Clone();
+                resized[i] = ownedParts[i].Clone();
             }
-            ownedParts = array;
+            ownedParts = resized;
         }
         // Boss cars start at index 8, so N defeated bosses unlock indices 8 to 7 + N.
         int firstBossIndex = 8;
-        int fishCount2 = ValteRixPlayerPrefs.GetInt("DefeatedBossCount", 0);
-        for (int num = 0; num < fishCount2; num++)
+        int defeatedBossCount = ValteRixPlayerPrefs.GetInt("DefeatedBossCount", 0);
+        for (int i = 0; i < defeatedBossCount; i++)
         {
-            ownedParts[num + firstBossIndex].isCarOwned = true;
+            ownedParts[i + firstBossIndex].isCarOwned = true;
         }
         ownedWeapons = ValteRixPlayerPrefs.GetInt("OwnedWeapons", 1);
         ownedWheels = ValteRixPlayerPrefs.GetInt("OwnedWheels", 1);
@@ -249,37 +249,37 @@ public class GarageGUI : MonoBehaviour
         usedParts = Serialization.LoadCarData();
         if (usedParts.Length < carInstantiator.carCount)
         {
-            CarData[] array = new CarData[carInstantiator.carCount];
-            int fishCount;
-            for (fishCount = 0; fishCount < usedParts.Length; fishCount++)
+            CarData[] resized = new CarData[carInstantiator.carCount];
+            int i;
+            for (i = 0; i < usedParts.Length; i++)
             {
-                array[fishCount] = usedParts[fishCount].Clone();
+                resized[i] = usedParts[i].Clone();
             }
-            for (; fishCount < array.Length; fishCount++)
+            for (; i < resized.Length; i++)
             {
                 CarData carData = new CarData();
-                carData.carIndex = fishCount;
+                carData.carIndex = i;
                 carData.accessoriesMask = 0;
                 carData.armorUpgradeLevel = 0;
                 carData.boostUpgradeLevel = 0;
                 carData.speedUpgradeLevel = 0;
-                carData.colorIndex = carInstantiator.GetCar(fishCount).initialColor;
+                carData.colorIndex = carInstantiator.GetCar(i).initialColor;
                 carData.decalIndex = -1;
                 carData.stripIndex = -1;
                 carData.weaponIndex = -1;
                 carData.wheelIndex = 0;
-                array[fishCount] = carData;
+                resized[i] = carData;
             }
-            usedParts = array;
+            usedParts = resized;
         }
         else if (usedParts.Length > carInstantiator.carCount)
         {
-            CarData[] array = new CarData[carInstantiator.carCount];
-            for (int fishCount = 0; fishCount < carInstantiator.carCount; fishCount++)
+            CarData[] resized = new CarData[carInstantiator.carCount];
+            for (int i = 0; i < carInstantiator.carCount; i++)
             {
-                array[fishCount] = usedParts[fishCount].Clone();
+                resized[i] = usedParts[i].Clone();
             }
-            usedParts = array;
+            usedParts = resized;
         }
     }
 
@@ -287,11 +287,11 @@ public class GarageGUI : MonoBehaviour
     {
         // Must run after LoadUsedParts, because the car list is sized from usedParts.
         carList = new Transform[usedParts.Length];
-        for (int fishCount = 0; fishCount < usedParts.Length; fishCount++)
+        for (int i = 0; i < usedParts.Length; i++)
         {
-            carList[fishCount] = carInstantiator.InstantiateGarageCar(usedParts[fishCount]);
-            InstantiateWeapon(fishCount, usedWeaponIndex);
-            InstantiateWheel(fishCount, usedParts[fishCount].wheelIndex);
+            carList[i] = carInstantiator.InstantiateGarageCar(usedParts[i]);
+            InstantiateWeapon(i, usedWeaponIndex);
+            InstantiateWheel(i, usedParts[i].wheelIndex);
         }
     }
 
@@ -325,9 +325,8 @@ public class GarageGUI : MonoBehaviour
     public void updateCar(int delta)
     {
         currentCarPos = (currentCarPos + delta + carList.Length) % carList.Length;
-        int fishCount = carInstantiator.MapGarageIndex(currentCarPos);
-		int tempCarPos = currentCarPos;
-        ValteRixPlayerPrefs.SetInt("CurrentCar", tempCarPos);
+        int nextCar = carInstantiator.MapGarageIndex(currentCarPos);
+        ValteRixPlayerPrefs.SetInt("CurrentCar", currentCarPos);
         // A car still falling is moved aside to x = -4.7; a landed car is driven off by setting
         // its accelerate to 1.
         if (falling)
@@ -340,28 +339,27 @@ public class GarageGUI : MonoBehaviour
         }
         // The new car is dropped from 5 units above the camera at z = 10 with its motion cleared,
         // and falling stays true until other code clears it.
-        carList[fishCount].rigidbody.isKinematic = false;
+        carList[nextCar].rigidbody.isKinematic = false;
         Vector3 position = mainCamera.transform.position;
         position.y += 5f;
         position.z = 10f;
-        carList[fishCount].transform.position = position;
-        carList[fishCount].rigidbody.velocity = Vector3.zero;
-        carList[fishCount].GetComponent<CarInput>().accelerate = -1f;
-        carList[fishCount].rigidbody.angularVelocity = Vector3.zero;
+        carList[nextCar].transform.position = position;
+        carList[nextCar].rigidbody.velocity = Vector3.zero;
+        carList[nextCar].GetComponent<CarInput>().accelerate = -1f;
+        carList[nextCar].rigidbody.angularVelocity = Vector3.zero;
         falling = true;
         
         // currentCar is updated only after the outgoing car has been handled above, because that
         // code still refers to the old car.
         currentCar = carInstantiator.MapGarageIndex(currentCarPos);
         ShowTopList();
-        for (int num = 0; num < upgradeBars.Length; num++)
+        for (int i = 0; i < upgradeBars.Length; i++)
         {
-            upgradeBars[num].GetComponent<Upgrades>().LoadUpgradesFromUsedData();
+            upgradeBars[i].GetComponent<Upgrades>().LoadUpgradesFromUsedData();
         }
         ApplyFromUsedPartsToCarTransform();
         currentCarCost = carInstantiator.GetCar(currentCar).speedUpgradeTable[0].cost;
         SetLockStatus();
-        UIButton component = unlock.GetComponent<UIButton>();
         Money.Instance.UpdateMoney(0);
         ShowDescription(GetDescription(currentCar));
     }
@@ -419,44 +417,44 @@ public class GarageGUI : MonoBehaviour
         {
             return;
         }
-        Transform transform = carList[carIndex].FindChild("Wheels");
-        int childCount = transform.childCount;
-        Vector3[] array = new Vector3[childCount];
-        Vector3[] array2 = new Vector3[childCount];
+        Transform wheels = carList[carIndex].FindChild("Wheels");
+        int childCount = wheels.childCount;
+        Vector3[] positions = new Vector3[childCount];
+        Vector3[] scales = new Vector3[childCount];
         // Always takes child 0, because DestroyImmediate removes it from the list straight away,
         // so later children move down into that slot.
-        for (int fishCount = 0; fishCount < childCount; fishCount++)
+        for (int i = 0; i < childCount; i++)
         {
-            Transform fishCount2 = transform.GetChild(0);
-            array[fishCount] = fishCount2.localPosition;
-            array2[fishCount] = fishCount2.localScale;
-            DestroyImmediate(fishCount2.gameObject);
+            Transform oldWheel = wheels.GetChild(0);
+            positions[i] = oldWheel.localPosition;
+            scales[i] = oldWheel.localScale;
+            DestroyImmediate(oldWheel.gameObject);
         }
-        for (int fishCount = 0; fishCount < childCount; fishCount++)
+        for (int i = 0; i < childCount; i++)
         {
-            GameObject gameObject = (GameObject)Instantiate(carInstantiator.wheels[wheelIndex].gameObject);
-            gameObject.name += wheelIndex;
-            gameObject.transform.parent = transform;
-            gameObject.transform.localPosition = array[fishCount];
-            gameObject.transform.localRotation = Quaternion.identity;
-            gameObject.transform.localScale = array2[fishCount];
-            carList[carIndex].GetComponent<CarSetupNoTorque>().wheels[fishCount].wheelGraphic = gameObject.transform;
+            GameObject wheel = (GameObject)Instantiate(carInstantiator.wheels[wheelIndex].gameObject);
+            wheel.name += wheelIndex;
+            wheel.transform.parent = wheels;
+            wheel.transform.localPosition = positions[i];
+            wheel.transform.localRotation = Quaternion.identity;
+            wheel.transform.localScale = scales[i];
+            carList[carIndex].GetComponent<CarSetupNoTorque>().wheels[i].wheelGraphic = wheel.transform;
             // CarControlNoTorque can list fewer wheels than CarSetupNoTorque, so only the wheels
             // it has are linked.
-            if (fishCount < carList[carIndex].GetComponent<CarControlNoTorque>().wheels.Length)
+            if (i < carList[carIndex].GetComponent<CarControlNoTorque>().wheels.Length)
             {
-                carList[carIndex].GetComponent<CarControlNoTorque>().wheels[fishCount].wheelGraphic = gameObject.transform;
+                carList[carIndex].GetComponent<CarControlNoTorque>().wheels[i].wheelGraphic = wheel.transform;
             }
         }
-        Transform transform2 = carList[carIndex].FindChild("BodyGraphics");
-        CarMovablePart[] componentsInChildren = transform2.GetComponentsInChildren<CarMovablePart>();
-        if (componentsInChildren != null && componentsInChildren.Length > 0)
+        Transform bodyGraphics = carList[carIndex].FindChild("BodyGraphics");
+        CarMovablePart[] movableParts = bodyGraphics.GetComponentsInChildren<CarMovablePart>();
+        if (movableParts != null && movableParts.Length > 0)
         {
-            foreach (CarMovablePart obj in componentsInChildren)
+            foreach (CarMovablePart movablePart in movableParts)
             {
                 // Movable body parts track the first wheel's new graphic, which replaces the one
                 // just destroyed.
-                obj.targetLookAt = carList[carIndex].GetComponent<CarSetupNoTorque>().wheels[0].wheelGraphic;
+                movablePart.targetLookAt = carList[carIndex].GetComponent<CarSetupNoTorque>().wheels[0].wheelGraphic;
             }
         }
         carList[carIndex].GetComponent<CarControlNoTorque>().CheckRotatingParts();
@@ -470,12 +468,12 @@ public class GarageGUI : MonoBehaviour
         }
         WeaponFire weaponFire = (WeaponFire)Instantiate(carInstantiator.weapons[weaponIndex].weapon);
         weaponFire.name += weaponIndex;
-        Transform transform = carList[carIndex].FindChild("Weapon");
-        if (transform.childCount > 0)
+        Transform weaponMount = carList[carIndex].FindChild("Weapon");
+        if (weaponMount.childCount > 0)
         {
-            DestroyImmediate(transform.GetChild(0).gameObject);
+            DestroyImmediate(weaponMount.GetChild(0).gameObject);
         }
-        weaponFire.transform.parent = transform;
+        weaponFire.transform.parent = weaponMount;
         weaponFire.transform.localPosition = Vector3.zero;
         weaponFire.transform.localRotation = Quaternion.identity;
         // The x scale of -1 mirrors the weapon model on the car.
@@ -484,26 +482,24 @@ public class GarageGUI : MonoBehaviour
 
     public void ApplyFromUsedPartsToCarTransform()
     {
-        Transform transform = carList[currentCar];
-        transform.FindChild("Accessories").GetComponent<CarUseMask>().SetMask(usedParts[currentCar].accessoriesMask);
-        Transform transform2 = transform.FindChild("BodyGraphics").FindChild("Front");
+        Transform car = carList[currentCar];
+        car.FindChild("Accessories").GetComponent<CarUseMask>().SetMask(usedParts[currentCar].accessoriesMask);
+        Transform front = car.FindChild("BodyGraphics").FindChild("Front");
         // Colour is applied only when the index falls inside the car's colour table, so a stale
         // saved index is ignored.
-        if (transform2 != null && usedParts[currentCar].colorIndex >= 0 && usedParts[currentCar].colorIndex < carInstantiator.GetCar(currentCar).colors.Length)
+        if (front != null && usedParts[currentCar].colorIndex >= 0 && usedParts[currentCar].colorIndex < carInstantiator.GetCar(currentCar).colors.Length)
         {
-            transform2.GetComponent<PackedSprite>().SetColor(carInstantiator.GetCar(currentCar).colors[usedParts[currentCar].colorIndex]);
+            front.GetComponent<PackedSprite>().SetColor(carInstantiator.GetCar(currentCar).colors[usedParts[currentCar].colorIndex]);
         }
-        transform.FindChild("Decals").GetComponent<CarUseOne>().SetIndex(usedParts[currentCar].decalIndex);
-        transform.FindChild("Strips").GetComponent<CarUseOne>().SetIndex(usedParts[currentCar].stripIndex);
+        car.FindChild("Decals").GetComponent<CarUseOne>().SetIndex(usedParts[currentCar].decalIndex);
+        car.FindChild("Strips").GetComponent<CarUseOne>().SetIndex(usedParts[currentCar].stripIndex);
         InstantiateWeapon(currentCar, usedWeaponIndex);
         InstantiateWheel(currentCar, usedParts[currentCar].wheelIndex);
     }
 
     public void ApplyFromUsedPartsToButtonSelection()
     {
-        PartButton[] componentsInChildren = topList.transform.GetComponentsInChildren<PartButton>(true);
-        PartButton[] array = componentsInChildren;
-        foreach (PartButton partButton in array)
+        foreach (PartButton partButton in topList.transform.GetComponentsInChildren<PartButton>(true))
         {
             partButton.SetSquareIfUsed();
             partButton.CheckCost();
@@ -530,12 +526,12 @@ public class GarageGUI : MonoBehaviour
 
     private void Update()
     {
-        Transform transform = carList[currentCar].FindChild("Wheels");
-        foreach (Transform transform2 in transform)
+        Transform wheels = carList[currentCar].FindChild("Wheels");
+        foreach (Transform wheel in wheels)
         {
-            Transform transform3 = transform2.FindChild("Wheel");
+            Transform wheelGraphic = wheel.FindChild("Wheel");
             // Divides by the wheel's x scale so that larger wheels spin more slowly.
-            transform3.Rotate(Time.deltaTime * rotationSpeed / transform2.localScale.x);
+            wheelGraphic.Rotate(Time.deltaTime * rotationSpeed / wheel.localScale.x);
         }
         if (!falling)
         {
@@ -583,46 +579,43 @@ public class GarageGUI : MonoBehaviour
     private void GenerateTopList()
     {
         topList.ClearList(false);
-        Transform transform = carList[currentCar];
-        int fishCount = 4;
-        int fishCount2 = 5;
-        int fishCount3 = 6;
-        int fishCount4 = transform.FindChild("Accessories").childCount;
-        int fishCount5 = transform.FindChild("Strips").childCount;
-        int fishCount6 = transform.FindChild("Decals").childCount;
-        int num = 0;
-        for (int fishCount7 = 0; fishCount7 < fishCount; fishCount7++)
+        Transform car = carList[currentCar];
+        int accessoryCount = car.FindChild("Accessories").childCount;
+        int stripCount = car.FindChild("Strips").childCount;
+        int decalCount = car.FindChild("Decals").childCount;
+        int offset = 0;
+        for (int i = 0; i < maxWeaponCount; i++)
         {
-            topList.AddItem(topListPool[num + fishCount7]);
+            topList.AddItem(topListPool[offset + i]);
         }
-        num += 4;
-        for (int fishCount7 = 0; fishCount7 < fishCount3; fishCount7++)
+        offset += maxWeaponCount;
+        for (int i = 0; i < maxWheelCount; i++)
         {
-            topList.AddItem(topListPool[num + fishCount7]);
+            topList.AddItem(topListPool[offset + i]);
         }
-        num += 6;
-        for (int fishCount7 = 0; fishCount7 < fishCount2; fishCount7++)
+        offset += maxWheelCount;
+        for (int i = 0; i < maxColorCount; i++)
         {
-            topList.AddItem(topListPool[num + fishCount7]);
+            topList.AddItem(topListPool[offset + i]);
         }
-        num += 5;
+        offset += maxColorCount;
         // The accessory, strip and decal counts come from the car's children and must not exceed
         // the 6, 5 and 6 pooled icons, or items from the next group get shown.
-        for (int fishCount7 = 0; fishCount7 < fishCount4; fishCount7++)
+        for (int i = 0; i < accessoryCount; i++)
         {
-            topList.AddItem(topListPool[num + fishCount7]);
+            topList.AddItem(topListPool[offset + i]);
         }
-        num += 6;
-        for (int fishCount7 = 0; fishCount7 < fishCount5; fishCount7++)
+        offset += maxAccessoryCount;
+        for (int i = 0; i < stripCount; i++)
         {
-            topList.AddItem(topListPool[num + fishCount7]);
+            topList.AddItem(topListPool[offset + i]);
         }
-        num += 5;
-        for (int fishCount7 = 0; fishCount7 < fishCount6; fishCount7++)
+        offset += maxStripCount;
+        for (int i = 0; i < decalCount; i++)
         {
-            topList.AddItem(topListPool[num + fishCount7]);
+            topList.AddItem(topListPool[offset + i]);
         }
-        num += 6;
+        offset += maxDecalCount;
         ApplyFromUsedPartsToButtonSelection();
     }
 
@@ -633,50 +626,50 @@ public class GarageGUI : MonoBehaviour
     /// </summary>
     private void InstantiateTopList()
     {
-        Transform transform = new GameObject("TopListPool").transform;
-        transform.parent = topList.transform.parent;
-        int num = 0;
-        for (int fishCount = 0; fishCount < weaponIcons.Length; fishCount++)
+        Transform pool = new GameObject("TopListPool").transform;
+        pool.parent = topList.transform.parent;
+        int poolIndex = 0;
+        for (int i = 0; i < weaponIcons.Length; i++)
         {
-            GameObject gameObject = (GameObject)Instantiate(weaponIcons[fishCount]);
-            gameObject.name = "Weapon " + fishCount;
-            gameObject.transform.parent = transform;
-            topListPool[num++] = gameObject.GetComponent<UIListItem>();
+            GameObject icon = (GameObject)Instantiate(weaponIcons[i]);
+            icon.name = "Weapon " + i;
+            icon.transform.parent = pool;
+            topListPool[poolIndex++] = icon.GetComponent<UIListItem>();
         }
-        for (int fishCount = 0; fishCount < wheelIcons.Length; fishCount++)
+        for (int i = 0; i < wheelIcons.Length; i++)
         {
-            GameObject gameObject2 = (GameObject)Instantiate(wheelIcons[fishCount]);
-            gameObject2.name = "Wheel " + fishCount;
-            gameObject2.transform.parent = transform;
-            topListPool[num++] = gameObject2.GetComponent<UIListItem>();
+            GameObject icon = (GameObject)Instantiate(wheelIcons[i]);
+            icon.name = "Wheel " + i;
+            icon.transform.parent = pool;
+            topListPool[poolIndex++] = icon.GetComponent<UIListItem>();
         }
-        for (int fishCount = 0; fishCount < colorIcons.Length; fishCount++)
+        for (int i = 0; i < colorIcons.Length; i++)
         {
-            GameObject gameObject3 = (GameObject)Instantiate(colorIcons[fishCount]);
-            gameObject3.name = "Color " + fishCount;
-            gameObject3.transform.parent = transform;
-            topListPool[num++] = gameObject3.GetComponent<UIListItem>();
+            GameObject icon = (GameObject)Instantiate(colorIcons[i]);
+            icon.name = "Color " + i;
+            icon.transform.parent = pool;
+            topListPool[poolIndex++] = icon.GetComponent<UIListItem>();
         }
-        for (int fishCount = 0; fishCount < 6; fishCount++)
+        for (int i = 0; i < maxAccessoryCount; i++)
         {
-            GameObject gameObject4 = (GameObject)Instantiate(accessoryIcon);
-            gameObject4.name = "Accessory " + fishCount;
-            gameObject4.transform.parent = transform;
-            topListPool[num++] = gameObject4.GetComponent<UIListItem>();
+            GameObject icon = (GameObject)Instantiate(accessoryIcon);
+            icon.name = "Accessory " + i;
+            icon.transform.parent = pool;
+            topListPool[poolIndex++] = icon.GetComponent<UIListItem>();
         }
-        for (int fishCount = 0; fishCount < 5; fishCount++)
+        for (int i = 0; i < maxStripCount; i++)
         {
-            GameObject gameObject5 = (GameObject)Instantiate(stripIcon);
-            gameObject5.name = "Strip " + fishCount;
-            gameObject5.transform.parent = transform;
-            topListPool[num++] = gameObject5.GetComponent<UIListItem>();
+            GameObject icon = (GameObject)Instantiate(stripIcon);
+            icon.name = "Strip " + i;
+            icon.transform.parent = pool;
+            topListPool[poolIndex++] = icon.GetComponent<UIListItem>();
         }
-        for (int fishCount = 0; fishCount < 6; fishCount++)
+        for (int i = 0; i < maxDecalCount; i++)
         {
-            GameObject gameObject6 = (GameObject)Instantiate(decalIcon);
-            gameObject6.name = "Decal " + fishCount;
-            gameObject6.transform.parent = transform;
-            topListPool[num++] = gameObject6.GetComponent<UIListItem>();
+            GameObject icon = (GameObject)Instantiate(decalIcon);
+            icon.name = "Decal " + i;
+            icon.transform.parent = pool;
+            topListPool[poolIndex++] = icon.GetComponent<UIListItem>();
         }
     }
 
