@@ -51,7 +51,7 @@ public class GameProgression : MonoBehaviour
 		int tutorial = ValteRixPlayerPrefs.GetInt ("StartCountdown",3);
 		if(tutorial == 0 && (races!=0 || bosses !=0))
 		{
-			if(bosses<3)
+			if(bosses<GlobalVars.bossCount)
 			{
 				return Mathf.Max(0, storyRaces[bosses].racesWonRequired-races);
 			}
@@ -67,7 +67,7 @@ public class GameProgression : MonoBehaviour
 		int tutorial = ValteRixPlayerPrefs.GetInt ("StartCountdown",3);
 		
 		// Checked first so storyRaces is only indexed for 0..2.
-		if(bosses>=3) return false;
+		if(bosses>=GlobalVars.bossCount) return false;
 		
 		if(tutorial == 0 && races >= storyRaces[bosses].racesWonRequired) return true;
 		else return false;

@@ -43,13 +43,13 @@ public class MoneyTextGUI : MonoBehaviour
         switch ( cartype )
         {
             case MoneyCarType.Big:
-                totalMoney += 1500;
+                totalMoney += GlobalVars.MoneyCarBigMultiplyFactor;
                 break;
             case MoneyCarType.Medium:
-                totalMoney += 500;
+                totalMoney += GlobalVars.MoneyCarMediumMultiplyFactor;
                 break;
             case MoneyCarType.Small:
-                totalMoney += 1000; // actually this is the final boss...
+                totalMoney += GlobalVars.MoneyCarSmallMultiplyFactor; // actually this is the final boss...
                 break;
         }
     }
