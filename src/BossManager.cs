@@ -11,7 +11,7 @@ public class BossManager : MonoBehaviour
 			{ 
 				// Found by the object name "BossManager"; the result is cached after the first
 				// lookup.
-				_instance = GameObject.Find ("BossManager").GetComponent<BossManager>() as BossManager;
+				_instance = GameObject.Find ("BossManager").GetComponent<BossManager>();
 			}
 			return _instance; } 
 	} 

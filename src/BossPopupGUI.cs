@@ -74,8 +74,8 @@ public class BossPopupGUI : MonoBehaviour
     void Start()
     {
         // Assumes a child named "Xbutton" that carries an IUIObject.
-        IUIObject uiobj2 = (IUIObject)transform.FindChild( "Xbutton" ).GetComponent( typeof( IUIObject ) );
-        uiobj2.AddInputDelegate( doClose );
+        IUIObject closeButton = (IUIObject)transform.FindChild( "Xbutton" ).GetComponent( typeof( IUIObject ) );
+        closeButton.AddInputDelegate( doClose );
     }
 
     // Update is called once per frame

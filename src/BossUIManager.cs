@@ -19,7 +19,7 @@ public class BossUIManager : StageButton
 		Camera cam = Camera.main;
 		// Scale grows with the square of height over width: 1.5 times 480/320 gives 2.25, squared
 		// about 5.06.
-		float scale = 1.5f / (float)cam.pixelWidth * (float)cam.pixelHeight;
+		float scale = 1.5f / cam.pixelWidth * cam.pixelHeight;
 		scale *= scale;
 		transform.localScale = new Vector3(transform.localScale.x * scale, transform.localScale.y * scale, transform.localScale.z);
 		

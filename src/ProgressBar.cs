@@ -1,5 +1,5 @@
-using UnityEngine; // Ensure the UnityEngine namespace is used
-using System.Collections; // Ensure the System.Collections namespace is used
+using UnityEngine;
+using System.Collections;
 
 public class ProgressBar : MonoBehaviour
 {
