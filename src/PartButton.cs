@@ -226,26 +226,26 @@ public class PartButton : MonoBehaviour
 	
 	void ApplyThisToCarTransform(bool selectThis)
 	{
-		Transform currentCar = garageGUI.carList[garageGUI.currentCar];
+		Transform car = garageGUI.carList[garageGUI.currentCar];
 		
 		if(partType == "Accessory") 
 		{
-			CarUseMask carOneToMany = currentCar.FindChild("Accessories").GetComponent<CarUseMask>();
-			int myMask = carOneToMany.mask;
+			CarUseMask accessories = car.FindChild("Accessories").GetComponent<CarUseMask>();
+			int myMask = accessories.mask;
 			
 			CarOwnedData.setMaskIndex(ref myMask, partIndex, selectThis);
-			carOneToMany.SetMask(myMask);
+			accessories.SetMask(myMask);
 		}
 		else if(partType == "Color")
 		{
-			Transform go = currentCar.FindChild("BodyGraphics").FindChild("Front");
-			if(go != null && partIndex >= 0 && partIndex < garageGUI.carInstantiator.GetCar(garageGUI.currentCar).colors.Length)
+			Transform front = car.FindChild("BodyGraphics").FindChild("Front");
+			if(front != null && partIndex >= 0 && partIndex < garageGUI.carInstantiator.GetCar(garageGUI.currentCar).colors.Length)
 			{
-				go.GetComponent<PackedSprite>().SetColor(garageGUI.carInstantiator.GetCar(garageGUI.currentCar).colors[partIndex]);
+				front.GetComponent<PackedSprite>().SetColor(garageGUI.carInstantiator.GetCar(garageGUI.currentCar).colors[partIndex]);
 			}
 		}
-		else if(partType == "Decal") 			currentCar.FindChild("Decals").GetComponent<CarUseOne>().SetIndex(selectThis? partIndex : -1);
-		else if(partType == "Strip") 			currentCar.FindChild("Strips").GetComponent<CarUseOne>().SetIndex(selectThis? partIndex : -1);
+		else if(partType == "Decal") 			car.FindChild("Decals").GetComponent<CarUseOne>().SetIndex(selectThis? partIndex : -1);
+		else if(partType == "Strip") 			car.FindChild("Strips").GetComponent<CarUseOne>().SetIndex(selectThis? partIndex : -1);
 		else if(partType == "Weapon")			
 		{
 			garageGUI.InstantiateWeapon(garageGUI.currentCar, partIndex);

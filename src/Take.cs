@@ -32,14 +32,14 @@ public class Take : MonoBehaviour
 		anim.Play();
 
 		images = new List<PackedSprite>();
-		PackedSprite[] packeds = FindObjectsOfType(typeof(PackedSprite)) as PackedSprite[];
-		foreach(PackedSprite temp in packeds)
+		PackedSprite[] sprites = FindObjectsOfType(typeof(PackedSprite)) as PackedSprite[];
+		foreach(PackedSprite sprite in sprites)
 		{
 			// Collects only the sprites under this take's own root, not sprites belonging to other
 			// takes.
-			if(temp.transform.root == transform.root)
+			if(sprite.transform.root == transform.root)
 			{
-				images.Add(temp);
+				images.Add(sprite);
 			}
 		}
 
