@@ -17,7 +17,7 @@ public class AutoAim : MonoBehaviour {
     /// <summary>
     /// Layers 8 and 11 block the line-of-sight ray.
     /// </summary>
-    const int solidMask = 1 << 8 | 1 << 11;
+    const int solidMask = 1 << Layers.Car | 1 << Layers.Floor;
     private Transform weaponTransform;
     private Transform[] otherCars;
     private Transform carTransform;

@@ -32,7 +32,7 @@ public class Bullet : Projectile {
 					return;
 				}
 			}
-            if(target.ChangeLife(-damage) && target.gameObject.layer == 8 && source != null)
+            if(target.ChangeLife(-damage) && target.gameObject.layer == Layers.Car && source != null)
 			{
 				CarStatsInRace stats = source.GetComponent<CarStatsInRace>();
 				if (stats != null)

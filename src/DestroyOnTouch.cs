@@ -18,14 +18,14 @@ public class DestroyOnTouch : MonoBehaviour {
 	}
 	
     void OnTriggerEnter (Collider collider) {
-        if (collider.gameObject.layer == 10 || collider.gameObject.layer == 11)
+        if (collider.gameObject.layer == Layers.Objects || collider.gameObject.layer == Layers.Floor)
         {
             root.SendMessage("OnBadLand");
         }
     }
     
     void OnTriggerStay (Collider collider) {
-        if (collider.gameObject.layer == 10 || collider.gameObject.layer == 11) 
+        if (collider.gameObject.layer == Layers.Objects || collider.gameObject.layer == Layers.Floor) 
         {
             root.SendMessage("OnBadLand");
         }

@@ -6,7 +6,7 @@ public class Projectile : MonoBehaviour
     /// <summary>
     /// Only colliders on layers 8, 10, 11 and 17 can be hit.
     /// </summary>
-    protected const int hittableLayerMask = 1 << 8 | 1 << 10 | 1 << 11 | 1 << 17;
+    protected const int hittableLayerMask = 1 << Layers.Car | 1 << Layers.Objects | 1 << Layers.Floor | 1 << Layers.Barrel;
 	public Vector3 launchSpeed;
     [System.NonSerialized]
     [HideInInspector]

@@ -6,7 +6,7 @@ public class SpeedReducer : MonoBehaviour
 
 	void OnTriggerEnter(Collider collider)
     {
-        if (collider.gameObject.layer == 8)
+        if (collider.gameObject.layer == Layers.Car)
         {
             // Braking force grows with the car's own velocity, so layer 8 bodies moving faster are
             // pushed back harder.
