@@ -61,7 +61,7 @@ public class Missile : Projectile
 			}
 			// true when this hit takes life to 0. Credit goes only for objects with
 			// CarControlNoTorque.
-			bool alreadyDead = destructible.ChangeLife(-damage);
+			bool killed = destructible.ChangeLife(-damage);
             CarControlNoTorque      car = destructible.GetComponent<CarControlNoTorque>();
             if (car != null)
             {
@@ -69,7 +69,7 @@ public class Missile : Projectile
                 {
                     car.rigidbody.velocity *= velocityReductionFactor;
                 }
-				if (alreadyDead && source != null)
+				if (killed && source != null)
 				{
 					CarStatsInRace stats = source.GetComponent<CarStatsInRace>();
 					if (stats != null)

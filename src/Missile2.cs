@@ -16,7 +16,7 @@ public class Missile2 : Bullet
         // Collects each Destructible once, so a car with several colliders inside the radius takes
         // damage and counts a kill only once.
         Collider[] cols = Physics.OverlapSphere(transform.position, explosionRadius, hittableLayerMask);
-		HashSet<Destructible> hit = new HashSet<Destructible>();
+		HashSet<Destructible> targets = new HashSet<Destructible>();
 		foreach(Collider col in cols)
 		{
 			if(col.attachedRigidbody != null)
@@ -25,20 +25,20 @@ public class Missile2 : Bullet
 				{
 					var target = col.attachedRigidbody.GetComponent<Destructible>();
 					if(target != null)
-						hit.Add(target);
+						targets.Add(target);
 				}
 			}
 			else
 			{
 				var target = col.GetComponent<Destructible>();
 				if(target != null)
-					hit.Add(target);
+					targets.Add(target);
 			}		
 		}
 		
 		// Unless the target is the player, damage applies only when the shooter is the player;
 		// shooter-to-target pairs that are both non-player are skipped.
-		foreach(var target in hit)
+		foreach(var target in targets)
 		{
             //Follow weapon rules
             if (target.type != DestructibleType.Player)
@@ -48,9 +48,9 @@ public class Missile2 : Bullet
             }
 			// ChangeLife is true only for the hit that takes the target's life to 0, so a kill is
 			// counted only on the hit that finishes it.
-			bool wasAlive = target.ChangeLife(-damage);
-			var takeDamageControl = target.GetComponent<CarControlNoTorque>();
-			if(takeDamageControl != null)
+			bool killed = target.ChangeLife(-damage);
+			var car = target.GetComponent<CarControlNoTorque>();
+			if(car != null)
 			{
                 if (target.rigidbody != null && !target.rigidbody.isKinematic)
                 {
@@ -58,7 +58,7 @@ public class Missile2 : Bullet
                 }
 
                 // report kill!
-                if (wasAlive && source != null)
+                if (killed && source != null)
                 {
                     CarStatsInRace sourceStats = source.GetComponent<CarStatsInRace>();
                     if (sourceStats != null)
