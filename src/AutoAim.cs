@@ -49,23 +49,23 @@ public class AutoAim : MonoBehaviour {
 			enabled = false;
 			return;
 		}
-		GameObject[]    otherCars2 = SinglePlayerRaceControl.instance.GetAllCars();
+		GameObject[]    allCars = SinglePlayerRaceControl.instance.GetAllCars();
         // One slot fewer, because this weapon's own car is left out.
-        otherCars = new Transform[otherCars2.Length-1];
+        otherCars = new Transform[allCars.Length-1];
         int i = 0;
         carTransform = transform.root;
-        GameObject   go = carTransform.gameObject;
+        GameObject   ownCar = carTransform.gameObject;
         
-        foreach(GameObject other in otherCars2)
+        foreach(GameObject other in allCars)
         {
-            if (other != go)
+            if (other != ownCar)
             {
                 otherCars[i++] = other.transform;
             }
         }
         
 		// Only the first car in GetAllCars gets markers. Update does nothing without them.
-		if (go == otherCars2[0])
+		if (ownCar == allCars[0])
 		{
 	        currentTargetLockon = Instantiate(lockonPrefab) as Lockon;
 	        currentTargetLockon.UpdateGraphics(-1);
@@ -177,33 +177,33 @@ public class AutoAim : MonoBehaviour {
         // World angle of the weapon's rest direction, kept in 0..360, combining tip flip, mount
         // angle and car rotation.
         float weaponNeutralAngle = Mathf.Repeat(tipRotation + localRotationBaseAngle + carTransform.rotation.eulerAngles.z, 360);
-        float maxDist = maxDistance*maxDistance;
+        float maxDistSqr = maxDistance*maxDistance;
         
-        // While the current target stays valid, maxDist shrinks to its distance. A rival must then
+        // While the current target stays valid, maxDistSqr shrinks to its distance. A rival must then
         // be strictly closer, and each accepted car shrinks it again. A lost target gives the
         // full range back.
-        float newLastAngle = 0;
+        float currentTargetAngle = 0;
 		//check if current target is still available
         
-        if (currentTarget != null && !IsTargetValid(currentTarget, weaponNeutralAngle, maxDist, out maxDist, out newLastAngle))
+        if (currentTarget != null && !IsTargetValid(currentTarget, weaponNeutralAngle, maxDistSqr, out maxDistSqr, out currentTargetAngle))
         {
             currentTarget = null;
-            maxDist = maxDistance*maxDistance;
+            maxDistSqr = maxDistance*maxDistance;
         }
         Transform closestTarget = currentTarget;
-        float     newValidLastAngle = newLastAngle;
+        float     closestTargetAngle = currentTargetAngle;
         
         //search for other possible target;
         foreach(Transform target in otherCars)
         {
             if (target == currentTarget)
                 continue;
-            float newDist;
+            float newDistSqr;
             float newAngle;
-            if (IsTargetValid(target, weaponNeutralAngle, maxDist, out newDist, out newAngle))
+            if (IsTargetValid(target, weaponNeutralAngle, maxDistSqr, out newDistSqr, out newAngle))
             {
-                newValidLastAngle = newAngle;
-                maxDist = newDist;
+                closestTargetAngle = newAngle;
+                maxDistSqr = newDistSqr;
                 closestTarget = target;
             }
         }
@@ -213,8 +213,8 @@ public class AutoAim : MonoBehaviour {
 		{
 			lockingTarget = null;
 
-			lastAngle = newLastAngle;
-			weaponTransform.localEulerAngles = new Vector3(0,0, newLastAngle+localRotationBaseAngle);
+			lastAngle = currentTargetAngle;
+			weaponTransform.localEulerAngles = new Vector3(0,0, currentTargetAngle+localRotationBaseAngle);
 			
 			//nothing new to do
 			return;
@@ -241,7 +241,7 @@ public class AutoAim : MonoBehaviour {
                 }
 			}
 			// t is remaining/(remaining+step). For example, 0.06 left with a 0.02 step gives 0.75.
-			lastAngle = Mathf.LerpAngle(lastAngle, newValidLastAngle, currentLockingTime/(currentLockingTime + Time.deltaTime));
+			lastAngle = Mathf.LerpAngle(lastAngle, closestTargetAngle, currentLockingTime/(currentLockingTime + Time.deltaTime));
 			weaponTransform.localEulerAngles = new Vector3(0,0, lastAngle+localRotationBaseAngle);
 		}
 	}
