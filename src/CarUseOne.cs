@@ -52,8 +52,8 @@ public class CarUseOne : MonoBehaviour {
 		return null;
 	}
 	
-	public void SetIndex(int setValue) {
-		index = setValue;
+	public void SetIndex(int newIndex) {
+		index = newIndex;
 		// Same clamping as GetOption, so index and appliedIndex always hold a legal value.
 		if (index < 0) {
 			index = -1;

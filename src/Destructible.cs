@@ -61,7 +61,7 @@ public class Destructible : MonoBehaviour {
     
     public float GetRelativeLife()
     {
-        return (float)currentLife/(float)maxLife;
+        return (float)currentLife/maxLife;
     }
     
     public void SetShieldLife()

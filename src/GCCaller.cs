@@ -26,9 +26,9 @@ public class GCCaller : MonoBehaviour {
 		Object[] meshes = Resources.FindObjectsOfTypeAll(typeof(Mesh));
 		int big = 0;
 		int small = 0;
-		foreach (Object meshx in meshes)
+		foreach (Object meshObject in meshes)
 		{
-			Mesh mesh = meshx as Mesh;
+			Mesh mesh = meshObject as Mesh;
 			print (mesh.name + ": " + mesh.vertexCount);
 			// Meshes over 100 vertices count as big.
 			if (mesh.vertexCount>100)
@@ -44,12 +44,12 @@ public class GCCaller : MonoBehaviour {
 		print ("Textures "	+ textures.Length);
 		print ("Listing Textures");
 		System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>(textures.Length);
-		foreach (Object o in textures)
+		foreach (Object texture in textures)
 		{
-			names.Add((o as Texture).name);
+			names.Add((texture as Texture).name);
 		}
 		names.Sort();
-		foreach (string s in names)
-			print (s);
+		foreach (string textureName in names)
+			print (textureName);
 	}
 }

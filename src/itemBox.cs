@@ -71,8 +71,8 @@ public class ItemBox : MonoBehaviour {
 			}
 			break;
 		case Items.lifePoints:
-			Destructible des = car.GetComponent<Destructible>();
-			des.ChangeLife(Mathf.CeilToInt(des.maxLife * lifeBonusPercentage));
+			Destructible destructible = car.GetComponent<Destructible>();
+			destructible.ChangeLife(Mathf.CeilToInt(destructible.maxLife * lifeBonusPercentage));
 			if(repairSound){
 				AudioSource.PlayClipAtPoint(repairSound, Vector3.zero);
 			}
