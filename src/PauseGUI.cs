@@ -29,9 +29,9 @@ public class PauseGUI : MonoBehaviour
         bgm = null;
         // Only sources playing at this moment are collected, so resume restarts exactly those and
         // leaves stopped ones silent.
-        AudioSource[] a = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+        AudioSource[] sources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
         audios = new List<AudioSource>();
-        foreach (AudioSource s in a)
+        foreach (AudioSource s in sources)
         {
             if (s != null && s.enabled && s.isPlaying)
             {
@@ -93,7 +93,6 @@ public class PauseGUI : MonoBehaviour
         {
             Input.multiTouchEnabled = true;
             Time.timeScale = 1f; // unpause
-            // unpause
             foreach (AudioSource src in audios)
             {
                 // A source destroyed during the pause is skipped.
@@ -187,12 +186,12 @@ public class PauseGUI : MonoBehaviour
 	
 	void OnAccelerometerChanged (IUIObject obj)
 	{
-        int left = sprc.PlayerInputConfig;
+        int current = sprc.PlayerInputConfig;
         // Converts the 0-based slider value back to the 1-based config: 0 gives 1, 1 gives 2.
-        int right = Mathf.RoundToInt((obj as UISlider).Value) + 1;
+        int chosen = Mathf.RoundToInt((obj as UISlider).Value) + 1;
 
-        if (left != right)
-            sprc.PlayerInputConfig = right;
+        if (current != chosen)
+            sprc.PlayerInputConfig = chosen;
 	}
 
     void OnAccelerometerReleased(ref POINTER_INFO ptr)
@@ -205,28 +204,28 @@ public class PauseGUI : MonoBehaviour
         }
         else if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
         {
-            int left = sprc.PlayerInputConfig;
+            int current = sprc.PlayerInputConfig;
             // A tap flips the setting: slider 0 gives config 2, slider 1 gives config 1.
-            int right = 2 - Mathf.RoundToInt(accelerometerSlider.Value);
+            int chosen = 2 - Mathf.RoundToInt(accelerometerSlider.Value);
 
-            if (left != right)
-                sprc.PlayerInputConfig = right;
+            if (current != chosen)
+                sprc.PlayerInputConfig = chosen;
 
             // Moves the slider to match the new config, which fires OnAccelerometerChanged with an
             // equal value, so nothing is written twice.
-            accelerometerSlider.Value = right - 1;
+            accelerometerSlider.Value = chosen - 1;
         }
     }
 
     void ToggleAccelerometer()
     {
-        int left = sprc.PlayerInputConfig;
-        int right = 2 - Mathf.RoundToInt(accelerometerSlider.Value);
+        int current = sprc.PlayerInputConfig;
+        int chosen = 2 - Mathf.RoundToInt(accelerometerSlider.Value);
 
-        if (left != right)
-            sprc.PlayerInputConfig = right;
+        if (current != chosen)
+            sprc.PlayerInputConfig = chosen;
 
-        accelerometerSlider.Value = right - 1;
+        accelerometerSlider.Value = chosen - 1;
     }
    
     void OnRestartBtnClick(ref POINTER_INFO ptr)
@@ -238,13 +237,13 @@ public class PauseGUI : MonoBehaviour
         	// The click sound plays on its own object kept through the scene load;
         	// PlayClipAtPoint's object would be lost with this scene. It removes itself after the
         	// clip's length.
-        	GameObject g = new GameObject("one shot audio");
- 			LoadScreen.DontDestroy(g);
-        	AudioSource t = g.AddComponent<AudioSource>();
-        	t.clip = selectSound;
-			t.volume = 0.5f;
-        	t.Play ();
-        	Destroy(g, selectSound.length);
+        	GameObject audioHolder = new GameObject("one shot audio");
+ 			LoadScreen.DontDestroy(audioHolder);
+        	AudioSource audioSrc = audioHolder.AddComponent<AudioSource>();
+        	audioSrc.clip = selectSound;
+			audioSrc.volume = 0.5f;
+        	audioSrc.Play ();
+        	Destroy(audioHolder, selectSound.length);
 
 		    ValteRixPlayerPrefs.Save();
             // Reloading the current level restarts the race.
