@@ -264,23 +264,23 @@ public class ResultGUI : MonoBehaviour
     {
         // Only positions 1 to 3 get their own suffix. Every other position, including when info is
         // null, uses "th".
-        string SPosition = "th";
+        string placeSuffix = "th";
 
         if (info != null)
         {
             switch (info.racePosition)
             {
                 case 1:
-                    SPosition = "st";
+                    placeSuffix = "st";
                     break;
                 case 2:
-                    SPosition = "nd";
+                    placeSuffix = "nd";
                     break;
                 case 3:
-                    SPosition = "rd";
+                    placeSuffix = "rd";
                     break;
                 default:
-                    SPosition = "th";
+                    placeSuffix = "th";
                     break;
             }
         }
@@ -296,7 +296,7 @@ public class ResultGUI : MonoBehaviour
         }
         if (info != null && RaceSettings.Instance && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.BonusTrack)
         {
-            SetMoneyAndDescription(info.moneyPosition, "" + info.racePosition + SPosition + " PLACE");
+            SetMoneyAndDescription(info.moneyPosition, "" + info.racePosition + placeSuffix + " PLACE");
             if (RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon) SetMoneyAndDescription(info.moneyCarDestroyed, "CARS DESTROYED: " + info.carsDestroyed);
         }
         if (info != null) SetMoneyAndDescription(info.moneyFlipsDone, "FLIPS: " + info.flipsDone);
@@ -373,14 +373,14 @@ public class ResultGUI : MonoBehaviour
         SetStringAndDescription(money.ToString(), description);
     }
 
-    private void SetStringAndDescription(string s, string description)
+    private void SetStringAndDescription(string text, string description)
     {
         GameObject rewardMoney = (GameObject) Instantiate(prefabRewardMoney);
         GameObject rewardDescription = (GameObject) Instantiate(prefabRewardDescription);
         SpriteText spriteMoney = rewardMoney.GetComponent<SpriteText>();
         SpriteText spriteDescription = rewardDescription.GetComponent<SpriteText>();
 
-        spriteMoney.Text = s;
+        spriteMoney.Text = text;
         spriteDescription.Text = description;
 
         rewardsMoney.Add(rewardMoney);
@@ -496,13 +496,13 @@ public class ResultGUI : MonoBehaviour
         yield return null;
     }
 
-    System.Collections.Generic.List<LeaderboardScore> CreateDummyScores(bool friends)
+    List<LeaderboardScore> CreateDummyScores(bool friends)
     {
-        System.Collections.Generic.List<LeaderboardScore> scores = new System.Collections.Generic.List<LeaderboardScore>();
+        List<LeaderboardScore> scores = new List<LeaderboardScore>();
 
         for (int i = 0; i < rankingPositions; i++)
         {
-            System.Collections.Hashtable map = new System.Collections.Hashtable();
+            Hashtable map = new Hashtable();
             map.Add("playerId", (friends ? "friend" : "pro") + i);
             map.Add("rank", 1 + i);
             map.Add("alias", (friends ? "Friend " : "Pro ") + i);
