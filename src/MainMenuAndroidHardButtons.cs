@@ -10,7 +10,7 @@ public class MainMenuAndroidHardButtons : MonoBehaviour {
 		if (AndroidHardButtons.Back == AndroidHardButtons.ButtonState.JustPressed) 
 		{
 			// Exit or go back if popup
-			CreditsGUI cGUI = (CreditsGUI)GameObject.FindObjectOfType(typeof(CreditsGUI));
+			CreditsGUI credits = (CreditsGUI)GameObject.FindObjectOfType(typeof(CreditsGUI));
 			CodeManager codeManager = (CodeManager)GameObject.FindObjectOfType(typeof(CodeManager));
 			Popup popup = (Popup)GameObject.FindObjectOfType(typeof(Popup));
 			
@@ -18,9 +18,9 @@ public class MainMenuAndroidHardButtons : MonoBehaviour {
 			{
 				GameObject.Destroy(popup.gameObject);
 			}
-			else if (cGUI != null)
+			else if (credits != null)
 			{
-				cGUI.MorreDiabo();
+				credits.MorreDiabo();
 			}
 			else if (codeManager != null)
 			{

@@ -33,7 +33,7 @@ public class MenuButtons : MonoBehaviour
 		Destroy(gameCenterButton);
 		Destroy(welrolinButton);
 
-		IUIObject iPlayCode = (IUIObject)transform.FindChild("CodeButton").GetComponent(typeof(IUIObject));
+		IUIObject codeControl = (IUIObject)transform.FindChild("CodeButton").GetComponent(typeof(IUIObject));
 
 		if(Application.platform == RuntimePlatform.IPhonePlayer)
 		{
@@ -46,12 +46,12 @@ public class MenuButtons : MonoBehaviour
 		}
 		else
 		{
-			iPlayCode.AddInputDelegate(doCode);
+			codeControl.AddInputDelegate(doCode);
 		}
 
-		IUIObject iPlayButton = (IUIObject)transform.FindChild("PlayButton").GetComponent(typeof(IUIObject));
+		IUIObject playControl = (IUIObject)transform.FindChild("PlayButton").GetComponent(typeof(IUIObject));
 
-		iPlayButton.AddInputDelegate(doPlay);
+		playControl.AddInputDelegate(doPlay);
 
 		
 		finalPosition = transform.position;
