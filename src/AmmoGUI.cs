@@ -15,7 +15,7 @@ public class AmmoGUI : MonoBehaviour
     {
         SpriteText text = gameObject.GetComponent<SpriteText>();
 
-        WeaponFire wf = null;
+        WeaponFire weapon = null;
         // When there are no cars the text is left as it is, rather than set to "-".
         if ( sprc.cars != null && sprc.cars.Length > 0 )
         {
@@ -27,10 +27,10 @@ public class AmmoGUI : MonoBehaviour
 
             if ( weaponGroup != null )
             {
-                Transform wt = weaponGroup.GetSelected();
-                if ( wt != null )
+                Transform selected = weaponGroup.GetSelected();
+                if ( selected != null )
                 {
-                    wf = wt.GetComponent<WeaponFire>();
+                    weapon = selected.GetComponent<WeaponFire>();
                 }
             }
         }
@@ -39,9 +39,9 @@ public class AmmoGUI : MonoBehaviour
             return;
         }
 
-        if ( wf != null )
+        if ( weapon != null )
         {
-            text.Text = wf.GetCurrentAmmo().ToString();
+            text.Text = weapon.GetCurrentAmmo().ToString();
         }
         else
         {

@@ -53,8 +53,8 @@ public class PlayersBarPosition : MonoBehaviour {
 		}
 		// The race-control object's x offset from the start is the full race length each car's
 		// progress is measured against.
-		float tDist = sprc.transform.position.x - sprc.startPosition.x;
-        float fDist = EndBar.position.x - StartBar.position.x;
+		float raceLength = sprc.transform.position.x - sprc.startPosition.x;
+        float barLength = EndBar.position.x - StartBar.position.x;
 		for ( int i = 0; i < sprc.cars.Length; i++ ) 
         {
 			if ( sprc.cars[i] == null )
@@ -66,21 +66,21 @@ public class PlayersBarPosition : MonoBehaviour {
                 }
                 continue;
             }
-			float cDist = sprc.cars[i].transform.position.x-sprc.startPosition.x;
+			float carDistance = sprc.cars[i].transform.position.x-sprc.startPosition.x;
             // Progress is clamped to 0..1, so a car behind the start or past the finish stays at
-            // an end of the bar; for example cDist 50 over tDist 200 puts it a quarter of the way
-            // along.
-            float part = cDist / tDist; 
-            if (part < 0)
-                part = 0;
-            if (part > 1)
-                part = 1;
+            // an end of the bar; for example carDistance 50 over raceLength 200 puts it a quarter of
+            // the way along.
+            float progress = carDistance / raceLength; 
+            if (progress < 0)
+                progress = 0;
+            if (progress > 1)
+                progress = 1;
 
-            float val = part * fDist;
+            float barOffset = progress * barLength;
 			if ( i == 0 ) // player
-				PositionCars[i].transform.position = StartBar.position + new Vector3(val, 0, 0);
+				PositionCars[i].transform.position = StartBar.position + new Vector3(barOffset, 0, 0);
 			else 
-				PositionCars[i].transform.position = StartBar.position + new Vector3(val, 0, -1+0.1f*i);
+				PositionCars[i].transform.position = StartBar.position + new Vector3(barOffset, 0, -1+0.1f*i);
 		}
 		if ( !sprc.IsRunning() )
 			return;
