@@ -18,17 +18,14 @@ public class ButtonSwitch : MonoBehaviour
 	// Awake is called when the script object is set up
 	void Awake()
 	{
-		GameObject p = prefab;
-		
-		
 		
 		if (useThisPosition)
 		{
-			button = Instantiate(p, transform.position, Quaternion.identity) as GameObject;
+			button = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
 		}
 		else 
 		{
-			button = Instantiate(p) as GameObject;
+			button = Instantiate(prefab) as GameObject;
 		}
 		button.GetComponent<UIButton>().scriptWithMethodToInvoke = manager;
 		
