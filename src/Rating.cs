@@ -15,9 +15,9 @@ public class Rating : MonoBehaviour {
 		}
 		// The counter counts every result screen. A shown prompt resets it to 0 and "No, thanks"
 		// resets it again, so the prompt returns after six more screens.
-		int showScreens = ValteRixPlayerPrefs.GetInt("ResultScreenShown")+1;
+		int screensShown = ValteRixPlayerPrefs.GetInt("ResultScreenShown")+1;
 		int hasRated = ValteRixPlayerPrefs.GetInt("HasRated");
-		if ( showScreens > 5 && hasRated == 0) {
+		if ( screensShown > 5 && hasRated == 0) {
             ResultInfo info = FindObjectOfType(typeof(ResultInfo)) as ResultInfo;
             if (info != null)
             {
@@ -26,15 +26,15 @@ public class Rating : MonoBehaviour {
             // position stays 0 when no ResultInfo exists, so no prompt appears.
             if (position == 1)
             {
-                showScreens = 0;
+                screensShown = 0;
                 AlertDialog.OpenAlert2("That was a hell of a ride!", "Excellent race warrior! Keep the gun warm and the engine on! Enjoying all the shooting and racing? Please give us 5 stars for free updates!", "Yeah!", "No, thanks", this.name);
             }
         }
-		ValteRixPlayerPrefs.SetInt("ResultScreenShown",showScreens);
+		ValteRixPlayerPrefs.SetInt("ResultScreenShown",screensShown);
 	}
-	void AlertBtnClicked (string BtnName)
+	void AlertBtnClicked (string btnName)
 	{
-		if (BtnName == "Yeah!") {
+		if (btnName == "Yeah!") {
 			if (Application.platform == RuntimePlatform.IPhonePlayer) {
 				Application.OpenURL ("itms-apps://ax.itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?type=Purple+Software&id=YOUR_APP_STORE_ID");
 			}
@@ -43,7 +43,7 @@ public class Rating : MonoBehaviour {
 			}
 			// Yes marks the game as rated, so the prompt never shows again.
 			ValteRixPlayerPrefs.SetInt ("HasRated", 1);
-		} else if (BtnName == "No, thanks") {
+		} else if (btnName == "No, thanks") {
 			ValteRixPlayerPrefs.SetInt ("ResultScreenShown", 0);
 		}
 	}

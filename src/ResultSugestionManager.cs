@@ -11,7 +11,7 @@ public class ResultSugestionManager : MonoBehaviour
 	
 	SinglePlayerRaceControl sprc;
 	CarOwnedData [] ownedParts;
-	CarData actualCarData;
+	CarData currentCarData;
 	public CarInstantiator carInstantiator;
 	public List<GameObject> buttonCars;
 	public List<GameObject> buttonUpgradeCars;
@@ -32,41 +32,41 @@ public class ResultSugestionManager : MonoBehaviour
 			g.SetActiveRecursively(false);
 		
 		sprc = SinglePlayerRaceControl.instance;
-		actualCarData = sprc.raceSettings.playerCar.carData;
+		currentCarData = sprc.raceSettings.playerCar.carData;
 		
 		ownedParts = Serialization.LoadCarOwnedData();
 		//Check owned weapons!
-		CarInstantiatorData instanceData = carInstantiator.cars[actualCarData.carIndex];
+		CarInstantiatorData instanceData = carInstantiator.cars[currentCarData.carIndex];
 		// Weapon level is compared to the upgrade count itself, while the tables below are
 		// compared to their length minus one.
-		if (actualCarData.weaponLevel!=carInstantiator.weaponUpgradesCount)
+		if (currentCarData.weaponLevel!=carInstantiator.weaponUpgradesCount)
 		{
 			buyableElements.Add ("Weapon");
 		}
 		
-		if (actualCarData.speedUpgradeLevel+1 != instanceData.speedUpgradeTable.Length)
+		if (currentCarData.speedUpgradeLevel+1 != instanceData.speedUpgradeTable.Length)
 		{
 			buyableElements.Add ("Speed");
 		}
 		
-		if (actualCarData.boostUpgradeLevel+1 != instanceData.boostUpgradeTable.Length)
+		if (currentCarData.boostUpgradeLevel+1 != instanceData.boostUpgradeTable.Length)
 		{
 			buyableElements.Add ("Boost");
 		}
 		
-		if (actualCarData.armorUpgradeLevel+1 != instanceData.armorUpgradeTable.Length)
+		if (currentCarData.armorUpgradeLevel+1 != instanceData.armorUpgradeTable.Length)
 		{
 			buyableElements.Add ("Armor");
 		}
 		
 		// Default 1 sets only bit 0, so on a fresh save weapons 1 to 3 all count as unowned.
-		int tmp = ValteRixPlayerPrefs.GetInt("OwnedWeapons",1);
+		int ownedWeapons = ValteRixPlayerPrefs.GetInt("OwnedWeapons",1);
 		
-		if(!CarOwnedData.getMaskIndex(tmp,1))
+		if(!CarOwnedData.getMaskIndex(ownedWeapons,1))
 			buyableElements.Add ("Weapon 1");
-		if(!CarOwnedData.getMaskIndex(tmp,2))
+		if(!CarOwnedData.getMaskIndex(ownedWeapons,2))
 			buyableElements.Add ("Weapon 2");
-		if(!CarOwnedData.getMaskIndex(tmp,3))
+		if(!CarOwnedData.getMaskIndex(ownedWeapons,3))
 			buyableElements.Add ("Weapon 3");
 		
 		if (ownedParts != null && ownedParts.Length >= 0)
@@ -83,28 +83,28 @@ public class ResultSugestionManager : MonoBehaviour
 			// Random.Range(int,int) excludes its upper bound, so every entry can be picked.
 			GlobalVars.suggestion = buyableElements[Mathf.FloorToInt(Random.Range(0,buyableElements.Count))];
 			
-			string[] splittedString = GlobalVars.suggestion.Split(' ');
+			string[] suggestionWords = GlobalVars.suggestion.Split(' ');
 			
 			// Single-word entries are upgrades and match a button whose name ends with that word,
 			// e.g. "Speed".
-			if (splittedString.Length == 1)
+			if (suggestionWords.Length == 1)
 			{
 				foreach(GameObject g in buttonUpgradeCars)
 				{
-					if (g.name.EndsWith(splittedString[0]))
+					if (g.name.EndsWith(suggestionWords[0]))
 					{
 						g.SetActiveRecursively(true);
 						break;
 					}
 				}
 			} 
-			else if (splittedString[0] == "Car")
+			else if (suggestionWords[0] == "Car")
 			{
-				buttonCars[int.Parse(splittedString[1])-1].SetActiveRecursively(true);
+				buttonCars[int.Parse(suggestionWords[1])-1].SetActiveRecursively(true);
 			} 
-			else if (splittedString[0] == "Weapon")
+			else if (suggestionWords[0] == "Weapon")
 			{
-				buttonWeapon[int.Parse(splittedString[1])-1].SetActiveRecursively(true);
+				buttonWeapon[int.Parse(suggestionWords[1])-1].SetActiveRecursively(true);
 			}
 		}
 	}
