@@ -15,9 +15,9 @@ public class AndroidHardButtons : MonoBehaviour{
 			// Touching Instance makes sure the reader object exists, so LateUpdate records the
 			// previous-frame state.
 			_instance = Instance;
-			bool Down = Input.GetKey(KeyCode.Escape);
+			bool down = Input.GetKey(KeyCode.Escape);
 		
-			return (ButtonState) ( ((int)(Down ? ButtonState.JustPressed : ButtonState.Released )) + (BackLast ? 1 : 0) );
+			return (ButtonState) ( ((int)(down ? ButtonState.JustPressed : ButtonState.Released )) + (BackLast ? 1 : 0) );
 		}
 	}
 	
@@ -26,8 +26,8 @@ public class AndroidHardButtons : MonoBehaviour{
 		get 
 		{ 
 			_instance = Instance;
-			bool Down = Input.GetKey(KeyCode.Menu);
-			return (ButtonState) ( ((int)(Down ? ButtonState.JustPressed : ButtonState.Released )) + (MenuLast ? 1 : 0) );
+			bool down = Input.GetKey(KeyCode.Menu);
+			return (ButtonState) ( ((int)(down ? ButtonState.JustPressed : ButtonState.Released )) + (MenuLast ? 1 : 0) );
 		}
 	}
 	
@@ -36,8 +36,8 @@ public class AndroidHardButtons : MonoBehaviour{
 		get 
 		{ 
 			_instance = Instance;
-			bool Down = Input.GetKey(KeyCode.Home);
-			return (ButtonState) ( ((int)(Down ? ButtonState.JustPressed : ButtonState.Released )) + (HomeLast ? 1 : 0) );
+			bool down = Input.GetKey(KeyCode.Home);
+			return (ButtonState) ( ((int)(down ? ButtonState.JustPressed : ButtonState.Released )) + (HomeLast ? 1 : 0) );
 		}
 	}
 	
