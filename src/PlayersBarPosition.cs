@@ -13,7 +13,7 @@ public class PlayersBarPosition : MonoBehaviour {
 	SinglePlayerRaceControl sprc;
 	
 
-    GameObject[] PositionCars;
+    GameObject[] markers;
 
     SpriteText spriteText;
     static string[] positionsStrings = new string[]{
@@ -23,7 +23,7 @@ public class PlayersBarPosition : MonoBehaviour {
     void Awake()
     {
 		sprc = SinglePlayerRaceControl.instance;
-        PositionCars = new GameObject[0];
+        markers = new GameObject[0];
         
         spriteText = GetComponentInChildren<SpriteText>();
     }
@@ -33,21 +33,21 @@ public class PlayersBarPosition : MonoBehaviour {
         
 		// Markers are rebuilt whenever the car count changes, including on the first frame with
 		// cars, since Awake's array is empty.
-		if ( sprc.cars.Length != PositionCars.Length ) {
-            PositionCars = new GameObject[sprc.cars.Length];
+		if ( sprc.cars.Length != markers.Length ) {
+            markers = new GameObject[sprc.cars.Length];
             GetComponentInChildren<SpriteText>().Text = sprc.cars.Length.ToString();
 			for ( int i = 0; i < sprc.cars.Length; i++ ) {
 				// Index 0 is always the player; in a boss race index 1 gets the red marker.
 				if ( i == 0 ) // player
-					PositionCars[i] = transform.FindChild("BolaAzul").gameObject;
+					markers[i] = transform.FindChild("BolaAzul").gameObject;
                 else if (i == 1 && sprc.raceSettings != null && sprc.raceSettings.raceDefinition.specialRule == SpecialRule.BossRace)
                 {
-                    PositionCars[i] = (GameObject)Object.Instantiate(BolaVermelha);
-                    PositionCars[i].transform.parent = transform;
+                    markers[i] = (GameObject)Object.Instantiate(BolaVermelha);
+                    markers[i].transform.parent = transform;
                 }
 				else {
-					PositionCars[i] = (GameObject)Object.Instantiate(BolaAmarela);
-					PositionCars[i].transform.parent = transform;
+					markers[i] = (GameObject)Object.Instantiate(BolaAmarela);
+					markers[i].transform.parent = transform;
 				}
 			}
 		}
@@ -59,10 +59,10 @@ public class PlayersBarPosition : MonoBehaviour {
         {
 			if ( sprc.cars[i] == null )
             {
-				if ( PositionCars[i] != null ) {
+				if ( markers[i] != null ) {
                     // A car that is gone leaves its marker lowered by 0.2 and no longer moved.
-                    PositionCars[i].transform.position -= new Vector3(0, 0.2f, 0);
-                    PositionCars[i] = null;
+                    markers[i].transform.position -= new Vector3(0, 0.2f, 0);
+                    markers[i] = null;
                 }
                 continue;
             }
@@ -78,16 +78,16 @@ public class PlayersBarPosition : MonoBehaviour {
 
             float barOffset = progress * barLength;
 			if ( i == 0 ) // player
-				PositionCars[i].transform.position = StartBar.position + new Vector3(barOffset, 0, 0);
+				markers[i].transform.position = StartBar.position + new Vector3(barOffset, 0, 0);
 			else 
-				PositionCars[i].transform.position = StartBar.position + new Vector3(barOffset, 0, -1+0.1f*i);
+				markers[i].transform.position = StartBar.position + new Vector3(barOffset, 0, -1+0.1f*i);
 		}
 		if ( !sprc.IsRunning() )
 			return;
 		// The player's place is 1 plus the opponents further along in x; with 8 opponents ahead it
 		// reaches 9, past the end of positionsStrings.
 		int playerPos = 1;
-		for ( int i = 1; i < PositionCars.Length; i++ ) {
+		for ( int i = 1; i < markers.Length; i++ ) {
 			if ( sprc.cars[i] == null )
 				continue;
 			if ( sprc.cars[i].transform.position.x > sprc.cars[0].transform.position.x )
