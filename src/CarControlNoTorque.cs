@@ -364,7 +364,7 @@ public class CarControlNoTorque : MonoBehaviour
 		
 		// Layer 20 holds checkpoint areas; within radius 1 of the death point, the first area's
 		// respawn position wins.
-		Collider[] checkPointsAreas = Physics.OverlapSphere(deathPosition, 1, 1 << 20);
+		Collider[] checkPointsAreas = Physics.OverlapSphere(deathPosition, 1, 1 << Layers.CheckPointAreas);
 		
 		if (checkPointsAreas.Length > 0)
 		{			
@@ -852,7 +852,7 @@ public class CarControlNoTorque : MonoBehaviour
 	void OnCollisionStay(Collision collision)
 	{				
 		// Contacts on layer 9 do not interrupt flip counting.
-		if (collision.gameObject.layer != 9)
+		if (collision.gameObject.layer != Layers.Bullet)
 		{
 			hasCollided = true;
 		}
@@ -861,7 +861,7 @@ public class CarControlNoTorque : MonoBehaviour
 	void OnTriggerStay(Collider collider)
 	{
 		// Layer 21 marks invisible boost zones; the object must carry an InvisibleBoost component.
-		if (collider.gameObject.layer == 21)
+		if (collider.gameObject.layer == Layers.InvisibleBoost)
 		{
 			InvisibleBoost boost = collider.GetComponent<InvisibleBoost>();
 			

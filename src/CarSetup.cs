@@ -52,7 +52,7 @@ public class CarSetup : MonoBehaviour {
 		for (int i = 0; i < wheels.Length; i++) {
 			GameObject newWheel = new GameObject("WheelCollider" + (i + 1));
 			// Layer 8 is fixed here; the other setup script looks the layer up by name.
-			newWheel.layer = 8;
+			newWheel.layer = Layers.Car;
 			newWheel.transform.position = wheels[i].wheelGraphic.position;
 			newWheel.transform.parent = transform;
 			// A WheelCollider rolls about its local x axis, so turning it 90 degrees on y makes it

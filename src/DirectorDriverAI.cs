@@ -49,7 +49,7 @@ public class DirectorDriverAI : MonoBehaviour
 
         // Obstacle layers used by the path-point shoot ray; a marked target must be on one of
         // these layers to be hit by the ray.
-        obstaclesLayerMask = (1 << 10) | (1 << 11) | (1 << 17);
+        obstaclesLayerMask = (1 << Layers.Objects) | (1 << Layers.Floor) | (1 << Layers.Barrel);
     }
 
     void FixedUpdate()
@@ -316,7 +316,7 @@ public class DirectorDriverAI : MonoBehaviour
 
     void OnTriggerEnter(Collider collider)
     {
-        if (collider.gameObject.layer == 19)
+        if (collider.gameObject.layer == Layers.PathPoints)
         {
             // A low pathing ability makes the driver ignore some path points.
             if (Random.value <= currentPathingAbility)
@@ -328,7 +328,7 @@ public class DirectorDriverAI : MonoBehaviour
     }
     void OnTriggerExit(Collider collider)
     {
-        if (collider.gameObject.layer == 19)
+        if (collider.gameObject.layer == Layers.PathPoints)
         {
             // Any exit from layer 19 clears the point, even if it belongs to a different
             // overlapping trigger.

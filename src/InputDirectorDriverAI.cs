@@ -89,8 +89,8 @@ public class InputDirectorDriverAI : MonoBehaviour {
 	void Start () {
 		// Layer bitmasks: bit n selects layer n. The raycast hits only layers 10, 11 and 17, and
 		// the overlap test sees only layer 19.
-		obstaclesLayerMask = (1 << 10) | (1 << 11) | (1 << 17);
-        pathPointsLayerMask = (1 << 19);
+		obstaclesLayerMask = (1 << Layers.Objects) | (1 << Layers.Floor) | (1 << Layers.Barrel);
+        pathPointsLayerMask = (1 << Layers.PathPoints);
 		
 		// Random.Range with int arguments excludes the maximum, so this yields 0 or 1, mapped to
 		// -1 or +1.

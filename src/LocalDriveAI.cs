@@ -22,8 +22,8 @@ public class LocalDriveAI : MonoBehaviour
     {
         input = GetComponent<CarInput>();
 
-        layerMask = (1 << 10) | (1 << 11);
-        destructibleLayerMask = (1 << 8) | (1 << 10);
+        layerMask = (1 << Layers.Objects) | (1 << Layers.Floor);
+        destructibleLayerMask = (1 << Layers.Car) | (1 << Layers.Objects);
 
 
         // Each driver gets its own marker instance for the predicted impact point.

@@ -41,7 +41,7 @@ public class PathPrediction : MonoBehaviour
     void Start()
     {
         carRigidbody = rigidbody;
-        layerMask = (1 << 10) | (1 << 11);
+        layerMask = (1 << Layers.Objects) | (1 << Layers.Floor);
 
         sampleTime = stepCountPerSample * stepSize;
 

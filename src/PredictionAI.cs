@@ -31,8 +31,8 @@ public class PredictionAI : MonoBehaviour
 
     void Start()
     {
-        layerMask = (1 << 10) | (1 << 11);
-        destructibleLayerMask = (1 << 8) | (1 << 10);
+        layerMask = (1 << Layers.Objects) | (1 << Layers.Floor);
+        destructibleLayerMask = (1 << Layers.Car) | (1 << Layers.Objects);
         // CalculateCoefficients reads input.rigidbody, so SetInput must run before Start.
         CalculateCoefficients();
     }

@@ -14,7 +14,7 @@ public class SimpleDriveAI : MonoBehaviour
     void Start()
     {
         input = GetComponent<CarInput>();
-        layerMask = (1 << 10) | (1 << 11);
+        layerMask = (1 << Layers.Objects) | (1 << Layers.Floor);
     }
 
     void Update()
