@@ -252,16 +252,16 @@ public class DirectorDriverAI : MonoBehaviour
             if (currentPathPoint == null || !currentPathPoint.overrideLanding)
             {
                 float desiredOrientation = pathPrediction.landingAngle + entryAngle;
-                float deltaRadians = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
+                float deltaDegrees = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
                 // Full turn outside tolerance; inside it the sqrt curve eases the input, e.g. 2.5
                 // of 10 degrees gives 0.5.
-                if (Mathf.Abs(deltaRadians) >= toleranceDegrees)
+                if (Mathf.Abs(deltaDegrees) >= toleranceDegrees)
                 {
-                    input.rotate = Mathf.Sign(deltaRadians);
+                    input.rotate = Mathf.Sign(deltaDegrees);
                 }
                 else
                 {
-                    input.rotate = Mathf.Sign(deltaRadians) * Mathf.Sqrt(Mathf.Abs(deltaRadians) / toleranceDegrees);
+                    input.rotate = Mathf.Sign(deltaDegrees) * Mathf.Sqrt(Mathf.Abs(deltaDegrees) / toleranceDegrees);
                 }
                 return;
             }
@@ -296,10 +296,10 @@ public class DirectorDriverAI : MonoBehaviour
                         for (int i = 0; i < interceptResult.Length; i++)
                         {
                             Vector2 toTarget = (interceptResult[i].position - position);
-                            float deltaRadians = Mathf.DeltaAngle(angle, Mathf.Atan2(toTarget.y, toTarget.x) * Mathf.Rad2Deg);
-                            if (Mathf.Abs(deltaRadians) < Mathf.Abs(deltaAngle))
+                            float deltaDegrees = Mathf.DeltaAngle(angle, Mathf.Atan2(toTarget.y, toTarget.x) * Mathf.Rad2Deg);
+                            if (Mathf.Abs(deltaDegrees) < Mathf.Abs(deltaAngle))
                             {
-                                deltaAngle = deltaRadians;
+                                deltaAngle = deltaDegrees;
                             }
                         }
                         input.rotate = Mathf.Sign(deltaAngle);  // crudely aim toards the target. Works kinda

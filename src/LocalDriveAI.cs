@@ -48,14 +48,14 @@ public class LocalDriveAI : MonoBehaviour
                 // Angle whose up vector matches the surface normal: a flat floor (0,1) gives 0,
                 // and a normal of (-1,0) gives 90.
                 float desiredOrientation = Mathf.Atan2(-surfaceNormal.x, surfaceNormal.y) * Mathf.Rad2Deg + entryAngle;
-                float deltaRadians = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
-                if (Mathf.Abs(deltaRadians) >= toleranceDegrees)
+                float deltaDegrees = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
+                if (Mathf.Abs(deltaDegrees) >= toleranceDegrees)
                 {
-                    input.rotate = Mathf.Sign(deltaRadians);
+                    input.rotate = Mathf.Sign(deltaDegrees);
                 }
                 else
                 {
-                    input.rotate = Mathf.Sign(deltaRadians) * Mathf.Sqrt(Mathf.Abs(deltaRadians) / toleranceDegrees);
+                    input.rotate = Mathf.Sign(deltaDegrees) * Mathf.Sqrt(Mathf.Abs(deltaDegrees) / toleranceDegrees);
                 }
                 
                 predictionMark.position = hit.point;

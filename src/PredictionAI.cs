@@ -103,14 +103,14 @@ public class PredictionAI : MonoBehaviour
                     // Rotate towards tolerance
 
                     float desiredOrientation = Mathf.Atan2(-surfaceNormal.x, surfaceNormal.y) * Mathf.Rad2Deg + entryAngle;
-                    float deltaRadians = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
-                    if (Mathf.Abs(deltaRadians) >= toleranceDegrees)
+                    float deltaDegrees = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
+                    if (Mathf.Abs(deltaDegrees) >= toleranceDegrees)
                     {
-                        input.rotate = Mathf.Sign(deltaRadians);
+                        input.rotate = Mathf.Sign(deltaDegrees);
                     }
                     else
                     {
-                        input.rotate = Mathf.Sign(deltaRadians) * Mathf.Sqrt(Mathf.Abs(deltaRadians) / toleranceDegrees);
+                        input.rotate = Mathf.Sign(deltaDegrees) * Mathf.Sqrt(Mathf.Abs(deltaDegrees) / toleranceDegrees);
                     }
                 }
                 // When the hit is in a later chunk rather than the first, it always spins at -1.

@@ -33,15 +33,15 @@ public class SimpleDriveAI : MonoBehaviour
                 Vector3 surfaceNormal = hit.normal;
 
                 float desiredOrientation = Mathf.Atan2(-surfaceNormal.x, surfaceNormal.y) * Mathf.Rad2Deg + entryAngle;
-                float deltaRadians = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
-                if (Mathf.Abs(deltaRadians) >= toleranceDegrees)
+                float deltaDegrees = Mathf.DeltaAngle(transform.eulerAngles.z, desiredOrientation);
+                if (Mathf.Abs(deltaDegrees) >= toleranceDegrees)
                 {
-                    input.rotate = Mathf.Sign(deltaRadians);
+                    input.rotate = Mathf.Sign(deltaDegrees);
                 }
                 else
                 {
                     // Linear easing, e.g. 5 of 10 degrees gives 0.5.
-                    input.rotate = deltaRadians / toleranceDegrees;
+                    input.rotate = deltaDegrees / toleranceDegrees;
                 }
             }
         }
