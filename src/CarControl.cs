@@ -54,9 +54,9 @@ public class CarControl : MonoBehaviour
 		float speed = Mathf.PI * Mathf.Abs(wheels[0].wheelCollider.rpm) / 30 * wheels[0].wheelCollider.radius;	
 				
 		float torque = 0;
-		float steerValue = input.accelerate;				
+		float throttle = input.accelerate;				
 		
-		if (steerValue > 0)
+		if (throttle > 0)
 		{
 			if (speed < lowSpeedFullTorque)
 			{
@@ -90,7 +90,7 @@ public class CarControl : MonoBehaviour
 				wheelCollider.motorTorque = 0;	
 			}
 			
-			if (steerValue < 0)
+			if (throttle < 0)
 			{
 				wheelCollider.brakeTorque = wheels[i].brakeTorque;
 			}

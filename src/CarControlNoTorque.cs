@@ -413,8 +413,8 @@ public class CarControlNoTorque : MonoBehaviour
 		// Stops air-rotation torque for half a second after respawn.
 		ignoreRotationTimer = 0.5f;
 					
-		GameObject obj = new GameObject();
-		Respawner respawner = obj.AddComponent<Respawner>();
+		GameObject respawnerObject = new GameObject();
+		Respawner respawner = respawnerObject.AddComponent<Respawner>();
 		respawner.target = gameObject;
 	}
 	
@@ -671,7 +671,7 @@ public class CarControlNoTorque : MonoBehaviour
 		}
 		
 		float impulse = 0f;
-		float steerValue = input.accelerate;
+		float throttle = input.accelerate;
 				
 		if (driveWheelGrounded)
 		{	
@@ -679,7 +679,7 @@ public class CarControlNoTorque : MonoBehaviour
 			// airborne.
 			accelerationTime = Mathf.Max(accelerationTime - Time.deltaTime, 0);						
 					
-			if (steerValue > 0)
+			if (throttle > 0)
 			{	
 				
 				if (speed > topSpeedFullTorque)
@@ -707,7 +707,7 @@ public class CarControlNoTorque : MonoBehaviour
 		{
 			WheelCollider wheelCollider = wheels[i].wheelCollider;								
 			
-			if (steerValue < 0)
+			if (throttle < 0)
 			{
 				wheelCollider.brakeTorque = wheels[i].brakeTorque;
 			}
@@ -753,11 +753,11 @@ public class CarControlNoTorque : MonoBehaviour
 			
 			// Full turns completed, with rotationTolerance in degrees of slack: at tolerance 60,
 			// 300° already counts as one.
-			int prevCount = Mathf.FloorToInt((Mathf.Abs(totalRotation) + rotationTolerance)/ 360.0f);
+			int turnCount = Mathf.FloorToInt((Mathf.Abs(totalRotation) + rotationTolerance)/ 360.0f);
 			
 			// A flip is counted only when this step crosses a new threshold, so each turn adds
 			// one.
-			if(prevCount > 0 && Mathf.Abs(prevRotation) < prevCount * 360 - rotationTolerance)
+			if(turnCount > 0 && Mathf.Abs(prevRotation) < turnCount * 360 - rotationTolerance)
 			{
 				boostCount++;
 				if (playerSound)
