@@ -99,7 +99,7 @@ public class CameraControl : MonoBehaviour
 			return;
 		
 		bool found = false;
-		Vector3 wheel = target.position;
+		Vector3 targetPosition = target.position;
 		float maxHeight = 0;
 		for (int i=0;i<cameraRails.Length;i++)
 		{
@@ -109,10 +109,10 @@ public class CameraControl : MonoBehaviour
 			
 			// Only rails spanning the car's X count, and of those only ones below the car; the
 			// highest wins.
-			if (wheel.x>=rail.minX && wheel.x<=rail.maxX)
+			if (targetPosition.x>=rail.minX && targetPosition.x<=rail.maxX)
 			{
-				float height = rail.GetHeightAt(wheel.x);
-				if (height<wheel.y)
+				float height = rail.GetHeightAt(targetPosition.x);
+				if (height<targetPosition.y)
 				{
 					if (!found)
 					{
@@ -132,7 +132,7 @@ public class CameraControl : MonoBehaviour
 			// The first valid rail snaps the camera instead of easing in from its start position.
 			if (!initialized)
 			{
-				transform.position = wheel;
+				transform.position = targetPosition;
 				cameraInterpolatedBase = maxHeight;
 				initialized = true;
 			}
@@ -140,9 +140,9 @@ public class CameraControl : MonoBehaviour
 		}
 		
 		// If no rail is under the car, the previous base height is kept.
-		float relativeCarPosition = wheel.y - cameraInterpolatedBase;
+		float relativeCarPosition = targetPosition.y - cameraInterpolatedBase;
 		currentSpeedPrediction = Vector3.Lerp(currentSpeedPrediction, 
-												((Rigidbody)target.rigidbody).velocity, 
+												target.rigidbody.velocity, 
 												speedDamping*Time.deltaTime);
 		float velocityDependentTopCameraPosition = cameraInterpolatedBase 
 													+ relativeCarPosition / verticalMaxCarPositionInCamera
