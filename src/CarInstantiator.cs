@@ -258,7 +258,7 @@ public class CarInstantiator : MonoBehaviour {
 			CalculatePerformanceLimits();
 		}
 
-		List<int> aux = new List<int>();
+		List<int> candidates = new List<int>();
 
 		// Try to get a performance index close to target
 		CarData instanceData = new CarData();
@@ -279,22 +279,22 @@ public class CarInstantiator : MonoBehaviour {
 		{
 			targetPerformanceIndex = Mathf.Clamp(targetPerformanceIndex, minPerformance, maxPerformance);
 			
-			// Only the first 8 cars are candidates. If none spans the target, aux is empty and
+			// Only the first 8 cars are candidates. If none spans the target, the list is empty and
 			// Random.Range(0, 0) returns 0, so the index lookup throws.
 			for (int k = 0; k < 8; k++)
 			{
 				CarInstantiatorData c = GetCar(k);
 				if (c.emptyCar != null && c.minPerformanceIndex <= targetPerformanceIndex && c.maxPerformanceIndex >= targetPerformanceIndex)
 				{
-					aux.Add(k);
+					candidates.Add(k);
 				}
 			}
 			
-			int randomCarIndex = aux[UnityEngine.Random.Range(0, aux.Count)];
+			int randomCarIndex = candidates[UnityEngine.Random.Range(0, candidates.Count)];
 			tmpPerformanceIndex = GetCar(randomCarIndex).basePerformanceIndex;
 			instanceData.carIndex = randomCarIndex;
 
-			aux.Clear();
+			candidates.Clear();
 		}
 
 		CarInstantiatorData carData = GetCar(instanceData.carIndex);
@@ -317,11 +317,11 @@ public class CarInstantiator : MonoBehaviour {
 			{
 				if (tmpPerformanceIndex + weapons[k].basePerformanceIndex <= targetPerformanceIndex)
 				{
-					aux.Add(k);
+					candidates.Add(k);
 				}
 			}
 			
-			int randomWeaponIndex = aux[UnityEngine.Random.Range(0, aux.Count)];
+			int randomWeaponIndex = candidates[UnityEngine.Random.Range(0, candidates.Count)];
 			instanceData.weaponIndex = randomWeaponIndex;
 			tmpPerformanceIndex += weapons[randomWeaponIndex].basePerformanceIndex;
 		}
@@ -333,34 +333,34 @@ public class CarInstantiator : MonoBehaviour {
 		instanceData.weaponLevel = 0;
 		while (tmpPerformanceIndex < targetPerformanceIndex)
 		{
-			aux.Clear();
+			candidates.Clear();
 			
 			if (instanceData.armorUpgradeLevel + 1 < carData.armorUpgradeTable.Length)
 			{
-				aux.Add(0);
+				candidates.Add(0);
 			}
 
 			if (instanceData.boostUpgradeLevel + 1 < carData.boostUpgradeTable.Length)
 			{
-				aux.Add(1);
+				candidates.Add(1);
 			}
 			
 			if (instanceData.speedUpgradeLevel + 1 < carData.speedUpgradeTable.Length)
 			{
-				aux.Add(2);
+				candidates.Add(2);
 			}
 			
 			if (instanceData.weaponLevel < weaponUpgradesCount)
 			{
-				aux.Add(3);
+				candidates.Add(3);
 			}
 
-			if (aux.Count == 0)
+			if (candidates.Count == 0)
 			{
 				break;
 			}
 			
-			int up = aux[UnityEngine.Random.Range(0, aux.Count)];
+			int up = candidates[UnityEngine.Random.Range(0, candidates.Count)];
 			switch (up)
 			{
 			case 0:
@@ -572,9 +572,9 @@ public class CarInstantiator : MonoBehaviour {
 
 			// Wheels
 			Transform wheelsContainer = car.FindChild("Wheels");
-			CarSetupNoTorque bc = carData.fullCar.GetComponent<CarSetupNoTorque>();
-			CarSetupNoTorque ac = car.GetComponent<CarSetupNoTorque>();
-			int num = bc.wheels.Length;
+			CarSetupNoTorque fullCarSetup = carData.fullCar.GetComponent<CarSetupNoTorque>();
+			CarSetupNoTorque carSetup = car.GetComponent<CarSetupNoTorque>();
+			int wheelCount = fullCarSetup.wheels.Length;
 			Transform originalWheels = null;
 			if (randomizeAppearance)
 			{
@@ -593,16 +593,16 @@ public class CarInstantiator : MonoBehaviour {
 			}
 			// Each wheel graphic is cloned at the reference car's wheel pose and wired into the
 			// spawned car's CarSetupNoTorque, so both prefabs must list the same number of wheels.
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < wheelCount; i++)
 			{
 				Transform wheelGraphics = Instantiate(originalWheels) as Transform;
 				wheelGraphics.parent = wheelsContainer;
 
-				Transform wgb = bc.wheels[i].wheelGraphic;
-				wheelGraphics.localPosition = wgb.localPosition;
-				wheelGraphics.localRotation = wgb.localRotation;
-				wheelGraphics.localScale = wgb.localScale;
-				ac.wheels[i].wheelGraphic = wheelGraphics;
+				Transform fullCarWheel = fullCarSetup.wheels[i].wheelGraphic;
+				wheelGraphics.localPosition = fullCarWheel.localPosition;
+				wheelGraphics.localRotation = fullCarWheel.localRotation;
+				wheelGraphics.localScale = fullCarWheel.localScale;
+				carSetup.wheels[i].wheelGraphic = wheelGraphics;
 			}
 
 			CarMovablePart[] movableParts = graphicsContainer.GetComponentsInChildren<CarMovablePart>(true);
@@ -611,13 +611,13 @@ public class CarInstantiator : MonoBehaviour {
 				foreach (CarMovablePart cmp in movableParts)
 				{
 					CarMovablePart d = Instantiate(cmp) as CarMovablePart;
-					Transform t = (d as CarMovablePart).transform;
+					Transform t = d.transform;
 					t.parent = car.FindChild("BodyGraphics");
 					t.localPosition = cmp.transform.localPosition;
 					t.localRotation = cmp.transform.localRotation;
 					t.localScale = cmp.transform.localScale;
 					// Movable parts aim at the first wheel, so this must run after the wheel loop.
-					d.targetLookAt = ac.wheels[0].wheelGraphic;
+					d.targetLookAt = carSetup.wheels[0].wheelGraphic;
 				}
 			}
 
@@ -696,16 +696,16 @@ public class CarInstantiator : MonoBehaviour {
 			// Speed Level
 			if (instanceData.speedUpgradeLevel >= 0 && instanceData.speedUpgradeLevel < carData.speedUpgradeTable.Length)
 			{
-				ac.topSpeed = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeed;
-				ac.topSpeedFullTorque = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeedFullTorque;
-				ac.acceleration = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].acceleration;
+				carSetup.topSpeed = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeed;
+				carSetup.topSpeedFullTorque = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeedFullTorque;
+				carSetup.acceleration = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].acceleration;
 			}
 
 			// Boost Level
 			if (instanceData.boostUpgradeLevel >= 0 && instanceData.boostUpgradeLevel < carData.boostUpgradeTable.Length)
 			{
-				ac.boostTimePerFlip = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostDuration;
-				ac.boostForce = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostForce;
+				carSetup.boostTimePerFlip = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostDuration;
+				carSetup.boostForce = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostForce;
 			}
 
 			// Armor Level
@@ -781,19 +781,19 @@ public class CarInstantiator : MonoBehaviour {
 			if (instanceData.carIndex >= 100)
 			{
 				// Speed Level
-				CarSetupNoTorque ac = car.GetComponent<CarSetupNoTorque>();
+				CarSetupNoTorque carSetup = car.GetComponent<CarSetupNoTorque>();
 				if (instanceData.speedUpgradeLevel >= 0 && instanceData.speedUpgradeLevel < carData.speedUpgradeTable.Length)
 				{
-					ac.topSpeed = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeed;
-					ac.topSpeedFullTorque = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeedFullTorque;
-					ac.acceleration = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].acceleration;
+					carSetup.topSpeed = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeed;
+					carSetup.topSpeedFullTorque = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].topSpeedFullTorque;
+					carSetup.acceleration = carData.speedUpgradeTable[instanceData.speedUpgradeLevel].acceleration;
 				}
 
 				// Boost Level
 				if (instanceData.boostUpgradeLevel >= 0 && instanceData.boostUpgradeLevel < carData.boostUpgradeTable.Length)
 				{
-					ac.boostTimePerFlip = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostDuration;
-					ac.boostForce = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostForce;
+					carSetup.boostTimePerFlip = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostDuration;
+					carSetup.boostForce = carData.boostUpgradeTable[instanceData.boostUpgradeLevel].boostForce;
 				}
 				
 				// Armor Level
