@@ -13,14 +13,14 @@ class Respawner : MonoBehaviour {
 	}
 	
 	IEnumerator WaitForRespawn() {
-		var ccnt = target.GetComponent<CarControlNoTorque>();
+		CarControlNoTorque carControl = target.GetComponent<CarControlNoTorque>();
 		// Only a car still simulating gets respawned; either way the respawner destroys itself.
-		if (ccnt.isSimulating) {
+		if (carControl.isSimulating) {
 			target.SetActiveRecursively(false);
 			target.transform.FindChild("Particles").gameObject.SetActiveRecursively(true);
-			ccnt.boostParticleSystem.emit = false;
-			ccnt.boostParticleSystem2.emit = false;
-			ccnt.smokeParticleSystem.emit = false;
+			carControl.boostParticleSystem.emit = false;
+			carControl.boostParticleSystem2.emit = false;
+			carControl.smokeParticleSystem.emit = false;
 			
 			// In BonusTrack races only the player is healed.
 			if (!RaceSettings.Instance.raceDefinition || RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.BonusTrack || target == SinglePlayerRaceControl.instance.GetPlayerCar()) {
@@ -30,25 +30,25 @@ class Respawner : MonoBehaviour {
 				target.GetComponent<Destructible>().invincible = true;
 			}
 			
-			if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && ccnt.weaponChooser != null) {
+			if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && carControl.weaponChooser != null) {
 				// The weapon index is applied again after each activation change because
 				// SetActiveRecursively also turns the weapon options back on.
-				ccnt.weaponChooser.SetIndex(ccnt.weaponChooser.index);
+				carControl.weaponChooser.SetIndex(carControl.weaponChooser.index);
 			}
 	
 			yield return new WaitForSeconds(1f);
 			target.active = true;
 			target.SetActiveRecursively(true);
-			if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && ccnt.weaponChooser != null) {
-				ccnt.weaponChooser.SetIndex(ccnt.weaponChooser.index);
+			if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && carControl.weaponChooser != null) {
+				carControl.weaponChooser.SetIndex(carControl.weaponChooser.index);
 			}
 			
 			if (target == SinglePlayerRaceControl.instance.GetPlayerCar()) {
-				StartCoroutine(FlickAndGayAndPowerpuffCar(5));
+				StartCoroutine(FlickerCar(5));
 	            yield return new WaitForSeconds(5f);
 				target.GetComponent<Destructible>().invincible = false;
-				if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && ccnt.weaponChooser != null) {
-					ccnt.weaponChooser.SetIndex(ccnt.weaponChooser.index);
+				if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && carControl.weaponChooser != null) {
+					carControl.weaponChooser.SetIndex(carControl.weaponChooser.index);
 				}
 				foreach (MeshRenderer mesh in target.GetComponentsInChildren<MeshRenderer>()) {
 					// Renderers named fire are left alone throughout the blink.
@@ -66,8 +66,8 @@ class Respawner : MonoBehaviour {
 	/// Hides the car for one frame, shows it for one, then stays visible for more frames as time
 	/// goes on, so the blinking slows down.
 	/// </summary>
-	IEnumerator FlickAndGayAndPowerpuffCar(float duration) {
-		CarControlNoTorque ccnt = target.GetComponent<CarControlNoTorque>();
+	IEnumerator FlickerCar(float duration) {
+		CarControlNoTorque carControl = target.GetComponent<CarControlNoTorque>();
 		float time = 0;
 		while (time < duration) {
 			foreach (MeshRenderer mesh in target.GetComponentsInChildren<MeshRenderer>()) {
@@ -82,8 +82,8 @@ class Respawner : MonoBehaviour {
 					mesh.renderer.enabled = true;
 				}
 			}
-			if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && ccnt.weaponChooser != null) {
-				ccnt.weaponChooser.SetIndex(ccnt.weaponChooser.index);
+			if (RaceSettings.Instance.raceDefinition && RaceSettings.Instance.raceDefinition.specialRule != SpecialRule.NoWeapon && carControl.weaponChooser != null) {
+				carControl.weaponChooser.SetIndex(carControl.weaponChooser.index);
 			}
 			time += Time.deltaTime;
 			yield return null;
