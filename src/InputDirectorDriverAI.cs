@@ -142,7 +142,7 @@ public class InputDirectorDriverAI : MonoBehaviour {
 		
 		// Snapshot of the previous target, compared at the aggression roll to detect a target
 		// change.
-		PathPrediction curTargetEnemy = targetEnemy;
+		PathPrediction previousTargetEnemy = targetEnemy;
 		if (targetEnemy != null) {
 			// Squared distances avoid a square root. The target is dropped beyond
 			// carDetectionRadius.
@@ -170,7 +170,7 @@ public class InputDirectorDriverAI : MonoBehaviour {
 			bool isGroundedOrHasCollided = carControl.hasCollided || carControl.isGrounded;
 			// Aggression is re-rolled only on a new target or when grounded/collided turns from
 			// false to true, not on every step.
-			if ((curTargetEnemy != targetEnemy) || (isGroundedOrHasCollided && !lastIsGroundedOrHasCollided)) {
+			if ((previousTargetEnemy != targetEnemy) || (isGroundedOrHasCollided && !lastIsGroundedOrHasCollided)) {
 				// Aggression needs ammo strictly above saveAmmoTarget.
 				if ((weaponGroup != null) && (weaponGroup.GetSelected().GetComponent<WeaponFire>().GetCurrentAmmo() > driverProfile.saveAmmoTarget)) {
 					agressiveTowardsTarget = driverProfile.aggressive > Random.value;
@@ -215,9 +215,9 @@ public class InputDirectorDriverAI : MonoBehaviour {
 		// Forcefully stop cars to improve players accuracy
 		if (targetEnemy != null) {
 			if (state == AIState.AggressiveTail) {
-			    float fuckExtra = 5f;
+			    float tailGap = 5f;
 				// Throttle is cut whenever the target's x is below this car's x plus 5.
-				if (targetEnemy.transform.position.x < (input.transform.position.x + fuckExtra)) {
+				if (targetEnemy.transform.position.x < (input.transform.position.x + tailGap)) {
 					input.accelerate = 0f;
 				}
 			}
