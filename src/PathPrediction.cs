@@ -248,13 +248,13 @@ public class PathPrediction : MonoBehaviour
             }
             else if (secondSide * firstSide < 0.0f)
             {
-                float oldCurrentBulletLength = Vector2.Dot(normalizedDirection, toTarget);
-                float newCurrentBulletLength = Vector2.Dot(normalizedDirection, points[i - 1].position - start);
+                float secondBulletLength = Vector2.Dot(normalizedDirection, toTarget);
+                float firstBulletLength = Vector2.Dot(normalizedDirection, points[i - 1].position - start);
                 float firstSideAbs = Mathf.Abs(firstSide);
                 float secondSideAbs = Mathf.Abs(secondSide);
                 // Interpolated by the side distances so the crossing point falls where the path
                 // segment meets the line.
-                float currentBulletLength = (oldCurrentBulletLength * firstSideAbs + newCurrentBulletLength * secondSideAbs) / (firstSideAbs + secondSideAbs);
+                float currentBulletLength = (secondBulletLength * firstSideAbs + firstBulletLength * secondSideAbs) / (firstSideAbs + secondSideAbs);
 
                 if (currentBulletLength > 0.0f)
                 {
@@ -283,7 +283,7 @@ public class PathPrediction : MonoBehaviour
         int preCalculateCount = Mathf.RoundToInt((startTime - Time.time) / stepSize);
 
         PredictionPoint calculation;
-        float distance = 0.0f;
+        float elapsedTime = 0.0f;
         calculation.time = Time.time;
         calculation.position = rigidbody.worldCenterOfMass;
         calculation.velocity = rigidbody.velocity;
@@ -304,7 +304,7 @@ public class PathPrediction : MonoBehaviour
                 break;
             }
 
-            distance += stepSize;
+            elapsedTime += stepSize;
             calculation.time += stepSize;
             calculation.velocity = (calculation.velocity + gravity * stepSize) * dragFactor;
             calculation.position += calculation.velocity * stepSize;
@@ -312,10 +312,10 @@ public class PathPrediction : MonoBehaviour
             // Squared bullet flight time to this point, compared with elapsed time ±
             // bulletTravelTime: a point is kept when a bullet fired now arrives within the radius
             // of the car.
-            float sqrDistance = (calculation.position - start).sqrMagnitude / (bulletSpeed * bulletSpeed);
+            float sqrBulletTime = (calculation.position - start).sqrMagnitude / (bulletSpeed * bulletSpeed);
 
-            if (((distance - bulletTravelTime) * (distance - bulletTravelTime) < sqrDistance) && // real distance is higher than the projection 
-                 ((distance + bulletTravelTime) * (distance + bulletTravelTime) > sqrDistance))
+            if (((elapsedTime - bulletTravelTime) * (elapsedTime - bulletTravelTime) < sqrBulletTime) && // real distance is higher than the projection 
+                 ((elapsedTime + bulletTravelTime) * (elapsedTime + bulletTravelTime) > sqrBulletTime))
             {
                 intersectionPoints.Add(calculation);
             }
@@ -327,16 +327,16 @@ public class PathPrediction : MonoBehaviour
             Vector2 velocityTime = landingSpeed * stepSize;
             for (; i < iterationsToPredict; i++)
             {
-                distance += stepSize;
+                elapsedTime += stepSize;
                 calculation.time += stepSize;
 
                 calculation.velocity = landingSpeed;
                 calculation.position += velocityTime;
 
-                float sqrDistance = (calculation.position - start).sqrMagnitude / (bulletSpeed * bulletSpeed);
+                float sqrBulletTime = (calculation.position - start).sqrMagnitude / (bulletSpeed * bulletSpeed);
 
-                if (((distance - bulletTravelTime) * (distance - bulletTravelTime) < sqrDistance) && // real distance is higher than the projection 
-                    ((distance + bulletTravelTime) * (distance + bulletTravelTime) > sqrDistance))
+                if (((elapsedTime - bulletTravelTime) * (elapsedTime - bulletTravelTime) < sqrBulletTime) && // real distance is higher than the projection 
+                    ((elapsedTime + bulletTravelTime) * (elapsedTime + bulletTravelTime) > sqrBulletTime))
                 {
                     intersectionPoints.Add(calculation);
                 }
@@ -351,10 +351,10 @@ public class PathPrediction : MonoBehaviour
         position = carRigidbody.worldCenterOfMass;
 
         // Predict velocity
-        Vector2 velocity3 = carRigidbody.velocity;
-        velocity3 = (velocity3 + gravity * stepSize) * dragFactor;
+        Vector2 velocity = carRigidbody.velocity;
+        velocity = (velocity + gravity * stepSize) * dragFactor;
         // Predict position
-        position = position + velocity3 * stepSize;
+        position = position + velocity * stepSize;
 
         // Predict angle
         angle = carRigidbody.rotation.eulerAngles.z;
