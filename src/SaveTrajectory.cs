@@ -22,7 +22,7 @@ public class SaveTrajectory : MonoBehaviour
         }
         if (recording)
         {
-            for (int i = 0; i < 1000; i++)
+            for (int i = 0; i < TrajectoryData.MAX_POINTS; i++)
             {
                 // If recording is switched off midway, the loop spins through the remaining
                 // indices without waiting.
@@ -38,7 +38,7 @@ public class SaveTrajectory : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < 1000; i++)
+            for (int i = 0; i < TrajectoryData.MAX_POINTS; i++)
             {
                 target.position = data.respawnPoints[i].position;
                 target.velocity = data.respawnPoints[i].velocity;
