@@ -61,15 +61,15 @@ public class CarSetup : MonoBehaviour {
 			
 			WheelCollider col = newWheel.AddComponent<WheelCollider>();
 			
-			JointSpring Spring = new JointSpring();
-			Spring.spring = wheels[i].suspensionSpring;
-			Spring.damper = wheels[i].suspensionDamping;
-			Spring.targetPosition = 0.0f;
+			JointSpring spring = new JointSpring();
+			spring.spring = wheels[i].suspensionSpring;
+			spring.damper = wheels[i].suspensionDamping;
+			spring.targetPosition = 0.0f;
 	
 			// The collider radius is half the graphic's local y scale, so a unit-sized wheel
 			// sprite matches its collider.
 			col.radius = wheels[i].wheelGraphic.localScale.y * 0.5f;
-			col.suspensionSpring = Spring;
+			col.suspensionSpring = spring;
 			col.suspensionDistance =  wheels[i].suspensionLenght;
 			
 			control.wheels[i] = new RuntimeWheel();

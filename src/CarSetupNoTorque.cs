@@ -51,13 +51,13 @@ public class CarSetupNoTorque : MonoBehaviour {
 			
 			WheelCollider col = newWheel.AddComponent<WheelCollider>();
 			
-			JointSpring Spring = new JointSpring();
-			Spring.spring = wheels[i].suspensionSpring;
-			Spring.damper = wheels[i].suspensionDamping;
-			Spring.targetPosition = 0.0f;
+			JointSpring spring = new JointSpring();
+			spring.spring = wheels[i].suspensionSpring;
+			spring.damper = wheels[i].suspensionDamping;
+			spring.targetPosition = 0.0f;
 	
 			col.radius = wheels[i].wheelGraphic.localScale.y * 0.5f;
-			col.suspensionSpring = Spring;
+			col.suspensionSpring = spring;
 			col.suspensionDistance =  wheels[i].suspensionLenght;
 			
 			control.wheels[i] = new RuntimeWheel();

@@ -13,7 +13,7 @@ public class CarShadow : MonoBehaviour {
 	public float halfX = 2f;
 	public float halfY = 0.5f;
 	private float diagonal;
-	private float variation;
+	private float cornerAngle;
 	
 	private void Start() {
 		transformRef = transform;
@@ -23,7 +23,7 @@ public class CarShadow : MonoBehaviour {
 		
 		// Half diagonal and corner angle of the car's box, used to find its width when rotated.
 		diagonal = Mathf.Sqrt(halfX * halfX + halfY * halfY);
-		variation = Mathf.Atan2(halfY, halfX);
+		cornerAngle = Mathf.Atan2(halfY, halfX);
 	}
 	
 	private void Update() {
@@ -43,10 +43,10 @@ public class CarShadow : MonoBehaviour {
 			
 			float alpha = parentTransform.rotation.eulerAngles.z * Mathf.Deg2Rad;
 			// Widest horizontal span of the rotated box, taken from its two corner directions.
-			float lenght = diagonal * Mathf.Max(Mathf.Abs(Mathf.Cos(alpha + variation)), Mathf.Abs(Mathf.Cos(alpha - variation)));
+			float length = diagonal * Mathf.Max(Mathf.Abs(Mathf.Cos(alpha + cornerAngle)), Mathf.Abs(Mathf.Cos(alpha - cornerAngle)));
 			// Dividing by normal.y stretches the shadow along a sloped surface; a vertical wall
 			// would give a divide by zero.
-			transformRef.localScale = new Vector3(lenght / hit.normal.y, 1, 1);
+			transformRef.localScale = new Vector3(length / hit.normal.y, 1, 1);
 			
 			// Full strength within 10 units of the ground; at 20 units the alpha is halved.
 			float intensity = Mathf.Min(1f, 10f / hit.distance);
