@@ -32,7 +32,7 @@ public class TrackData : MonoBehaviour
     public TrackSimulatedPosition GetBestTrackPoint(Transform trackPiece, Vector2 position)
     {
         TrackSimulatedPosition result = new TrackSimulatedPosition();
-        float lastDistance = Mathf.Infinity;
+        float bestDistance = Mathf.Infinity;
         for (int i = 0; i < slices.Length; i++)
         {
             // A null piece searches every slice; otherwise only slices of that piece. If nothing
@@ -45,9 +45,9 @@ public class TrackData : MonoBehaviour
             for (int j = 0; j < slices[i].points.Length; j++)
             {
                 float currentDistance = (position - slices[i].points[j].position).sqrMagnitude;
-                if (lastDistance > currentDistance)
+                if (bestDistance > currentDistance)
                 {
-                    lastDistance = currentDistance;
+                    bestDistance = currentDistance;
                     result.sliceIndex = i;
                     result.pointIndex = j;
                 }
@@ -69,14 +69,14 @@ public class TrackData : MonoBehaviour
 
     public bool Tick(TrackSimulatedPosition position, Transform playerBase, float followPlayerChance)
     {
-        TrackPoint nextTrackPoint = slices[position.sliceIndex].points[position.pointIndex];
+        TrackPoint currentTrackPoint = slices[position.sliceIndex].points[position.pointIndex];
 
         if (position.pointIndex + 1 < slices[position.sliceIndex].points.Length)
         {
             // At a split, followPlayerChance is the chance to stay on the current slice when it is
             // the player's; if the branch is the player's slice, it is the chance to take the
             // branch.
-            if (nextTrackPoint.splitPointSliceIndex >= 0)
+            if (currentTrackPoint.splitPointSliceIndex >= 0)
             {
                 float chance = 0.0f;
 
@@ -84,7 +84,7 @@ public class TrackData : MonoBehaviour
                 {
                     chance = followPlayerChance;
                 }
-                else if (slices[nextTrackPoint.splitPointSliceIndex].correspondingTrackPiece == playerBase)
+                else if (slices[currentTrackPoint.splitPointSliceIndex].correspondingTrackPiece == playerBase)
                 {
                     chance = 1.0f - followPlayerChance;
                 }
@@ -99,8 +99,8 @@ public class TrackData : MonoBehaviour
                 }
                 else
                 {
-                    position.sliceIndex = nextTrackPoint.splitPointSliceIndex;
-                    position.pointIndex = nextTrackPoint.splitPointPointIndex;
+                    position.sliceIndex = currentTrackPoint.splitPointSliceIndex;
+                    position.pointIndex = currentTrackPoint.splitPointPointIndex;
                 }
             }
             else
@@ -108,10 +108,10 @@ public class TrackData : MonoBehaviour
                 position.pointIndex++;
             }
         }
-        else if (nextTrackPoint.splitPointSliceIndex >= 0)
+        else if (currentTrackPoint.splitPointSliceIndex >= 0)
         {
-            position.sliceIndex = nextTrackPoint.splitPointSliceIndex;
-            position.pointIndex = nextTrackPoint.splitPointPointIndex;
+            position.sliceIndex = currentTrackPoint.splitPointSliceIndex;
+            position.pointIndex = currentTrackPoint.splitPointPointIndex;
         }
         else
         {
