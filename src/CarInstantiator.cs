@@ -172,7 +172,7 @@ public class CarInstantiator : MonoBehaviour {
 
 		// Try to get a performance index close to target
 		CarData instanceData = new CarData();
-		int tmpPerformanceIndex = moneyCars[moneyCarType].basePerformanceIndex;
+		int performanceIndex = moneyCars[moneyCarType].basePerformanceIndex;
 
 		// The 100 offset routes GetCar to moneyCars.
 		instanceData.carIndex = moneyCarType + 100;
@@ -187,7 +187,7 @@ public class CarInstantiator : MonoBehaviour {
 		instanceData.weaponLevel = 0;
 		List<int> posibleUpgradesList = new List<int>();
 
-		while (tmpPerformanceIndex < targetPerformanceIndex)
+		while (performanceIndex < targetPerformanceIndex)
 		{
 			posibleUpgradesList.Clear();
 
@@ -222,19 +222,19 @@ public class CarInstantiator : MonoBehaviour {
 			{
 			case 0:
 				instanceData.armorUpgradeLevel++;
-				tmpPerformanceIndex += performanceIndexPerArmorUpgrade;
+				performanceIndex += performanceIndexPerArmorUpgrade;
 				break;
 			case 1:
 				instanceData.boostUpgradeLevel++;
-				tmpPerformanceIndex += performanceIndexPerBoostUpgrade;
+				performanceIndex += performanceIndexPerBoostUpgrade;
 				break;
 			case 2:
 				instanceData.speedUpgradeLevel++;
-				tmpPerformanceIndex += performanceIndexPerSpeedUpgrade;
+				performanceIndex += performanceIndexPerSpeedUpgrade;
 				break;
 			case 3:
 				instanceData.weaponLevel++;
-				tmpPerformanceIndex += performanceIndexPerWeaponLevel;
+				performanceIndex += performanceIndexPerWeaponLevel;
 				break;
 			}
 		}
@@ -263,12 +263,12 @@ public class CarInstantiator : MonoBehaviour {
 		// Try to get a performance index close to target
 		CarData instanceData = new CarData();
 
-		int tmpPerformanceIndex;
+		int performanceIndex;
 
 		// Fixed car
 		if (fixedCar >= 0 && fixedCar < carCount)
 		{
-			tmpPerformanceIndex = GetCar(fixedCar).basePerformanceIndex;
+			performanceIndex = GetCar(fixedCar).basePerformanceIndex;
 			instanceData.carIndex = fixedCar;
 
 			targetPerformanceIndex = Mathf.Clamp(targetPerformanceIndex, 
@@ -291,7 +291,7 @@ public class CarInstantiator : MonoBehaviour {
 			}
 			
 			int randomCarIndex = candidates[UnityEngine.Random.Range(0, candidates.Count)];
-			tmpPerformanceIndex = GetCar(randomCarIndex).basePerformanceIndex;
+			performanceIndex = GetCar(randomCarIndex).basePerformanceIndex;
 			instanceData.carIndex = randomCarIndex;
 
 			candidates.Clear();
@@ -307,7 +307,7 @@ public class CarInstantiator : MonoBehaviour {
 		else if (fixedWeapon >= 0 && fixedWeapon < weapons.Length)
 		{
 			instanceData.weaponIndex = fixedWeapon;
-			tmpPerformanceIndex += weapons[fixedWeapon].basePerformanceIndex;
+			performanceIndex += weapons[fixedWeapon].basePerformanceIndex;
 		}
 		else
 		{
@@ -315,7 +315,7 @@ public class CarInstantiator : MonoBehaviour {
 			// lookup below throws for the same reason.
 			for (int k = 0; k < weapons.Length ; k++)
 			{
-				if (tmpPerformanceIndex + weapons[k].basePerformanceIndex <= targetPerformanceIndex)
+				if (performanceIndex + weapons[k].basePerformanceIndex <= targetPerformanceIndex)
 				{
 					candidates.Add(k);
 				}
@@ -323,7 +323,7 @@ public class CarInstantiator : MonoBehaviour {
 			
 			int randomWeaponIndex = candidates[UnityEngine.Random.Range(0, candidates.Count)];
 			instanceData.weaponIndex = randomWeaponIndex;
-			tmpPerformanceIndex += weapons[randomWeaponIndex].basePerformanceIndex;
+			performanceIndex += weapons[randomWeaponIndex].basePerformanceIndex;
 		}
 
 		// Fill up with upgrades
@@ -331,7 +331,7 @@ public class CarInstantiator : MonoBehaviour {
 		instanceData.boostUpgradeLevel = 0;
 		instanceData.speedUpgradeLevel = 0;
 		instanceData.weaponLevel = 0;
-		while (tmpPerformanceIndex < targetPerformanceIndex)
+		while (performanceIndex < targetPerformanceIndex)
 		{
 			candidates.Clear();
 			
@@ -365,19 +365,19 @@ public class CarInstantiator : MonoBehaviour {
 			{
 			case 0:
 				instanceData.armorUpgradeLevel++;
-				tmpPerformanceIndex += performanceIndexPerArmorUpgrade;
+				performanceIndex += performanceIndexPerArmorUpgrade;
 				break;
 			case 1:
 				instanceData.boostUpgradeLevel++;
-				tmpPerformanceIndex += performanceIndexPerBoostUpgrade;
+				performanceIndex += performanceIndexPerBoostUpgrade;
 				break;
 			case 2:
 				instanceData.speedUpgradeLevel++;
-				tmpPerformanceIndex += performanceIndexPerSpeedUpgrade;
+				performanceIndex += performanceIndexPerSpeedUpgrade;
 				break;
 			case 3:
 				instanceData.weaponLevel++;
-				tmpPerformanceIndex += performanceIndexPerWeaponLevel;
+				performanceIndex += performanceIndexPerWeaponLevel;
 				break;
 			}
 		}
