@@ -68,9 +68,9 @@ public class FriendsRedeemedChecker : MonoBehaviour {
 		GameObject o =GameObject.Find("CoinAwarder");
 		if (o != null)
 		{
-			int coins = friends * 2700;
+			int coins = friends * GlobalVars.COINS_PER_FRIEND;
 			AlertDialog.OpenAlert1("Code redeem", friends.ToString() + " friend" + (friends == 1? "": "s")+ ": +" + coins + " cash", "Ok", "");
-			ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", 2000)+ 2700 * friends);
+			ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", GlobalVars.initialMoney)+ GlobalVars.COINS_PER_FRIEND * friends);
 			ValteRixPlayerPrefs.SetInt("friends_fetched", 0);	
 		}
 		else {

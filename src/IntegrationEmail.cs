@@ -17,12 +17,12 @@ public class IntegrationEmail : MonoBehaviour {
 		"</html></body>"
 	};
 	/// <summary>
-	/// 2700 matches the amount in the code message in IntegrationFacebook.
+	/// The same amount as in the code message in IntegrationFacebook.
 	/// </summary>
-	private static string CODE_SUBJECT = "Play RoadWarrior, a new FREE game by ValteRix, and get " + 2700 + " coins";
+	private static string CODE_SUBJECT = "Play RoadWarrior, a new FREE game by ValteRix, and get " + GlobalVars.COINS_PER_FRIEND + " coins";
 	private static string[] CODE_BODY = new string[] 
 	{ 
-		"<html><body>I'm sending you " + 2700 + " cash on Road Warrior as a head start! To claim the cash, redeem the code MYCODE in the game menu and let's rock n'roll.", 
+		"<html><body>I'm sending you " + GlobalVars.COINS_PER_FRIEND + " cash on Road Warrior as a head start! To claim the cash, redeem the code MYCODE in the game menu and let's rock n'roll.", 
 		"<a href=\"roadwarrior://\"><img src=\"http://games.example/Roadwarriorurl/RoadWarrior_Banner01.png\"></a>",
 		"Road Warrior is a gun-on-wheels free game for Android! I'm completely addicted to it! In case you still don't have Road Warrior, just download it from the Android Market by clicking on the image below:", 
 		"<a href=\"http://market.android.com/details?id=com.valterix.roadwarrior\">Download here</a>",

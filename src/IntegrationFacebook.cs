@@ -95,7 +95,7 @@ public class IntegrationFacebook : MonoBehaviour {
 		string message;
 		if (isScore == false) {
 			if (myCode.Length==8) {
-				message = "Hi guys! I'm addicted to Road Warrior, a thrilling new Free Game for Android by ValteRix! You must race against fearsome cars with deadly weapons to blow them up and get to the podium! Get it from http://market.android.com/details?id=com.valterix.roadwarrior and enter the code " + myCode + " so we'll both get " + 2700 + " cash!";
+				message = "Hi guys! I'm addicted to Road Warrior, a thrilling new Free Game for Android by ValteRix! You must race against fearsome cars with deadly weapons to blow them up and get to the podium! Get it from http://market.android.com/details?id=com.valterix.roadwarrior and enter the code " + myCode + " so we'll both get " + GlobalVars.COINS_PER_FRIEND + " cash!";
 			}
 			else {
 				message = "Hi guys! I'm addicted to Road Warrior, a thrilling new Free Game for Android by ValteRix! You must race against fearsome cars with deadly weapons to blow them up and get to the podium! Get it from http://market.android.com/details?id=com.valterix.roadwarrior !";

@@ -91,6 +91,6 @@ class FlurryListener : MonoBehaviour
 	/// </summary>
 	void VideoDidFinish()
 	{
-		Money.Instance.UpdateMoney(1000);
+		Money.Instance.UpdateMoney(GlobalVars.COINS_PER_APP_FLURRY_VIDEO);
 	}
 }

@@ -52,7 +52,7 @@ public class IntegrationTapjoy : MonoBehaviour
             {
                 // When no Money instance exists, the stored balance is changed directly, with 2000
                 // as the default when none is saved.
-                ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", 2000) + i.v);
+                ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", GlobalVars.initialMoney) + i.v);
                 ValteRixPlayerPrefs.Save();
             }
             else

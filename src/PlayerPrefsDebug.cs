@@ -40,7 +40,7 @@ public class PlayerPrefsDebug : MonoBehaviour {
 		for (int i = 0; i< HealthLevel.Length; i++) HealthLevel[i] = 	ValteRixPlayerPrefs.GetInt("HealthLevel"+i);
 		InputConfig = 			ValteRixPlayerPrefs.GetInt("InputConfig");
 		for (int i = 0; i< LevelBestTime.Length; i++) LevelBestTime[i] = 	ValteRixPlayerPrefs.GetInt("LevelBestTime"+i);
-		Money = 				ValteRixPlayerPrefs.GetInt("Money", 2000);		
+		Money = 				ValteRixPlayerPrefs.GetInt("Money", GlobalVars.initialMoney);		
 		OwnedParts = 			ValteRixPlayerPrefs.GetInt("OwnedParts");
 		OwnedWeapons = 			ValteRixPlayerPrefs.GetInt("OwnedWeapons");
 		RacesWon = 				ValteRixPlayerPrefs.GetInt("RacesWon");

@@ -175,7 +175,7 @@ public class RedeemCodePopup : MonoBehaviour
 		
 		if(friends > 0)
 		{
-			ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", 2000) + 2700 * friends);
+			ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", GlobalVars.initialMoney) + GlobalVars.COINS_PER_FRIEND * friends);
 			ValteRixPlayerPrefs.Save();
 			print(ValteRixPlayerPrefs.GetInt("Money", -1));
 			
@@ -183,12 +183,12 @@ public class RedeemCodePopup : MonoBehaviour
 			if(separateFirstFriend)
 			{
 				if(friends == 1)
-					congratsString = "YOU GOT "+ (2700).ToString() +" CASH FROM THIS FRIEND!";
+					congratsString = "YOU GOT "+ GlobalVars.COINS_PER_FRIEND.ToString() +" CASH FROM THIS FRIEND!";
 				else
-					congratsString = "YOU GOT "+ (2700).ToString() +" CASH FROM THIS FRIEND AND AN EXTRA " +  (2700*(friends - 1)).ToString() +" CASH FROM OTHER PEOPLE!";
+					congratsString = "YOU GOT "+ GlobalVars.COINS_PER_FRIEND.ToString() +" CASH FROM THIS FRIEND AND AN EXTRA " +  (GlobalVars.COINS_PER_FRIEND*(friends - 1)).ToString() +" CASH FROM OTHER PEOPLE!";
 					
 			}else
-				congratsString = "YOU GOT "+ (2700 * friends).ToString() +" CASH FROM "+ friends.ToString() +" FRIENDS WHO ENTERED YOUR CODE!";
+				congratsString = "YOU GOT "+ (GlobalVars.COINS_PER_FRIEND * friends).ToString() +" CASH FROM "+ friends.ToString() +" FRIENDS WHO ENTERED YOUR CODE!";
 
 			
 			yield return popup.StartCoroutine(popup.DisplayAndWaitForOK(congratsString));
