@@ -85,11 +85,11 @@ public class GetLikeButton : MonoBehaviour {
 	
 	#region Facebook Callbacks
 
-	void facebookReceivedCustomRequest( object obj )
+	void facebookReceivedCustomRequest( object result )
 	{
 		Debug.Log("graphRequestDidSucceedEvent");
 		// Overwritten by every successful response.
-		likeControl = LikeHandler(obj);
+		likeControl = LikeHandler(result);
 		// The 3000 reward is paid only while likedAlready is false, and that flag is set after the
 		// payment.
 		if (likeControl && !likedAlready) {
@@ -121,41 +121,41 @@ public class GetLikeButton : MonoBehaviour {
 	/// </summary>
 	public bool LikeHandler(object result) {
 		if (result.GetType() == typeof(ArrayList)) {
-			return logArraylist((ArrayList)result);
+			return arraylistHasLike((ArrayList)result);
 		}
 		else if (result.GetType() == typeof(Hashtable)) {
-			return logHashtable((Hashtable)result);
+			return hashtableHasLike((Hashtable)result);
 		}
 		else {
 			return false;
 		}
 	}
 	
-	public bool logArraylist(ArrayList result) {
+	public bool arraylistHasLike(ArrayList result) {
 		foreach (Hashtable item in result) {
-			if (addHashtableToString(item)) {
+			if (searchHashtableForLike(item)) {
 				return true;
 			}
 		}
 		return false;
 	}
 	
-	public bool logHashtable(Hashtable result) {
-		return addHashtableToString(result);
+	public bool hashtableHasLike(Hashtable result) {
+		return searchHashtableForLike(result);
 	}
 	
 	/// <summary>
 	/// Depth-first search. Any leaf value equal to LikeID counts, whatever its key.
 	/// </summary>
-	public bool addHashtableToString(Hashtable item) {
+	public bool searchHashtableForLike(Hashtable item) {
 		foreach (DictionaryEntry kv in item) {
 			if (kv.Value is Hashtable) {
-				if (addHashtableToString((Hashtable)kv.Value)) {
+				if (searchHashtableForLike((Hashtable)kv.Value)) {
 					return true;	
 				}
 			}
 			else if (kv.Value is ArrayList) {
-				if (addArraylistToString((ArrayList)kv.Value)) {
+				if (searchArraylistForLike((ArrayList)kv.Value)) {
 					return true;	
 				}
 			}
@@ -168,15 +168,15 @@ public class GetLikeButton : MonoBehaviour {
 		return false;
 	}
 	
-	public bool addArraylistToString(ArrayList result) {
+	public bool searchArraylistForLike(ArrayList result) {
 		foreach (object item in result) {
 			if (item is Hashtable) {
-				if (addHashtableToString((Hashtable)item)) {
+				if (searchHashtableForLike((Hashtable)item)) {
 					return true;
 				}
 			}
 			else if (item is ArrayList) {
-				if (addArraylistToString((ArrayList)item)) {
+				if (searchArraylistForLike((ArrayList)item)) {
 					return true;
 				}
 			}
