@@ -25,44 +25,44 @@ public class IntegrationTapjoy : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes -1 to i.v when a query is already running or when the status reports failure;
+    /// Writes -1 to points.v when a query is already running or when the status reports failure;
     /// otherwise it writes the points received, which are spent at once and credited as coins.
     /// </summary>
-    public static IEnumerator GetCoins(IntContainer i)
+    public static IEnumerator GetCoins(IntContainer points)
     {
         if (querying)
         {
-            i.v = -1;
+            points.v = -1;
             yield break;
         }
         TapjoyConnectPlugin.GetTapPoints();
         querying = true;
-        int iPtr = TapjoyConnectPlugin.GetTapPointsStatus();
+        int status = TapjoyConnectPlugin.GetTapPointsStatus();
         // Polls once per frame until the status becomes 1 (success) or 2 (failure).
-        while (iPtr != 1 && iPtr != 2)
+        while (status != 1 && status != 2)
         {
             yield return null;
-            iPtr = TapjoyConnectPlugin.GetTapPointsStatus();
+            status = TapjoyConnectPlugin.GetTapPointsStatus();
         }
-        if (iPtr == 1)
+        if (status == 1)
         {
-            i.v = TapjoyConnectPlugin.QueryTapPoints();
-            TapjoyConnectPlugin.SpendTapPoints(i.v);
+            points.v = TapjoyConnectPlugin.QueryTapPoints();
+            TapjoyConnectPlugin.SpendTapPoints(points.v);
             if (Money.Instance == null)
             {
                 // When no Money instance exists, the stored balance is changed directly, with 2000
                 // as the default when none is saved.
-                ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", GlobalVars.initialMoney) + i.v);
+                ValteRixPlayerPrefs.SetInt("Money", ValteRixPlayerPrefs.GetInt("Money", GlobalVars.initialMoney) + points.v);
                 ValteRixPlayerPrefs.Save();
             }
             else
             {
-                Money.Instance.UpdateMoney(i.v);
+                Money.Instance.UpdateMoney(points.v);
             }
         }
         else
         {
-            i.v = -1;
+            points.v = -1;
         }
         querying = false;
     }

@@ -10,10 +10,10 @@ public class TapjoyChecker:MonoBehaviour {
 	IEnumerator KeepChecking() {
 		while (true) {
 			if (SinglePlayerRaceControl.instance==null && !LoadScreen.duringLoad) {
-				IntContainer i = new IntContainer();
-				yield return StartCoroutine(IntegrationTapjoy.GetCoins(i));
-				if (i.v>0) {
-					AlertDialog.OpenAlert1("You've earned "+i.v+" cash", "Get back on your track: pimp your ride, power your car and upgrade your guns.", "Ok", gameObject.name);
+				IntContainer points = new IntContainer();
+				yield return StartCoroutine(IntegrationTapjoy.GetCoins(points));
+				if (points.v>0) {
+					AlertDialog.OpenAlert1("You've earned "+points.v+" cash", "Get back on your track: pimp your ride, power your car and upgrade your guns.", "Ok", gameObject.name);
 					if (AddCoins.moneyLabel!=null && Money.Instance != null) {
 						AddCoins.moneyLabel.Text = Money.Instance.FormattedMoney();
 					}
