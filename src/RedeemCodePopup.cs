@@ -11,18 +11,18 @@ public class RedeemCodePopup : MonoBehaviour
 	public static string outGetMyCode = string.Empty;
 	void Start()
 	{
-		StartCoroutine(MainScript2());
+		StartCoroutine(RedeemAndClose());
 	}
 	
-	IEnumerator MainScript2()
+	IEnumerator RedeemAndClose()
 	{
-		yield return StartCoroutine(MainScript());
+		yield return StartCoroutine(RedeemFriendCode());
 		if (popup != null)
 			Destroy(popup.gameObject);
 		Destroy(gameObject);
 	}
 	
-	IEnumerator MainScript()
+	IEnumerator RedeemFriendCode()
 	{
 		string friendCode = string.Empty;
 		
