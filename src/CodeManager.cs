@@ -43,14 +43,14 @@ public class CodeManager : MonoBehaviour {
 			if (code.Length == 8) 
 			{
 				GameObject redeemPopup = new GameObject();
-				RedeemCodePopup r =redeemPopup.AddComponent<RedeemCodePopup>() as RedeemCodePopup;
-				r.popup = popup.GetComponent<Popup>();
+				RedeemCodePopup codePopup =redeemPopup.AddComponent<RedeemCodePopup>();
+				codePopup.popup = popup.GetComponent<Popup>();
 			} 
 			else 
 			{
-				string myText = "A CODE FOR YOU HAS TO BE RETRIEVED FROM THE SERVER BEFORE YOU CAN ADD FRIENDS' CODES.";
+				string message = "A CODE FOR YOU HAS TO BE RETRIEVED FROM THE SERVER BEFORE YOU CAN ADD FRIENDS' CODES.";
 				
-				StartCoroutine(popup.GetComponent<Popup>().DisplayAndWait(myText, 5) );
+				StartCoroutine(popup.GetComponent<Popup>().DisplayAndWait(message, 5) );
 			}
 			
 			

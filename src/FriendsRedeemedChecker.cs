@@ -65,8 +65,8 @@ public class FriendsRedeemedChecker : MonoBehaviour {
 	
 	void Award(int friends)
 	{
-		GameObject o =GameObject.Find("CoinAwarder");
-		if (o != null)
+		GameObject coinAwarder =GameObject.Find("CoinAwarder");
+		if (coinAwarder != null)
 		{
 			int coins = friends * GlobalVars.COINS_PER_FRIEND;
 			AlertDialog.OpenAlert1("Code redeem", friends.ToString() + " friend" + (friends == 1? "": "s")+ ": +" + coins + " cash", "Ok", "");
