@@ -192,7 +192,7 @@ public class IntegrationFacebook : MonoBehaviour {
 		FacebookAndroidManager.authDidFailEvent += LoginSyncFailCallback;
 	}
 	
-	private static void UnregisterFacebookLoginSuncCallbacks()
+	private static void UnregisterFacebookLoginSyncCallbacks()
 	{
 		FacebookAndroidManager.authDidSucceedEvent -= LoginSyncSuccessCallback;
 		FacebookAndroidManager.authDidFailEvent -= LoginSyncFailCallback;
@@ -201,7 +201,7 @@ public class IntegrationFacebook : MonoBehaviour {
 	private static void LoginSyncSuccessCallback()
 	{
 		MonoBehaviour.print("LoginSyncSuccessCallback");
-		UnregisterFacebookLoginSuncCallbacks();
+		UnregisterFacebookLoginSyncCallbacks();
 		syncLoginAnswered = true;
 		syncLoginWorked = true;
 	}
@@ -209,7 +209,7 @@ public class IntegrationFacebook : MonoBehaviour {
 	private static void LoginSyncFailCallback(string error)
 	{
 		MonoBehaviour.print("LoginSyncFailCallback " + error);
-		UnregisterFacebookLoginSuncCallbacks();
+		UnregisterFacebookLoginSyncCallbacks();
 		syncLoginAnswered = true;
 		syncLoginWorked = false;
 	}
