@@ -4,16 +4,16 @@ public class ResetPlayerPrefsButton : MonoBehaviour {
 
 	void OnGUI()
 	{
-			int Button_y = 40;
-			int button_lenth = 20;
+			int buttonY = 40;
+			int buttonHeight = 20;
 
-			if(GUI.Button(new Rect(180*Screen.width/480 , (Button_y = Button_y+button_lenth)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Reset Game") )
+			if(GUI.Button(new Rect(180*Screen.width/480 , (buttonY = buttonY+buttonHeight)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Reset Game") )
 			{
 				ValteRixPlayerPrefs.DeleteAll();
 				Application.LoadLevel(Application.loadedLevel);
 				
 			}	
-			if(GUI.Button(new Rect(180*Screen.width/480 , (Button_y = Button_y+button_lenth)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Unlock Bosses") )
+			if(GUI.Button(new Rect(180*Screen.width/480 , (buttonY = buttonY+buttonHeight)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Unlock Bosses") )
 			{
 			
 				GarageGUI garage = (GarageGUI) GameObject.FindObjectOfType(typeof(GarageGUI));
@@ -27,14 +27,14 @@ public class ResetPlayerPrefsButton : MonoBehaviour {
 				
 			}
 	
-			if(GUI.Button(new Rect(180*Screen.width/480 , (Button_y = Button_y+button_lenth)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Reload Level") )
+			if(GUI.Button(new Rect(180*Screen.width/480 , (buttonY = buttonY+buttonHeight)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Reload Level") )
 			{
 
 				Application.LoadLevel(Application.loadedLevel);
 				
 			}	
 		
-			if(GUI.Button(new Rect(180*Screen.width/480 , (Button_y = Button_y+button_lenth)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Unlock welrolin car") )
+			if(GUI.Button(new Rect(180*Screen.width/480 , (buttonY = buttonY+buttonHeight)*Screen.height/320 ,130*Screen.width/480,20*Screen.height/320), "Unlock welrolin car") )
 			{
 			
 				GarageGUI garage = (GarageGUI) GameObject.FindObjectOfType(typeof(GarageGUI));
