@@ -5,7 +5,7 @@ public class ResizeByRatio : MonoBehaviour {
 	const float nativeRatio = 1.5f;
 	// Use this for initialization
 	void Start () {
-		float ratio = (float)Screen.width / (float)Screen.height;
+		float ratio = (float)Screen.width / Screen.height;
 		float factor = ratio/nativeRatio;
 		if (ratio > nativeRatio)
 		{
