@@ -32,14 +32,14 @@ public class AddCoins : MonoBehaviour {
 			StartCoroutine(MoneyCheck()); 
 		}
 		else if(name != "TemporaryBonusInapp") {
-			var tColor = GlobalVars.greenColor;
-			SpriteText t = transform.FindChild("bonus").GetComponent<SpriteText>(); 
-			t.SetColor(tColor);
-			t.Text = Money.FormattedMoney(coinsInPackage);	
+			var color = GlobalVars.greenColor;
+			SpriteText label = transform.FindChild("bonus").GetComponent<SpriteText>(); 
+			label.SetColor(color);
+			label.Text = Money.FormattedMoney(coinsInPackage);	
 			
-			tColor = GlobalVars.yellowColor;
-			t = transform.FindChild("cost").GetComponent<SpriteText>(); 
-			t.SetColor(tColor);
+			color = GlobalVars.yellowColor;
+			label = transform.FindChild("cost").GetComponent<SpriteText>(); 
+			label.SetColor(color);
 			
 			isClosing = false;
 		}
@@ -103,9 +103,8 @@ public class AddCoins : MonoBehaviour {
 	
 	IEnumerator LikeCoroutine(){
 		
-		var go = GameObject.Find("FacebookLikeButton");
-		var glb = go.GetComponent<GetLikeButton>();
-		if(glb.likedAlready){
+		var likeButton = GameObject.Find("FacebookLikeButton").GetComponent<GetLikeButton>();
+		if(likeButton.likedAlready){
 			likeCoroutineRunning = false;
 			yield break;
 		}
@@ -116,13 +115,13 @@ public class AddCoins : MonoBehaviour {
 			likeCoroutineRunning = false;
 			yield break;
 		}
-		yield return StartCoroutine(glb.SearchForLike());
+		yield return StartCoroutine(likeButton.SearchForLike());
 
-		if(!glb.likedAlready){
+		if(!likeButton.likedAlready){
 			
 			Application.OpenURL("http://www.page.example/pages/game-page");
 			yield return new WaitForSeconds(3);
-			yield return StartCoroutine(glb.SearchForLike());
+			yield return StartCoroutine(likeButton.SearchForLike());
 		}
 		
 		likeCoroutineRunning = false;
