@@ -34,18 +34,18 @@ public class IntegrationTwitter : MonoBehaviour {
 
         GameObject go = new GameObject("TwitterAnswerTarget");
 
-        Question q = go.AddComponent<Question>();
-        q.Set2Options("Twitter", "Warrior, share your code with other racers and earn " + GlobalVars.COINS_PER_FRIEND + " cash a piece when redeeming a code!", "Yeah!", "No, thanks");
+        Question question = go.AddComponent<Question>();
+        question.Set2Options("Twitter", "Warrior, share your code with other racers and earn " + GlobalVars.COINS_PER_FRIEND + " cash a piece when redeeming a code!", "Yeah!", "No, thanks");
 
-        yield return mb.StartCoroutine(q.Ask());
+        yield return mb.StartCoroutine(question.Ask());
         yield return new WaitForSeconds(2.0f);
 
         // 0 is "Yeah!". Off-device Ask picks the last option, so nothing is sent there.
-        int ans = q.answer;
+        int answer = question.answer;
 
         Object.Destroy (go);
 
-        if(ans == 0)
+        if(answer == 0)
         {
             currentMode = 0;
             SendTwitter();
@@ -65,13 +65,13 @@ public class IntegrationTwitter : MonoBehaviour {
 
         go = new GameObject("TwitterAnswerTarget");
 
-        q = go.AddComponent<Question>();
+        question = go.AddComponent<Question>();
         if(tweetStep != -1)
-            q.Set1Option("Twitter", "Tweeted successfully!", "OK");
+            question.Set1Option("Twitter", "Tweeted successfully!", "OK");
         else
-            q.Set1Option("Twitter", "Tweet failed.\nError: " + tweetError, "OK");
+            question.Set1Option("Twitter", "Tweet failed.\nError: " + tweetError, "OK");
 
-        yield return mb.StartCoroutine(q.Ask());
+        yield return mb.StartCoroutine(question.Ask());
 
         Object.Destroy (go);
 
@@ -93,20 +93,20 @@ public class IntegrationTwitter : MonoBehaviour {
 
         GameObject go = new GameObject("TwitterAnswerTarget");
 
-        Question q = go.AddComponent<Question>();
-        q.Set2Options("Twitter", "What's up warrior? Want to brag about your records on twitter? Click on 'Yeah' to tweet the message below:\n" + postText, "Yeah!", "No, thanks");
+        Question question = go.AddComponent<Question>();
+        question.Set2Options("Twitter", "What's up warrior? Want to brag about your records on twitter? Click on 'Yeah' to tweet the message below:\n" + postText, "Yeah!", "No, thanks");
 
-        yield return mb.StartCoroutine(q.Ask());
+        yield return mb.StartCoroutine(question.Ask());
         yield return new WaitForSeconds(2.0f);
 
-        int ans = q.answer;
+        int answer = question.answer;
 
         Object.Destroy (go);
 
         IntegrationTwitter.levelName = levelName;
         IntegrationTwitter.time = time;
         
-        if(ans == 0)
+        if(answer == 0)
         {
             currentMode = 1;
             SendTwitter();
@@ -124,13 +124,13 @@ public class IntegrationTwitter : MonoBehaviour {
         
         go = new GameObject("TwitterAnswerTarget");
         
-        q = go.AddComponent<Question>();
+        question = go.AddComponent<Question>();
         if(tweetStep != -1)
-            q.Set1Option("Twitter", "Tweeted successfully!", "OK");
+            question.Set1Option("Twitter", "Tweeted successfully!", "OK");
         else
-            q.Set1Option("Twitter", "Tweet failed.\nError: " + tweetError, "OK");
+            question.Set1Option("Twitter", "Tweet failed.\nError: " + tweetError, "OK");
         
-        yield return mb.StartCoroutine(q.Ask());
+        yield return mb.StartCoroutine(question.Ask());
         
         Object.Destroy (go);
         
