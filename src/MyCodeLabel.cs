@@ -3,13 +3,13 @@ using System.Collections;
 
 public class MyCodeLabel : MonoBehaviour
 {
-	private SpriteText text;
+	private SpriteText label;
 
 	private string myCode = string.Empty;
 	
 	void Start()
 	{
-		text = GetComponent<SpriteText>();
+		label = GetComponent<SpriteText>();
 		InvokeRepeating("UpdateText", 0.0f, 3.0f);
 	}
 	
@@ -22,7 +22,7 @@ public class MyCodeLabel : MonoBehaviour
 		
 		if(myCode.Length == 0)
 		{
-			text.Text = "Requesting code...";
+			label.Text = "Requesting code...";
 			if(!tryingToGetCode)
 			{
 				tryingToGetCode = true;
@@ -30,7 +30,7 @@ public class MyCodeLabel : MonoBehaviour
 			}
 		}else
 		{
-			text.Text = myCode;
+			label.Text = myCode;
 		}
 	}
 	
