@@ -55,9 +55,8 @@ public class CameraControl : MonoBehaviour
 	public IEnumerator StartingCameraAnimation(Vector3 startingOffset)
 	{
 		yield return new WaitForFixedUpdate();
-		// Undoes the aspect scaling applied at the end of FixedUpdate, giving the unscaled size to
-		// zoom back to.
-		float orthographicSize = camera.orthographicSize/(baseRatio/camera.pixelWidth*camera.pixelHeight);
+		// The unscaled size to zoom back to.
+		float orthographicSize = UnscaledSize();
 		overrideSize = true;
 		
 		overrideSizeValue = closeupSize;
@@ -229,7 +228,13 @@ public class CameraControl : MonoBehaviour
 		// Wait time comes first (shake), then lagging time (easing back).
 		currentLaggingTime = cameraWaitTime + cameraLaggingTime;
 		storedCameraPosition = transform.position - offset - shakeOffset;
-		// Undoes the aspect scaling, as StartingCameraAnimation does, since FixedUpdate applies it again.
-		storedCameraSize = camera.orthographicSize/(baseRatio/camera.pixelWidth*camera.pixelHeight);
+		// Unscaled, since FixedUpdate applies the aspect scaling again.
+		storedCameraSize = UnscaledSize();
+	}
+
+	// Undoes the aspect scaling applied at the end of FixedUpdate.
+	private float UnscaledSize()
+	{
+		return camera.orthographicSize/(baseRatio/camera.pixelWidth*camera.pixelHeight);
 	}
 }
